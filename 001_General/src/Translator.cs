@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+using System.IO;
+
+namespace General
+{
+    public class Translator
+    {
+        private static Dictionary<string, string> m_Strings; //String dictionary to translate strings.
+        private static List<string> m_MissingStrings;        //String list of missing strings.
+        private static RightToLeft m_RightToLeft;            //Do text need to be on the right to left.
+
+#region GetRightToLeft
+        //Get the value if the text need to be on the right to left.
+        public static RightToLeft GetRightToLeft()
+        {
+            return m_RightToLeft;
+        }
+#endregion
+
+#region Initialize
+        //Initialize the translator engine, load all the strings and the right to left value from the translator
+        //string strings file.
+        public static void Initialize()
+        {
+            m_Strings = new Dictionary<string,string>();
+            m_MissingStrings = new List<string>();
+
+            StreamReader l_StreamReader = new StreamReader("TranslatorString.dat");
+            string l_StrLine = l_StreamReader.ReadLine();
+            if(l_StrLine == "RightToLeft=True")
+            {
+                m_RightToLeft = RightToLeft.Yes;
+            }
+            else
+            {
+                m_RightToLeft = RightToLeft.No;
+            }
+
+            while(!l_StreamReader.EndOfStream)
+            {
+                l_StrLine = l_StreamReader.ReadLine();
+                if(l_StrLine.Length > 1 && l_StrLine[0] == '@')
+                {
+                    string l_StrAlternate = l_StreamReader.ReadLine();
+                    m_Strings.Add(l_StrLine, l_StrAlternate);
+                }
+            }
+        }
+#endregion
+
+#region Translate
+        //Translate a control and all its controls...
+        public static void Translate(Control ctrl)
+        {
+            //If the current control has no text we still need to allow all the
+            //controls in this control to get translated.
+            if (ctrl.Text != "" && ctrl.Text != null)
+            {
+                ctrl.Text = Translate(ctrl.Text);
+            }
+
+            if (ctrl is Label)
+            {
+                ctrl.RightToLeft = m_RightToLeft;
+            }
+            else if (ctrl is UserControl && !(ctrl is TrackBar))
+            {
+                ctrl.RightToLeft = m_RightToLeft;
+            }
+            else if (ctrl is ButtonBase)
+            {
+                ctrl.RightToLeft = m_RightToLeft;
+            }
+            else if (ctrl is IButtonControl && ctrl != null)
+            {
+                ctrl.RightToLeft = m_RightToLeft;
+            }
+            else if (ctrl is PictureBox)
+            {
+                ctrl.BackgroundImageLayout = ImageLayout.Stretch;
+                ((PictureBox)ctrl).SizeMode = PictureBoxSizeMode.StretchImage;
+            }
+
+            foreach (Control ctrl1 in ctrl.Controls)
+            {
+                Translate(ctrl1);
+            }
+        }
+#endregion
+
+#region Translate
+        //Translate a string.
+        public static string Translate(string ToTranslate)
+        {
+            if(ToTranslate.Length > 1 && ToTranslate[0] == '@')
+            {
+                if (m_Strings != null && m_Strings.ContainsKey(ToTranslate))
+                {
+                    return m_Strings[ToTranslate];
+                }
+                else
+                {
+                    if (m_MissingStrings != null && m_MissingStrings.IndexOf(ToTranslate) == -1)
+                    {
+                        m_MissingStrings.Add(ToTranslate);
+                    }
+                }
+            }
+
+            return ToTranslate;
+        }
+#endregion
+
+#region WriteMissingString
+        //This function is used only by the translator staff to write all the missing strings.
+        public static void WriteMissingString()
+        {
+            StreamWriter l_StreamWriter = new StreamWriter("MissingString.dat");
+            foreach(string l_Str in m_MissingStrings)
+            {
+                l_StreamWriter.WriteLine(l_Str);
+            }
+            l_StreamWriter.Close();
+        }
+#endregion
+    }
+// namespace general
+}

@@ -1,0 +1,37 @@
+using General;
+
+namespace MonopolXP {
+    public class LuckyCardAnswerMessage : Message {
+        private int m_LuckyCardType;
+        private int m_CardIndex;
+        private int m_Player;
+
+        public LuckyCardAnswerMessage( int a_LuckyCardType, int a_CardIndex, int a_Player )
+            : base(eMessageType.mtLuckyCardAnswer) {
+
+            m_LuckyCardType = a_LuckyCardType;
+            m_CardIndex = a_CardIndex;
+            m_Player = a_Player;
+        }
+
+        public LuckyCardAnswerMessage( ByteStream a_Stream )
+            : base(eMessageType.mtLuckyCardAnswer, a_Stream) {
+
+            m_LuckyCardType = a_Stream.ReadInteger();
+            m_CardIndex = a_Stream.ReadInteger();
+            m_Player = a_Stream.ReadInteger();
+        }
+
+        public override void MessageToStream( ByteStream a_Stream ) {
+            base.MessageToStream(a_Stream);
+
+            a_Stream.WriteInteger(m_LuckyCardType);
+            a_Stream.WriteInteger(m_CardIndex);
+            a_Stream.WriteInteger(m_Player);
+        }
+
+        public int LuckyCardType { get { return m_LuckyCardType; } }
+        public int CardIndex { get { return m_CardIndex; } }
+        public int Player { get { return m_Player; } }
+    }
+}
