@@ -225,7 +225,7 @@ namespace MonopolXP
 		private int GetUserId(General.ByteStream a_MessageStream)
 		{
 			long l_Position = a_MessageStream.Position;
-			int l_UserId = a_MessageStream.ReadInteger();
+			int l_UserId = a_MessageStream.ReadUshort();
 			a_MessageStream.Position = l_Position;
 			return l_UserId;
 		}		

@@ -1,14 +1,10 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Messages;
-using Messages.Request;
-using GameModule;
 using MonopolXP.GUI.General;
 using MonopolXP.GUI;
 using System.Timers;
 using MonopolXP.GUI.GamesList;
-using CommunicationModule;
 
 namespace MonopolXP
 {

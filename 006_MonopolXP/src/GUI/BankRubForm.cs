@@ -24,7 +24,7 @@ namespace MonopolXP.GUI
 
             Label1.Text = "@Are you sure that you want to bank rub?";
 
-            General.Translator.Translate(this);
+            global::General.Translator.Translate(this);
         }
 
         /// <summary>

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Media;
-using General.UI;
 using MonopolXP.GUI.General;
 using GameTable;
 using General;
 using System.Threading;
 using System.Runtime.InteropServices;
-using MonopolXP.Support;
 
 namespace MonopolXP.GUI
 {
@@ -826,10 +824,10 @@ namespace MonopolXP.GUI
 
             Player ownPlayer = m_Players.GetOwnPlayer();
 
-            if (ownPlayer != null && a_ToUserID == ownPlayer.PlayerID)
+            if (ownPlayer != null && a_FromUserID == ownPlayer.PlayerID)
             {
                 PlaySound(MetaData.eSounds.ProposalAccepted);
-                MoneypolyBox.Show(string.Format(m_AcceptedOfferText, m_Players.GetPlayerByID(a_FromUserID).PlayerName), Translator.Translate("@Offer Accepted"));
+                MoneypolyBox.Show(string.Format(m_AcceptedOfferText, m_Players.GetPlayerByID(a_ToUserID).PlayerName), Translator.Translate("@Offer Accepted"));
             }            
         }
 

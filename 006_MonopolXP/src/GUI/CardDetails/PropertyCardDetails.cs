@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using MonopolXP.GUI.General;
-using CommunicationModule;
 using General;
 using System.Drawing;
 

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Windows;
-using Messages;
 using General;
 using System.Drawing;
 using MonopolXP.GUI.General;

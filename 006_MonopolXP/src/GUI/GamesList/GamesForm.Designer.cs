@@ -35,7 +35,7 @@ namespace MonopolXP.GUI.GamesList
             this.Header = new System.Windows.Forms.PictureBox();
             this.ListPanel = new System.Windows.Forms.Panel();
             this.TitlePictureBox = new System.Windows.Forms.PictureBox();
-            this.personalDetailsCtrl1 = new GUI.PersonalDetailsCtrl();
+            this.personalDetailsCtrl1 = new PersonalDetailsCtrl();
             this.GameTablesTime = new System.Windows.Forms.Timer(this.components);
             this.splitContainer1.Panel1.SuspendLayout();
             this.splitContainer1.Panel2.SuspendLayout();
@@ -251,7 +251,7 @@ namespace MonopolXP.GUI.GamesList
         private GUI.StateButton CreateGameButton;
         private System.Windows.Forms.PictureBox Logo;
         private System.Windows.Forms.PictureBox Header;
-        private GUI.PersonalDetailsCtrl personalDetailsCtrl1;
+        private PersonalDetailsCtrl personalDetailsCtrl1;
         private System.Windows.Forms.CheckBox RankedGamesCheckBox;
     }
 }

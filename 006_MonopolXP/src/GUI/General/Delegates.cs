@@ -1,4 +1,3 @@
-using MonopolXP.Properties;
 using System.Windows.Forms;
 using System.Drawing;
 

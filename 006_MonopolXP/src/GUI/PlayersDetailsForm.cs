@@ -1,0 +1,362 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using MonopolXP.GUI.General;
+using General;
+
+namespace MonopolXP.GUI
+{
+    /// <summary>
+    /// Every player's money, square, jail state and cards. Beside each other player: a button that opens a deal with
+    /// him (during the game, for a player who is not watching) and, for an inspector, one that bans him.
+    /// </summary>
+    internal class PlayersDetailsForm : Form
+    {
+        #region Variables
+        private const int k_RowHeight = 72;
+        private const int k_RowSpacing = 4;
+        private const int k_PictureSize = 30;
+        private const int k_ButtonWidth = 100;
+        private const int k_ButtonHeight = 26;
+        private const int k_FormWidth = 700;
+
+        private static PlayersDetailsForm s_OpenForm;
+
+        private PlayersList m_Players;
+        private GUIModule m_GUIModule;
+        private Panel m_RowsPanel;
+        private MoneypolyButton m_CloseButton;
+        private Timer m_RefreshTimer;
+        private List<int> m_ShownPlayerIds;
+        private string m_MoneyTypeText;
+        #endregion
+
+        #region Constructor
+        internal PlayersDetailsForm(PlayersList a_Players, GUIModule a_GUIModule)
+        {
+            m_Players = a_Players;
+            m_GUIModule = a_GUIModule;
+            m_ShownPlayerIds = new List<int>();
+            m_MoneyTypeText = Translator.Translate("@MoneyType");
+            s_OpenForm = this;
+
+            InitializeComponent();
+            GUIUtilities.ArrangeControl(this);
+            Translator.Translate(this);
+
+            BuildRows();
+
+            m_RefreshTimer = new Timer();
+            m_RefreshTimer.Interval = 1000;
+            m_RefreshTimer.Tick += RefreshTimer_Tick;
+            m_RefreshTimer.Enabled = true;
+        }
+        #endregion
+
+        #region Properties
+        internal static bool IsOpen
+        {
+            get
+            {
+                return s_OpenForm != null && !s_OpenForm.IsDisposed;
+            }
+        }
+        #endregion
+
+        #region Methods
+        protected override void Dispose(bool a_Disposing)
+        {
+            if (a_Disposing && m_RefreshTimer != null)
+            {
+                m_RefreshTimer.Dispose();
+            }
+            base.Dispose(a_Disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            SuspendLayout();
+
+            Name = "PlayersDetailsForm";
+            Text = "@Players Details";
+            FormBorderStyle = FormBorderStyle.FixedToolWindow;
+            MaximizeBox = false;
+            MinimizeBox = false;
+            ShowInTaskbar = false;
+            StartPosition = FormStartPosition.Manual;
+            Color formColor = MetaData.Instance.GetFormColor("MainForm");
+            BackColor = formColor.IsEmpty ? SystemColors.Control : formColor;
+            Font = new Font("Arial", 9F, FontStyle.Regular);
+
+            m_RowsPanel = new Panel();
+            m_RowsPanel.Name = "RowsPanel";
+            m_RowsPanel.Location = new Point(6, 6);
+            m_RowsPanel.AutoScroll = true;
+            m_RowsPanel.Parent = this;
+
+            m_CloseButton = new MoneypolyButton();
+            m_CloseButton.Name = "CloseButton";
+            m_CloseButton.Text = "@CloseWindow";
+            m_CloseButton.ForeColor = Color.White;
+            m_CloseButton.Size = new Size(k_ButtonWidth, k_ButtonHeight);
+            m_CloseButton.Click += CloseButton_Click;
+            m_CloseButton.Parent = this;
+
+            int rows = Math.Max(1, MetaData.Instance.MaxPlayers());
+            ClientSize = new Size(k_FormWidth, (rows * (k_RowHeight + k_RowSpacing)) + k_ButtonHeight + 24);
+            m_RowsPanel.Size = new Size(ClientSize.Width - 12, rows * (k_RowHeight + k_RowSpacing));
+            m_CloseButton.Location = new Point((ClientSize.Width - k_ButtonWidth) / 2, m_RowsPanel.Bottom + 8);
+
+            Form mainForm = m_GUIModule.MainForm;
+            if (mainForm != null && !mainForm.IsDisposed)
+            {
+                Owner = mainForm;
+                Location = new Point(mainForm.Left + ((mainForm.Width - Width) / 2), mainForm.Top + ((mainForm.Height - Height) / 2));
+            }
+
+            FormClosed += PlayersDetailsForm_FormClosed;
+            ResumeLayout(false);
+        }
+
+        /// <summary>
+        /// A row a player: picture, name, money, square, jail state, cards and the buttons.
+        /// </summary>
+        private void BuildRows()
+        {
+            m_RowsPanel.SuspendLayout();
+            foreach (Control row in new List<Control>(GetRows()))
+            {
+                row.Parent = null;
+                row.Dispose();
+            }
+            m_ShownPlayerIds.Clear();
+
+            Player ownPlayer = m_Players.GetOwnPlayer();
+            bool canPropose = m_GUIModule.IsGameStarted && ownPlayer != null;
+            int top = 0;
+            foreach (Player player in m_Players.CopyPlayers())
+            {
+                Panel row = new Panel();
+                row.Name = "PlayerRow" + player.PlayerID;
+                row.Tag = player;
+                row.Bounds = new Rectangle(0, top, m_RowsPanel.Width - 20, k_RowHeight);
+                row.BackColor = Color.FromArgb(231, 236, 239);
+
+                PictureBox picture = new PictureBox();
+                picture.Name = "Picture";
+                picture.Bounds = new Rectangle(4, 4, k_PictureSize, k_PictureSize);
+                picture.SizeMode = PictureBoxSizeMode.Zoom;
+                picture.Parent = row;
+
+                AddLabel(row, "NameLabel", new Rectangle(40, 4, 180, 18), FontStyle.Bold);
+                AddLabel(row, "MoneyLabel", new Rectangle(40, 24, 180, 18), FontStyle.Regular);
+                AddLabel(row, "SquareLabel", new Rectangle(40, 44, 180, 18), FontStyle.Regular);
+                AddLabel(row, "JailLabel", new Rectangle(4, 44, 34, 18), FontStyle.Bold).ForeColor = Color.DarkRed;
+                AddLabel(row, "CardsLabel", new Rectangle(224, 4, row.Width - 224 - k_ButtonWidth - 12, k_RowHeight - 8), FontStyle.Regular);
+
+                int buttonTop = 6;
+                if (player != ownPlayer)
+                {
+                    if (canPropose)
+                    {
+                        AddButton(row, "ProposeButton", "@Propose a deal", buttonTop, ProposeButton_Click);
+                        buttonTop += k_ButtonHeight + 6;
+                    }
+
+                    if (PersonalDetails.Inspector)
+                    {
+                        AddButton(row, "BanButton", "@Ban player", buttonTop, BanButton_Click);
+                    }
+                }
+
+                row.Parent = m_RowsPanel;
+                m_ShownPlayerIds.Add(player.PlayerID);
+                top += k_RowHeight + k_RowSpacing;
+            }
+            m_RowsPanel.ResumeLayout(false);
+
+            UpdateRows();
+        }
+
+        private IEnumerable<Control> GetRows()
+        {
+            foreach (Control control in m_RowsPanel.Controls)
+            {
+                yield return control;
+            }
+        }
+
+        private static Label AddLabel(Panel a_Row, string a_Name, Rectangle a_Bounds, FontStyle a_FontStyle)
+        {
+            Label label = new Label();
+            label.Name = a_Name;
+            label.Bounds = a_Bounds;
+            label.Font = new Font("Arial", 9F, a_FontStyle);
+            label.AutoEllipsis = true;
+            label.Parent = a_Row;
+            return label;
+        }
+
+        private static void AddButton(Panel a_Row, string a_Name, string a_Text, int a_Top, EventHandler a_OnClick)
+        {
+            MoneypolyButton button = new MoneypolyButton();
+            button.Name = a_Name;
+            button.Text = Translator.Translate(a_Text);
+            button.ForeColor = Color.White;
+            button.Font = new Font("Arial", 8.25F, FontStyle.Bold);
+            button.Bounds = new Rectangle(a_Row.Width - k_ButtonWidth - 6, a_Top, k_ButtonWidth, k_ButtonHeight);
+            button.Tag = a_Row.Tag;
+            button.Click += a_OnClick;
+            button.Parent = a_Row;
+        }
+
+        /// <summary>
+        /// Shows each player's current values; rebuilds the rows when players came or went or the game started.
+        /// </summary>
+        private void UpdateRows()
+        {
+            List<int> playerIds = new List<int>();
+            foreach (Player player in m_Players.CopyPlayers())
+            {
+                playerIds.Add(player.PlayerID);
+            }
+
+            bool proposeShown = false;
+            foreach (Control row in m_RowsPanel.Controls)
+            {
+                proposeShown |= row.Controls.ContainsKey("ProposeButton");
+            }
+            bool canPropose = m_GUIModule.IsGameStarted && m_Players.GetOwnPlayer() != null && playerIds.Count > 1;
+
+            if (!IsSameList(playerIds, m_ShownPlayerIds) || proposeShown != canPropose)
+            {
+                BuildRows();
+                return;
+            }
+
+            List<Card> cards = m_GUIModule.GetCards();
+            foreach (Control row in m_RowsPanel.Controls)
+            {
+                Player player = (Player)row.Tag;
+
+                Image picture = null;
+                if (player.PlayerPictureID > 0 && player.PlayerPictureID < MetaData.Instance.GetPlayersCount())
+                {
+                    picture = ImageUtils.Instance.GetBitmap(MetaData.Instance.GetPlayerPictures()[player.PlayerPictureID].ListPicture);
+                }
+                ((PictureBox)row.Controls["Picture"]).Image = picture;
+
+                row.Controls["NameLabel"].Text = player.PlayerName;
+
+                Control moneyLabel = row.Controls["MoneyLabel"];
+                moneyLabel.Text = player.Money + m_MoneyTypeText;
+                moneyLabel.ForeColor = player.Money < 0 ? Color.Red : Color.Black;
+
+                string square = player.PlayerLocation >= 0 && player.PlayerLocation < cards.Count
+                    ? GetCardName(cards[player.PlayerLocation])
+                    : string.Empty;
+                row.Controls["SquareLabel"].Text = square;
+
+                row.Controls["JailLabel"].Text = player.IsInJail ? Translator.Translate("@In jail") : string.Empty;
+
+                List<string> cardNames = new List<string>();
+                foreach (Card card in m_GUIModule.GetCards(player.PlayerID))
+                {
+                    cardNames.Add(GetCardName(card));
+                }
+                row.Controls["CardsLabel"].Text = cardNames.Count == 0
+                    ? Translator.Translate("@No properties")
+                    : string.Join(", ", cardNames.ToArray());
+            }
+        }
+
+        private static bool IsSameList(List<int> a_First, List<int> a_Second)
+        {
+            if (a_First.Count != a_Second.Count)
+            {
+                return false;
+            }
+
+            for (int i = 0; i < a_First.Count; i++)
+            {
+                if (a_First[i] != a_Second[i])
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The name of a square: properties know theirs, the other squares are named by their kind.
+        /// </summary>
+        private static string GetCardName(Card a_Card)
+        {
+            if (a_Card is PropertyCard)
+            {
+                return a_Card.ToString();
+            }
+            if (a_Card is GoodSpeedCard)
+            {
+                return Translator.Translate("@Good Speed");
+            }
+            if (a_Card is JailCard)
+            {
+                return Translator.Translate("@Jail");
+            }
+            if (a_Card is GotoJailCard)
+            {
+                return Translator.Translate("@Go to jail");
+            }
+            if (a_Card is ParkingLotCard)
+            {
+                return Translator.Translate("@Parking");
+            }
+            if (a_Card is IncomeTaxCard)
+            {
+                return Translator.Translate("@Income tax");
+            }
+            return Translator.Translate("@Lucky card");
+        }
+        #endregion
+
+        #region Events
+        private void RefreshTimer_Tick(object sender, EventArgs e)
+        {
+            UpdateRows();
+        }
+
+        private void ProposeButton_Click(object sender, EventArgs e)
+        {
+            Player player = (Player)((Control)sender).Tag;
+            if (m_Players.GetPlayerByID(player.PlayerID) != null)
+            {
+                m_GUIModule.OpenProposalControl(player);
+                Close();
+            }
+        }
+
+        private void BanButton_Click(object sender, EventArgs e)
+        {
+            Player player = (Player)((Control)sender).Tag;
+            m_GUIModule.OpenBanPlayerForm(player);
+        }
+
+        private void CloseButton_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        private void PlayersDetailsForm_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            m_RefreshTimer.Enabled = false;
+            m_RefreshTimer.Dispose();
+            if (s_OpenForm == this)
+            {
+                s_OpenForm = null;
+            }
+        }
+        #endregion
+    }
+}
