@@ -1,15 +1,12 @@
-using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using General;
 using MonopolXP;
 using MonopolXP.GUI;
 using Xunit;
-using Message = MonopolXP.Message;
+using static GameWindow;
 
 /// <summary>
 /// The board, the players list, the log, the kick marks and the players details / ban forms, as the game window
@@ -17,45 +14,6 @@ using Message = MonopolXP.Message;
 /// </summary>
 public class BoardTests
 {
-    private const int k_OwnId = 1;
-    private const int k_OtherId = 2;
-    private const int k_OwnPK = 101;
-    private const int k_OtherPK = 102;
-
-    private static void PumpUntil(Func<bool> a_Condition, string a_What, int a_TimeoutMs = 8000)
-    {
-        DateTime end = DateTime.UtcNow.AddMilliseconds(a_TimeoutMs);
-        while (!a_Condition())
-        {
-            Assert.True(DateTime.UtcNow < end, "timed out waiting for " + a_What);
-            Application.DoEvents();
-            Thread.Sleep(10);
-        }
-    }
-
-    private static GUIModule GuiOf(MainForm a_Form)
-    {
-        object logic = typeof(MainForm).GetField("m_GameBusinessLogic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_Form);
-        return ((GameBusinessLogic)logic).m_GUIModule;
-    }
-
-    private static IEnumerable<Control> AllControls(Control a_Parent)
-    {
-        foreach (Control child in a_Parent.Controls)
-        {
-            yield return child;
-            foreach (Control grandChild in AllControls(child))
-            {
-                yield return grandChild;
-            }
-        }
-    }
-
-    private static void Click(Control a_Control)
-    {
-        typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(a_Control, new object[] { EventArgs.Empty });
-    }
-
     private static CardLayout Square(MainForm a_Form, int a_CardIndex)
     {
         return AllControls(a_Form).OfType<CardLayout>().Single(c => c.RelatedCard.CardIndex == a_CardIndex);
@@ -72,179 +30,111 @@ public class BoardTests
         return log.Items.Count == 0 ? string.Empty : log.Items[log.Items.Count - 1].ToString();
     }
 
-    /// <summary>
-    /// G1-G3: this player (id 1, the owner, token 1) joins, then "Other" (id 2, token 2).
-    /// </summary>
-    private static MainForm Join(LoopbackPeer a_Peer)
-    {
-        PersonalDetails.PlayerName = "Me";
-        PersonalDetails.PlayerPK = k_OwnPK;
-        Message.m_OwnPlayerID = 0;
-        MainForm form = new MainForm(7, k_OwnPK, "127.0.0.1", a_Peer.Port, false, false);
-        GUIModule gui = GuiOf(form);
-        a_Peer.Receive<HelloMessage>();
-
-        GameModule server = new GameModule(true, false);
-        server.AddPlayer(k_OwnId, k_OwnPK, "Me", 1, 0, 0, 0, 0, 0);
-        a_Peer.Send(new GamePortMessage(a_Peer.Port, k_OwnId, false, false));
-        a_Peer.Send(new GameJoinAnswerMessage(server, true));
-        a_Peer.Send(new UserConnectedMessage(k_OtherId, k_OtherPK, "Other", 2, 0, 0, 0, 0, 0));
-        PumpUntil(() => gui.Players.Count == 2, "both players");
-        return form;
-    }
-
-    private static void Close(MainForm a_Form)
-    {
-        if (!a_Form.IsDisposed)
-        {
-            object logic = typeof(MainForm).GetField("m_GameBusinessLogic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_Form);
-            ((GameBusinessLogic)logic).UnInitialize();
-            a_Form.Dispose();
-        }
-        foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
-        {
-            open.Dispose();
-        }
-    }
-
     [Fact]
     public void TheOtherPlayersTokenMovesToTheSquareItsDiceGive()
     {
-        using (LoopbackPeer peer = new LoopbackPeer())
+        Run((peer, form) =>
         {
-            MainForm form = Join(peer);
-            try
-            {
-                GUIModule gui = GuiOf(form);
-                PlayerLayout mine = Token(form, k_OwnId);
-                PlayerLayout others = Token(form, k_OtherId);
-                Assert.Same(Square(form, 0), others.Parent);
-                Assert.False(mine.Bounds.IntersectsWith(others.Bounds), "two tokens on one square stand side by side");
+            GUIModule gui = GuiOf(form);
+            PlayerLayout mine = Token(form, k_OwnId);
+            PlayerLayout others = Token(form, k_OtherId);
+            Assert.Same(Square(form, 0), others.Parent);
+            Assert.False(mine.Bounds.IntersectsWith(others.Bounds), "two tokens on one square stand side by side");
 
-                peer.Send(new StartGameMessage(k_OtherId));
-                PumpUntil(() => gui.IsGameStarted, "the start");
-                Assert.DoesNotContain(AllControls(form).OfType<Label>(), l => l.Text == Translator.Translate("@Kick"));
-                Control myItem = gui.UserList.GetListItemForPlayerId(k_OwnId);
-                Control otherItem = gui.UserList.GetListItemForPlayerId(k_OtherId);
-                Assert.NotEqual(myItem.BackColor, otherItem.BackColor);
+            peer.Send(new StartGameMessage(k_OtherId));
+            PumpUntil(() => gui.IsGameStarted, "the start");
+            Assert.DoesNotContain(AllControls(form).OfType<Label>(), l => l.Text == Translator.Translate("@Kick"));
+            Control myItem = gui.UserList.GetListItemForPlayerId(k_OwnId);
+            Control otherItem = gui.UserList.GetListItemForPlayerId(k_OtherId);
+            Assert.NotEqual(myItem.BackColor, otherItem.BackColor);
 
-                peer.Send(new DropDiceAnswerMessage(k_OtherId, 2, 3));
-                PumpUntil(() => others.Parent == Square(form, 5) && others.Player.PlayerLocation == 5, "the token on square 5");
-                Assert.Same(Square(form, 0), mine.Parent);
-            }
-            finally
-            {
-                Close(form);
-            }
-        }
+            peer.Send(new DropDiceAnswerMessage(k_OtherId, 2, 3));
+            PumpUntil(() => others.Parent == Square(form, 5) && others.Player.PlayerLocation == 5, "the token on square 5");
+            Assert.Same(Square(form, 0), mine.Parent);
+        });
     }
 
     [Fact]
     public void BuyingMarksTheOwnerOnTheBoardInTheListAndInTheLog()
     {
-        using (LoopbackPeer peer = new LoopbackPeer())
+        Run((peer, form) =>
         {
-            MainForm form = Join(peer);
-            try
-            {
-                GUIModule gui = GuiOf(form);
-                Player me = gui.Players.GetOwnPlayer();
-                peer.Send(new StartGameMessage(k_OwnId));
-                PumpUntil(() => gui.IsGameStarted, "the start");
-                peer.Send(new DropDiceAnswerMessage(k_OwnId, 1, 2));
-                PumpUntil(() => me.PlayerLocation == 3, "the move to square 3");
+            GUIModule gui = GuiOf(form);
+            Player me = gui.Players.GetOwnPlayer();
+            peer.Send(new StartGameMessage(k_OwnId));
+            PumpUntil(() => gui.IsGameStarted, "the start");
+            peer.Send(new DropDiceAnswerMessage(k_OwnId, 1, 2));
+            PumpUntil(() => me.PlayerLocation == 3, "the move to square 3");
 
-                CardLayout square = Square(form, 3);
-                Bitmap before = new Bitmap(square.Width, square.Height);
-                square.DrawToBitmap(before, new Rectangle(0, 0, square.Width, square.Height));
+            CardLayout square = Square(form, 3);
+            Bitmap before = new Bitmap(square.Width, square.Height);
+            square.DrawToBitmap(before, new Rectangle(0, 0, square.Width, square.Height));
 
-                int money = me.Money;
-                int price = ((PropertyCard)square.RelatedCard).Price;
-                peer.Send(new BuyPropertyMessage(3) { UserID = k_OwnId });
-                PumpUntil(() => ((PropertyCard)square.RelatedCard).OwnerID == k_OwnId, "the purchase");
-                Application.DoEvents();
+            int money = me.Money;
+            int price = ((PropertyCard)square.RelatedCard).Price;
+            peer.Send(new BuyPropertyMessage(3) { UserID = k_OwnId });
+            PumpUntil(() => ((PropertyCard)square.RelatedCard).OwnerID == k_OwnId, "the purchase");
+            Application.DoEvents();
 
-                // the owner's mark sits in the strip that faces the board's centre (the top of a bottom-row square)
-                Bitmap after = new Bitmap(square.Width, square.Height);
-                square.DrawToBitmap(after, new Rectangle(0, 0, square.Width, square.Height));
-                Assert.NotEqual(before.GetPixel(5, 6), after.GetPixel(5, 6));
+            // the owner's mark sits in the strip that faces the board's centre (the top of a bottom-row square)
+            Bitmap after = new Bitmap(square.Width, square.Height);
+            square.DrawToBitmap(after, new Rectangle(0, 0, square.Width, square.Height));
+            Assert.NotEqual(before.GetPixel(5, 6), after.GetPixel(5, 6));
 
-                Control moneyLabel = gui.UserList.GetListItemForPlayerId(k_OwnId).Controls["MoneyLabel"];
-                Assert.StartsWith((money - price).ToString(), moneyLabel.Text);
-                Assert.Equal(((PropertyCard)square.RelatedCard).GetBuyString("Me"), NewestLogLine(form));
-            }
-            finally
-            {
-                Close(form);
-            }
-        }
+            Control moneyLabel = gui.UserList.GetListItemForPlayerId(k_OwnId).Controls["MoneyLabel"];
+            Assert.StartsWith((money - price).ToString(), moneyLabel.Text);
+            Assert.Equal(((PropertyCard)square.RelatedCard).GetBuyString("Me"), NewestLogLine(form));
+        });
     }
 
     [Fact]
     public void TheOwnersKickMarkKicksTheOtherPlayer()
     {
-        using (LoopbackPeer peer = new LoopbackPeer())
+        Run((peer, form) =>
         {
-            MainForm form = Join(peer);
-            try
-            {
-                GUIModule gui = GuiOf(form);
-                string kickText = Translator.Translate("@Kick");
-                List<Label> marks = AllControls(form).OfType<Label>().Where(l => l.Text == kickText).ToList();
-                Label mark = Assert.Single(marks);
-                Assert.Equal(k_OtherId, (int)mark.Tag);
+            GUIModule gui = GuiOf(form);
+            string kickText = Translator.Translate("@Kick");
+            List<Label> marks = AllControls(form).OfType<Label>().Where(l => l.Text == kickText).ToList();
+            Label mark = Assert.Single(marks);
+            Assert.Equal(k_OtherId, (int)mark.Tag);
 
-                Click(mark);
-                Assert.Equal(k_OtherId, peer.Receive<PlayerKickMessage>().PlayerToKick);
+            Click(mark);
+            Assert.Equal(k_OtherId, peer.Receive<PlayerKickMessage>().PlayerToKick);
 
-                peer.Send(new PlayerKickMessage(k_OtherId));
-                PumpUntil(() => gui.Players.Count == 1, "the kicked player to leave");
-                Assert.Null(mark.Parent);
-                Assert.Null(gui.UserList.GetListItemForPlayerId(k_OtherId));
-            }
-            finally
-            {
-                Close(form);
-            }
-        }
+            peer.Send(new PlayerKickMessage(k_OtherId));
+            PumpUntil(() => gui.Players.Count == 1, "the kicked player to leave");
+            Assert.Null(mark.Parent);
+            Assert.Null(gui.UserList.GetListItemForPlayerId(k_OtherId));
+        });
     }
 
     [Fact]
     public void PlayersDetailsOfferADealWithTheOtherPlayer()
     {
-        using (LoopbackPeer peer = new LoopbackPeer())
+        Run((peer, form) =>
         {
-            MainForm form = Join(peer);
-            try
-            {
-                GUIModule gui = GuiOf(form);
-                peer.Send(new StartGameMessage(k_OtherId));
-                PumpUntil(() => gui.IsGameStarted, "the start");
+            GUIModule gui = GuiOf(form);
+            peer.Send(new StartGameMessage(k_OtherId));
+            PumpUntil(() => gui.IsGameStarted, "the start");
 
-                Click(gui.UserList.GetListItemForPlayerId(k_OtherId));
-                PlayersDetailsForm details = Application.OpenForms.OfType<PlayersDetailsForm>().Single();
-                Assert.True(PlayersDetailsForm.IsOpen);
-                Control otherRow = details.Controls.Find("PlayerRow" + k_OtherId, true).Single();
-                Assert.Empty(details.Controls.Find("PlayerRow" + k_OwnId, true).Single().Controls.Find("ProposeButton", false));
-                Assert.Contains("1500", otherRow.Controls["MoneyLabel"].Text);
+            Click(gui.UserList.GetListItemForPlayerId(k_OtherId));
+            PlayersDetailsForm details = Application.OpenForms.OfType<PlayersDetailsForm>().Single();
+            Assert.True(PlayersDetailsForm.IsOpen);
+            Control otherRow = details.Controls.Find("PlayerRow" + k_OtherId, true).Single();
+            Assert.Empty(details.Controls.Find("PlayerRow" + k_OwnId, true).Single().Controls.Find("ProposeButton", false));
+            Assert.Contains("1500", otherRow.Controls["MoneyLabel"].Text);
 
-                ((IButtonControl)otherRow.Controls["ProposeButton"]).PerformClick();
-                PumpUntil(() => form.Controls["ProposalControl"].Visible, "the proposal control");
-                Assert.False(PlayersDetailsForm.IsOpen);
-            }
-            finally
-            {
-                Close(form);
-            }
-        }
+            ((IButtonControl)otherRow.Controls["ProposeButton"]).PerformClick();
+            PumpUntil(() => form.Controls["ProposalControl"].Visible, "the proposal control");
+            Assert.False(PlayersDetailsForm.IsOpen);
+        });
     }
 
     [Fact]
     public void AnInspectorsBanIsSentAndReachesTheGame()
     {
-        using (LoopbackPeer peer = new LoopbackPeer())
+        Run((peer, form) =>
         {
-            MainForm form = Join(peer);
             System.Windows.Forms.Timer fillBanForm = new System.Windows.Forms.Timer();
             PersonalDetails.Inspector = true;
             try
@@ -289,8 +179,7 @@ public class BoardTests
             {
                 PersonalDetails.Inspector = false;
                 fillBanForm.Dispose();
-                Close(form);
             }
-        }
+        });
     }
 }

@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Threading;
 using System.Windows.Forms;
 using GameTable;
 using MonopolXP;
 using MonopolXP.GUI;
 using MonopolXP.GUI.GamesList;
 using Xunit;
-using Message = MonopolXP.Message;
+using static GameWindow;
 
 namespace MoneyPolyTests.Gui
 {
@@ -74,15 +73,15 @@ namespace MoneyPolyTests.Gui
         {
             OpenGamesList();
             Connect("Dana", Table(1, false, false, "Avi"), Table(2, true, true, "Bob", "Cid"));
-            WaitFor(() => TableControls().Count == 2);
+            PumpUntil(() => TableControls().Count == 2);
             GameTableControl started = TableControls().Single(t => t.GameTable.GameId == 2);
             Assert.False(Find<Button>(started, "JoinButton").Enabled);
             int time = started.GameTable.Time;
-            WaitFor(() => started.GameTable.Time > time);
+            PumpUntil(() => started.GameTable.Time > time);
 
             m_Lobby.Send(new GameTableChangedMessage(1, new List<int> { 0, 0 }, new List<string> { "Avi", "Eve" }, new List<int> { 1, 2 }, false));
             GameTableControl unstarted = TableControls().Single(t => t.GameTable.GameId == 1);
-            WaitFor(() => Visible(unstarted, "PlayerName").Length == 2);
+            PumpUntil(() => Visible(unstarted, "PlayerName").Length == 2);
             Assert.True(Find<Button>(unstarted, "JoinButton").Enabled);
 
             Find<CheckBox>(m_GamesForm, "UnstartedGamesCheckBox").Checked = true;
@@ -94,7 +93,7 @@ namespace MoneyPolyTests.Gui
             Assert.True(started.Visible);
 
             m_Lobby.Send(new GameTableDeletedMessage(2, new List<int>(), new List<int>(), 0, 0, true));
-            WaitFor(() => TableControls().Count == 1);
+            PumpUntil(() => TableControls().Count == 1);
         }
 
         [Fact]
@@ -143,7 +142,7 @@ namespace MoneyPolyTests.Gui
             Assert.False(m_GamesForm.Visible);
 
             MainForm.sMainForm.Close();
-            WaitFor(() => m_GamesForm.Visible && !MainForm.sIsOpen);
+            PumpUntil(() => m_GamesForm.Visible && !MainForm.sIsOpen);
 
             Find<Button>(TableControls().Single(t => t.GameTable.GameId == 5), "WatchButton").PerformClick();
             hello = watchServer.Receive<HelloMessage>();
@@ -175,7 +174,7 @@ namespace MoneyPolyTests.Gui
             }
             m_Lobby.Send(new YourDetailsMessage(7, 1500, 3, 200, 9, 12, 1));
             m_Lobby.Send(new GamesListMessage(tables, tables.Count));
-            WaitFor(() => PersonalDetails.PlayerPK == 7 && TableControls().Count == a_Tables.Length && Find<Control>(m_GamesForm, "splitContainer1").Enabled);
+            PumpUntil(() => PersonalDetails.PlayerPK == 7 && TableControls().Count == a_Tables.Length && Find<Control>(m_GamesForm, "splitContainer1").Enabled);
             return hello;
         }
 
@@ -208,22 +207,6 @@ namespace MoneyPolyTests.Gui
         {
             return a_Table.Controls.Cast<Control>().Where(c => c.Name.StartsWith(a_Prefix) && c.Visible)
                 .OrderBy(c => c.Left).Select(c => c.Text).ToArray();
-        }
-
-        private static T Find<T>(Control a_Parent, string a_Name) where T : Control
-        {
-            return a_Parent.Controls.Find(a_Name, true).OfType<T>().First();
-        }
-
-        private static void WaitFor(Func<bool> a_Condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!a_Condition())
-            {
-                Assert.True(DateTime.Now < end, "timed out");
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
         }
     }
 }

@@ -1,13 +1,10 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using MonopolXP;
 using MonopolXP.GUI;
 using Xunit;
-using Message = MonopolXP.Message;
+using static GameWindow;
 
 /// <summary>
 /// Trade and debt (jobs 14 and 15): ProposalControl and TotalSellScreen in the game window, against a loopback
@@ -15,37 +12,7 @@ using Message = MonopolXP.Message;
 /// </summary>
 public class TradeTests
 {
-    private const int k_OwnId = 1;
-    private const int k_OtherId = 2;
-    private const int k_ThirdId = 3;
     private const int NILE = 1, HEATHROW = 5, ORLY = 15, REGENT = 31, OXFORD = 32, BOND = 34, PARK_AVENUE = 37, FIFTH_AVENUE = 39;
-
-    private static void PumpUntil(Func<bool> a_Condition, string a_What, int a_TimeoutMs = 8000)
-    {
-        DateTime end = DateTime.UtcNow.AddMilliseconds(a_TimeoutMs);
-        while (!a_Condition())
-        {
-            Assert.True(DateTime.UtcNow < end, "timed out waiting for " + a_What);
-            Application.DoEvents();
-            Thread.Sleep(10);
-        }
-    }
-
-    private static GUIModule GuiOf(MainForm a_Form)
-    {
-        GameBusinessLogic logic = (GameBusinessLogic)typeof(MainForm).GetField("m_GameBusinessLogic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_Form);
-        return logic.m_GUIModule;
-    }
-
-    private static T Find<T>(Control a_Parent, string a_Name) where T : Control
-    {
-        return (T)a_Parent.Controls.Find(a_Name, true).First(c => c is T);
-    }
-
-    private static void Click(Control a_Parent, string a_Name)
-    {
-        ((IButtonControl)Find<Control>(a_Parent, a_Name)).PerformClick();
-    }
 
     private static bool BoxShown(string a_Text)
     {
@@ -58,21 +25,8 @@ public class TradeTests
     /// </summary>
     private static MainForm StartGame(LoopbackPeer a_Peer, bool a_WithThird, params int[] a_Cards)
     {
-        PersonalDetails.PlayerName = "Me";
-        Message.m_OwnPlayerID = 0;
-        MainForm form = new MainForm(7, 101, "127.0.0.1", a_Peer.Port, false, false);
+        MainForm form = Join(a_Peer, null, a_WithThird);
         GUIModule gui = GuiOf(form);
-        a_Peer.Receive<HelloMessage>();
-
-        GameModule server = new GameModule(true, false);
-        server.AddPlayer(k_OwnId, 101, "Me", 1, 0, 0, 0, 0, 0);
-        a_Peer.Send(new GamePortMessage(a_Peer.Port, k_OwnId, false, false));
-        a_Peer.Send(new GameJoinAnswerMessage(server, true));
-        a_Peer.Send(new UserConnectedMessage(k_OtherId, 102, "Other", 2, 0, 0, 0, 0, 0));
-        if (a_WithThird)
-        {
-            a_Peer.Send(new UserConnectedMessage(k_ThirdId, 103, "Third", 3, 0, 0, 0, 0, 0));
-        }
         a_Peer.Send(new StartGameMessage(k_OwnId));
         for (int i = 0; i < a_Cards.Length; i += 2)
         {
@@ -80,22 +34,8 @@ public class TradeTests
         }
 
         int lastCard = a_Cards[a_Cards.Length - 2];
-        PumpUntil(() => ((PropertyCard)gui.GetCards()[lastCard]).OwnerID == a_Cards[a_Cards.Length - 1], "the purchases");
+        PumpUntil(() => CardOf(gui, lastCard).OwnerID == a_Cards[a_Cards.Length - 1], "the purchases");
         return form;
-    }
-
-    private static void Close(MainForm a_Form)
-    {
-        if (!a_Form.IsDisposed)
-        {
-            GameBusinessLogic logic = (GameBusinessLogic)typeof(MainForm).GetField("m_GameBusinessLogic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_Form);
-            logic.UnInitialize();
-            a_Form.Dispose();
-        }
-        foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
-        {
-            open.Dispose();
-        }
     }
 
     private static PropertyCard CardOf(GUIModule a_Gui, int a_Index)
@@ -106,203 +46,163 @@ public class TradeTests
     [Fact]
     public void AcceptedProposalMovesTheCardsAndTheMoneyOnBothSides()
     {
-        using (LoopbackPeer peer = new LoopbackPeer())
+        Run(peer => StartGame(peer, false, NILE, k_OwnId, HEATHROW, k_OtherId), (peer, form) =>
         {
-            MainForm form = StartGame(peer, false, NILE, k_OwnId, HEATHROW, k_OtherId);
-            try
-            {
-                GUIModule gui = GuiOf(form);
-                Player me = gui.Players.GetPlayerByID(k_OwnId);
-                Player other = gui.Players.GetPlayerByID(k_OtherId);
-                int myMoney = me.Money;
-                int otherMoney = other.Money;
+            GUIModule gui = GuiOf(form);
+            Player me = gui.Players.GetPlayerByID(k_OwnId);
+            Player other = gui.Players.GetPlayerByID(k_OtherId);
+            int myMoney = me.Money;
+            int otherMoney = other.Money;
 
-                // Other offers Heathrow and 100 for Nile (G17, passed on by the server)
-                peer.Send(new ProposalRequestMessage(new List<int> { HEATHROW }, new List<int> { NILE }, k_OwnId, 100, false) { UserID = k_OtherId });
-                ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
-                PumpUntil(() => proposal.Visible, "the received offer");
-                Assert.True(Find<CardLayout>(form, "CardLayout" + NILE).Selected);
-                Assert.True(Find<CardLayout>(form, "CardLayout" + HEATHROW).Selected);
-                Assert.False(Find<Control>(proposal, "CounterOfferButton").Visible);
+            // Other offers Heathrow and 100 for Nile (G17, passed on by the server)
+            peer.Send(new ProposalRequestMessage(new List<int> { HEATHROW }, new List<int> { NILE }, k_OwnId, 100, false) { UserID = k_OtherId });
+            ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
+            PumpUntil(() => proposal.Visible, "the received offer");
+            Assert.True(Find<CardLayout>(form, "CardLayout" + NILE).Selected);
+            Assert.True(Find<CardLayout>(form, "CardLayout" + HEATHROW).Selected);
+            Assert.False(Find<Control>(proposal, "CounterOfferButton").Visible);
 
-                Click(proposal, "AcceptButton");
-                ProposalAcceptMessage accept = peer.Receive<ProposalAcceptMessage>();
-                Assert.Equal(new List<int> { HEATHROW }, accept.SendProperties);
-                Assert.Equal(new List<int> { NILE }, accept.GetProperties);
-                Assert.Equal(k_OtherId, accept.ProposeToPlayerID);
-                Assert.Equal(100, accept.MoneyGiven);
-                Assert.False(proposal.Visible);
-                Assert.False(Find<CardLayout>(form, "CardLayout" + NILE).Selected);
+            Click(proposal, "AcceptButton");
+            ProposalAcceptMessage accept = peer.Receive<ProposalAcceptMessage>();
+            Assert.Equal(new List<int> { HEATHROW }, accept.SendProperties);
+            Assert.Equal(new List<int> { NILE }, accept.GetProperties);
+            Assert.Equal(k_OtherId, accept.ProposeToPlayerID);
+            Assert.Equal(100, accept.MoneyGiven);
+            Assert.False(proposal.Visible);
+            Assert.False(Find<CardLayout>(form, "CardLayout" + NILE).Selected);
 
-                // the server passes the accept on to all (G18)
-                peer.Send(new ProposalAcceptMessage(accept.SendProperties, accept.GetProperties, k_OtherId, 100) { UserID = k_OwnId });
-                PumpUntil(() => CardOf(gui, NILE).OwnerID == k_OtherId, "the deal");
-                Assert.Equal(k_OwnId, CardOf(gui, HEATHROW).OwnerID);
-                Assert.Equal(myMoney + 100, me.Money);
-                Assert.Equal(otherMoney - 100, other.Money);
-            }
-            finally
-            {
-                Close(form);
-            }
-        }
+            // the server passes the accept on to all (G18)
+            peer.Send(new ProposalAcceptMessage(accept.SendProperties, accept.GetProperties, k_OtherId, 100) { UserID = k_OwnId });
+            PumpUntil(() => CardOf(gui, NILE).OwnerID == k_OtherId, "the deal");
+            Assert.Equal(k_OwnId, CardOf(gui, HEATHROW).OwnerID);
+            Assert.Equal(myMoney + 100, me.Money);
+            Assert.Equal(otherMoney - 100, other.Money);
+        });
     }
 
     [Fact]
     public void ProposalPutTogetherOnTheBoardGoesOutAndItsRejectionTellsTheProposer()
     {
-        using (LoopbackPeer peer = new LoopbackPeer())
+        Run(peer => StartGame(peer, false, NILE, k_OwnId, HEATHROW, k_OtherId, ORLY, k_OtherId), (peer, form) =>
         {
-            MainForm form = StartGame(peer, false, NILE, k_OwnId, HEATHROW, k_OtherId, ORLY, k_OtherId);
-            try
-            {
-                GUIModule gui = GuiOf(form);
-                Click(form, "ProposeButton");
-                ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
-                Assert.True(proposal.Visible);
+            GUIModule gui = GuiOf(form);
+            Click(form, "ProposeButton");
+            ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
+            Assert.True(proposal.Visible);
 
-                // a click on one of Other's cards picks Other; a click on Orly takes it out again
-                Find<CardLayout>(form, "CardLayout" + ORLY).PerdormClick();
-                Find<CardLayout>(form, "CardLayout" + HEATHROW).PerdormClick();
-                Find<CardLayout>(form, "CardLayout" + ORLY).PerdormClick();
-                Find<CardLayout>(form, "CardLayout" + NILE).PerdormClick();
-                Assert.False(Find<CardLayout>(form, "CardLayout" + ORLY).Selected);
-                Find<NumericUpDown>(proposal, "MoneyUpDown").Value = 50;
-                Find<RadioButton>(proposal, "GetMoneyRadio").Checked = true;
+            // a click on one of Other's cards picks Other; a click on Orly takes it out again
+            Find<CardLayout>(form, "CardLayout" + ORLY).PerdormClick();
+            Find<CardLayout>(form, "CardLayout" + HEATHROW).PerdormClick();
+            Find<CardLayout>(form, "CardLayout" + ORLY).PerdormClick();
+            Find<CardLayout>(form, "CardLayout" + NILE).PerdormClick();
+            Assert.False(Find<CardLayout>(form, "CardLayout" + ORLY).Selected);
+            Find<NumericUpDown>(proposal, "MoneyUpDown").Value = 50;
+            Find<RadioButton>(proposal, "GetMoneyRadio").Checked = true;
 
-                Click(proposal, "SendButton");
-                ProposalRequestMessage request = peer.Receive<ProposalRequestMessage>();
-                Assert.Equal(new List<int> { NILE }, request.SendProperties);
-                Assert.Equal(new List<int> { HEATHROW }, request.GetProperties);
-                Assert.Equal(k_OtherId, request.ProposeToPlayerID);
-                Assert.Equal(-50, request.MoneyGiven);
-                Assert.False(proposal.Visible);
-                Assert.True(Find<Control>(form, "CancelProposeButton").Visible);
+            Click(proposal, "SendButton");
+            ProposalRequestMessage request = peer.Receive<ProposalRequestMessage>();
+            Assert.Equal(new List<int> { NILE }, request.SendProperties);
+            Assert.Equal(new List<int> { HEATHROW }, request.GetProperties);
+            Assert.Equal(k_OtherId, request.ProposeToPlayerID);
+            Assert.Equal(-50, request.MoneyGiven);
+            Assert.False(proposal.Visible);
+            Assert.True(Find<Control>(form, "CancelProposeButton").Visible);
 
-                // Other rejects (G19)
-                peer.Send(new ProposalRejectMessage(k_OwnId, true, false, false) { UserID = k_OtherId });
-                PumpUntil(() => BoxShown("Other"), "the rejection box");
-                Assert.True(Find<Control>(form, "ProposeButton").Visible);
-                Assert.False(Find<Control>(form, "CancelProposeButton").Visible);
-                Assert.Equal(k_OwnId, CardOf(gui, NILE).OwnerID);
-            }
-            finally
-            {
-                Close(form);
-            }
-        }
+            // Other rejects (G19)
+            peer.Send(new ProposalRejectMessage(k_OwnId, true, false, false) { UserID = k_OtherId });
+            PumpUntil(() => BoxShown("Other"), "the rejection box");
+            Assert.True(Find<Control>(form, "ProposeButton").Visible);
+            Assert.False(Find<Control>(form, "CancelProposeButton").Visible);
+            Assert.Equal(k_OwnId, CardOf(gui, NILE).OwnerID);
+        });
     }
 
     [Fact]
     public void OfferOfCardsSoldMeanwhileIsRejectedAsNotActual()
     {
-        using (LoopbackPeer peer = new LoopbackPeer())
+        Run(peer => StartGame(peer, false, NILE, k_OwnId, HEATHROW, k_OtherId), (peer, form) =>
         {
-            MainForm form = StartGame(peer, false, NILE, k_OwnId, HEATHROW, k_OtherId);
-            try
-            {
-                GUIModule gui = GuiOf(form);
-                peer.Send(new ProposalRequestMessage(new List<int> { HEATHROW }, new List<int> { NILE }, k_OwnId, 0, true) { UserID = k_OtherId });
-                ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
-                PumpUntil(() => proposal.Visible, "the received offer");
+            GUIModule gui = GuiOf(form);
+            peer.Send(new ProposalRequestMessage(new List<int> { HEATHROW }, new List<int> { NILE }, k_OwnId, 0, true) { UserID = k_OtherId });
+            ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
+            PumpUntil(() => proposal.Visible, "the received offer");
 
-                // Other sells Heathrow before the answer
-                peer.Send(new NextTurnMessage(k_OtherId, new List<int> { 1440, 1300 }));
-                peer.Send(new SellPropertyMessage(HEATHROW) { UserID = k_OtherId });
-                PumpUntil(() => CardOf(gui, HEATHROW).OwnerID == PropertyCard.BANK, "the sale");
+            // Other sells Heathrow before the answer
+            peer.Send(new NextTurnMessage(k_OtherId, new List<int> { 1440, 1300 }));
+            peer.Send(new SellPropertyMessage(HEATHROW) { UserID = k_OtherId });
+            PumpUntil(() => CardOf(gui, HEATHROW).OwnerID == PropertyCard.BANK, "the sale");
 
-                Click(proposal, "AcceptButton");
-                ProposalRejectMessage reject = peer.Receive<ProposalRejectMessage>();
-                Assert.Equal(k_OtherId, reject.RejectedPlayer);
-                Assert.False(reject.IsActual);
-                Assert.False(proposal.Visible);
-                Assert.Equal(k_OwnId, CardOf(gui, NILE).OwnerID);
-            }
-            finally
-            {
-                Close(form);
-            }
-        }
+            Click(proposal, "AcceptButton");
+            ProposalRejectMessage reject = peer.Receive<ProposalRejectMessage>();
+            Assert.Equal(k_OtherId, reject.RejectedPlayer);
+            Assert.False(reject.IsActual);
+            Assert.False(proposal.Visible);
+            Assert.Equal(k_OwnId, CardOf(gui, NILE).OwnerID);
+        });
     }
 
     [Fact]
     public void PlayerWaitingForAnAnswerRejectsAnotherOfferAsBusy()
     {
-        using (LoopbackPeer peer = new LoopbackPeer())
+        Run(peer => StartGame(peer, true, NILE, k_OwnId, HEATHROW, k_OtherId, ORLY, k_ThirdId), (peer, form) =>
         {
-            MainForm form = StartGame(peer, true, NILE, k_OwnId, HEATHROW, k_OtherId, ORLY, k_ThirdId);
-            try
-            {
-                GUIModule gui = GuiOf(form);
-                gui.OpenProposalControl(gui.Players.GetPlayerByID(k_OtherId));
-                ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
-                Find<CardLayout>(form, "CardLayout" + HEATHROW).PerdormClick();
-                Click(proposal, "SendButton");
-                peer.Receive<ProposalRequestMessage>();
+            GUIModule gui = GuiOf(form);
+            gui.OpenProposalControl(gui.Players.GetPlayerByID(k_OtherId));
+            ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
+            Find<CardLayout>(form, "CardLayout" + HEATHROW).PerdormClick();
+            Click(proposal, "SendButton");
+            peer.Receive<ProposalRequestMessage>();
 
-                // Third's offer comes while Other has not answered
-                peer.Send(new ProposalRequestMessage(new List<int> { ORLY }, new List<int>(), k_OwnId, 0, false) { UserID = k_ThirdId });
-                ProposalRejectMessage reject = peer.Receive<ProposalRejectMessage>();
-                Assert.Equal(k_ThirdId, reject.RejectedPlayer);
-                Assert.True(reject.IsActual);
-                Assert.True(reject.IsBusy);
-                PumpUntil(() => !Find<CardLayout>(form, "CardLayout" + ORLY).Selected, "the board to drop the busy offer");
-                Assert.False(proposal.Visible);
+            // Third's offer comes while Other has not answered
+            peer.Send(new ProposalRequestMessage(new List<int> { ORLY }, new List<int>(), k_OwnId, 0, false) { UserID = k_ThirdId });
+            ProposalRejectMessage reject = peer.Receive<ProposalRejectMessage>();
+            Assert.Equal(k_ThirdId, reject.RejectedPlayer);
+            Assert.True(reject.IsActual);
+            Assert.True(reject.IsBusy);
+            PumpUntil(() => !Find<CardLayout>(form, "CardLayout" + ORLY).Selected, "the board to drop the busy offer");
+            Assert.False(proposal.Visible);
 
-                // the own deal is still on: the cancel button cancels it with Other (G20)
-                Click(form, "CancelProposeButton");
-                Assert.Equal(k_OtherId, peer.Receive<ProposalCancelMessage>().PlayerToCancel);
-            }
-            finally
-            {
-                Close(form);
-            }
-        }
+            // the own deal is still on: the cancel button cancels it with Other (G20)
+            Click(form, "CancelProposeButton");
+            Assert.Equal(k_OtherId, peer.Receive<ProposalCancelMessage>().PlayerToCancel);
+        });
     }
 
     [Fact]
     public void TotalSellLeavesThePlayerOutOfMinus()
     {
-        using (LoopbackPeer peer = new LoopbackPeer())
+        Run(peer => StartGame(peer, false, FIFTH_AVENUE, k_OwnId, PARK_AVENUE, k_OwnId, BOND, k_OwnId, OXFORD, k_OwnId, REGENT, k_OwnId), (peer, form) =>
         {
-            MainForm form = StartGame(peer, false, FIFTH_AVENUE, k_OwnId, PARK_AVENUE, k_OwnId, BOND, k_OwnId, OXFORD, k_OwnId, REGENT, k_OwnId);
-            try
-            {
-                GUIModule gui = GuiOf(form);
-                Player me = gui.Players.GetOwnPlayer();
-                Assert.Equal(-170, me.Money);
+            GUIModule gui = GuiOf(form);
+            Player me = gui.Players.GetOwnPlayer();
+            Assert.Equal(-170, me.Money);
 
-                // the server refused the end of the turn (G13)
-                peer.Send(new TotalSellScreenMessage(k_OwnId));
-                TotalSellScreen screen = Find<TotalSellScreen>(form, "TotalSellScreen");
-                PumpUntil(() => screen.Visible, "the total sell screen");
+            // the server refused the end of the turn (G13)
+            peer.Send(new TotalSellScreenMessage(k_OwnId));
+            TotalSellScreen screen = Find<TotalSellScreen>(form, "TotalSellScreen");
+            PumpUntil(() => screen.Visible, "the total sell screen");
 
-                // the system recommends two London streets; without them the sale does not cover the debt
-                Assert.True(Find<CheckBox>(screen, "SellCardCheckBox" + REGENT).Checked);
-                Assert.True(Find<CheckBox>(screen, "SellCardCheckBox" + OXFORD).Checked);
-                Assert.False(Find<CheckBox>(screen, "SellCardCheckBox" + FIFTH_AVENUE).Checked);
-                Find<CheckBox>(screen, "SellCardCheckBox" + OXFORD).Checked = false;
-                Click(screen, "SellButton");
-                PumpUntil(() => BoxShown(General.Translator.Translate("@The sale does not cover the debt")), "the refusal");
-                Assert.True(screen.Visible);
+            // the system recommends two London streets; without them the sale does not cover the debt
+            Assert.True(Find<CheckBox>(screen, "SellCardCheckBox" + REGENT).Checked);
+            Assert.True(Find<CheckBox>(screen, "SellCardCheckBox" + OXFORD).Checked);
+            Assert.False(Find<CheckBox>(screen, "SellCardCheckBox" + FIFTH_AVENUE).Checked);
+            Find<CheckBox>(screen, "SellCardCheckBox" + OXFORD).Checked = false;
+            Click(screen, "SellButton");
+            PumpUntil(() => BoxShown(General.Translator.Translate("@The sale does not cover the debt")), "the refusal");
+            Assert.True(screen.Visible);
 
-                Click(screen, "RecommendedButton");
-                Click(screen, "SellButton");
-                TotalSellAnswerMessage answer = peer.Receive<TotalSellAnswerMessage>();
-                Assert.Equal(new List<int> { REGENT, OXFORD }, answer.Properties);
-                Assert.Equal(new List<int> { 1, 1 }, answer.SellingList);
-                Assert.False(screen.Visible);
+            Click(screen, "RecommendedButton");
+            Click(screen, "SellButton");
+            TotalSellAnswerMessage answer = peer.Receive<TotalSellAnswerMessage>();
+            Assert.Equal(new List<int> { REGENT, OXFORD }, answer.Properties);
+            Assert.Equal(new List<int> { 1, 1 }, answer.SellingList);
+            Assert.False(screen.Visible);
 
-                // the server passes the sale on to all (G14)
-                peer.Send(new TotalSellAnswerMessage(answer.Properties, answer.SellingList) { UserID = k_OwnId });
-                PumpUntil(() => CardOf(gui, OXFORD).OwnerID == PropertyCard.BANK, "the sale");
-                Assert.Equal(PropertyCard.BANK, CardOf(gui, REGENT).OwnerID);
-                Assert.Equal(130, me.Money);
-            }
-            finally
-            {
-                Close(form);
-            }
-        }
+            // the server passes the sale on to all (G14)
+            peer.Send(new TotalSellAnswerMessage(answer.Properties, answer.SellingList) { UserID = k_OwnId });
+            PumpUntil(() => CardOf(gui, OXFORD).OwnerID == PropertyCard.BANK, "the sale");
+            Assert.Equal(PropertyCard.BANK, CardOf(gui, REGENT).OwnerID);
+            Assert.Equal(130, me.Money);
+        });
     }
 }
