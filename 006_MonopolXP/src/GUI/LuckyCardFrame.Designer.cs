@@ -40,6 +40,7 @@ namespace MonopolXP.GUI
             this.CloseButton = new MonopolXP.GUI.MoneypolyButton();
             this.transparentPictureBox1 = new MonopolXP.GUI.General.TransparentPictureBox();
             this.SuspendLayout();
+            this.ShowInTaskbar = false;
             // 
             // CardInfoLabel
             // 
@@ -84,7 +85,6 @@ namespace MonopolXP.GUI
             this.Controls.Add(this.transparentPictureBox1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "LuckyCardFrame";
-            this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.TopMost = true;
             this.TransparencyKey = System.Drawing.Color.FromArgb(((int)(((byte)(111)))), ((int)(((byte)(111)))), ((int)(((byte)(111)))));
