@@ -3,16 +3,14 @@ using System;
 namespace MonopolXP
 {
     /// <summary>
-    /// The base of every lucky card: its texts, its picture and its place in the lucky cards list.
+    /// The base of every lucky card: its texts, its picture and its log icon. Its type and index name its place in
+    /// the LuckCardList that holds it.
     /// </summary>
     public abstract class LuckCard
     {
         private string m_Text;
         private string m_ShortText;
-        private string m_LuckCardType;
         private string m_LuckCardPicture;
-        private int m_Index;
-        private int m_LuckyCardType;
         private string m_LogItem;
 
         protected LuckCard(string a_Text, string a_ShortText, string a_LuckCardType, string a_LuckCardPicture,
@@ -20,10 +18,7 @@ namespace MonopolXP
         {
             m_Text = a_Text;
             m_ShortText = a_ShortText;
-            m_LuckCardType = a_LuckCardType;
             m_LuckCardPicture = a_LuckCardPicture;
-            m_Index = a_Index;
-            m_LuckyCardType = a_LuckyCardType;
         }
 
         /// <summary>
@@ -42,24 +37,9 @@ namespace MonopolXP
             get { return m_ShortText; }
         }
 
-        public string LuckCardType
-        {
-            get { return m_LuckCardType; }
-        }
-
         public string LuckCardPicture
         {
             get { return m_LuckCardPicture; }
-        }
-
-        public int Index
-        {
-            get { return m_Index; }
-        }
-
-        public int LuckyCardType
-        {
-            get { return m_LuckyCardType; }
         }
 
         /// <summary>

@@ -31,8 +31,6 @@ public class LuckCardTests : GameTestBase
                 LuckCard card = list.GetCard(type, index);
                 if (a_Which(card))
                 {
-                    Assert.Equal(index, card.Index);
-                    Assert.Equal(type, card.LuckyCardType);
                     m_Game.OpenLuckyCard(m_Game.CurrentTurn, type, true, ref index);
                     return card;
                 }
@@ -58,7 +56,6 @@ public class LuckCardTests : GameTestBase
         Assert.True(m_Game.LuckyCards.HasLuckCardType(1));
         Assert.False(m_Game.LuckyCards.HasLuckCardType(2));
         LuckCard card = m_Game.LuckyCards.GetCard(1, 0);
-        Assert.Equal(1, m_Game.LuckyCards.CardTypeIdByCardTypeText(card.LuckCardType));
         Assert.NotEmpty(card.Text);
         Assert.StartsWith("Images/LuckyCards/", card.LuckCardPicture);
         Assert.NotNull(MetaData.Instance.GetLogIcon(card.LogItem));
