@@ -14,7 +14,7 @@ namespace MoneyPolyTests
     /// </summary>
     public class LauncherTests
     {
-        private const string k_WriteIconValue =
+        private const string WRITE_ICON_VALUE =
             "Microsoft.Win32.Registry.SetValue(@\"HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\Internet Explorer\\Extensions\\" +
             "{{2F554520-412D-11d4-B1E9-0060B0EE76E7}}\", \"Icon\", @\"{0}\");";
 
@@ -32,7 +32,7 @@ namespace MoneyPolyTests
                 CompileStandInGame(Path.Combine(gameFolder, "MoneyPolyGame.exe"), record);
                 File.WriteAllBytes(Path.Combine(gameFolder, "MoneyPolyGame.ico"), new byte[0]);
                 string registry = Path.Combine(root, "registry");
-                Run("csharp", "", string.Format(k_WriteIconValue, Path.Combine(gameFolder, "MoneyPolyGame.ico")), registry);
+                Run("csharp", "", string.Format(WRITE_ICON_VALUE, Path.Combine(gameFolder, "MoneyPolyGame.ico")), registry);
 
                 string launcher = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MoneyPolyLauncher.exe");
                 Assert.True(File.Exists(launcher), launcher + " is missing (the tests reference the launcher project)");

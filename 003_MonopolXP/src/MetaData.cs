@@ -23,8 +23,8 @@ namespace MonopolXP
 
         private const string FILE_NAME = "MetaData.xml";
 
-        private static MetaData s_Instance;
-        private static readonly object s_Lock = new object();
+        private static MetaData m_Instance;
+        private static readonly object m_Lock = new object();
         private XPathNavigator m_Root;
 
         private MetaData()
@@ -36,13 +36,13 @@ namespace MonopolXP
         {
             get
             {
-                lock (s_Lock)
+                lock (m_Lock)
                 {
-                    if (s_Instance == null)
+                    if (m_Instance == null)
                     {
-                        s_Instance = new MetaData();
+                        m_Instance = new MetaData();
                     }
-                    return s_Instance;
+                    return m_Instance;
                 }
             }
         }

@@ -36,19 +36,19 @@ public class BoardTests
         Run((peer, form) =>
         {
             GUIModule gui = GuiOf(form);
-            PlayerLayout mine = Token(form, k_OwnId);
-            PlayerLayout others = Token(form, k_OtherId);
+            PlayerLayout mine = Token(form, OWN_ID);
+            PlayerLayout others = Token(form, OTHER_ID);
             Assert.Same(Square(form, 0), others.Parent);
             Assert.False(mine.Bounds.IntersectsWith(others.Bounds), "two tokens on one square stand side by side");
 
-            peer.Send(new StartGameMessage(k_OtherId));
+            peer.Send(new StartGameMessage(OTHER_ID));
             PumpUntil(() => gui.IsGameStarted, "the start");
             Assert.DoesNotContain(AllControls(form).OfType<Label>(), l => l.Text == Translator.Translate("@Kick"));
-            Control myItem = gui.UserList.GetListItemForPlayerId(k_OwnId);
-            Control otherItem = gui.UserList.GetListItemForPlayerId(k_OtherId);
+            Control myItem = gui.UserList.GetListItemForPlayerId(OWN_ID);
+            Control otherItem = gui.UserList.GetListItemForPlayerId(OTHER_ID);
             Assert.NotEqual(myItem.BackColor, otherItem.BackColor);
 
-            peer.Send(new DropDiceAnswerMessage(k_OtherId, 2, 3));
+            peer.Send(new DropDiceAnswerMessage(OTHER_ID, 2, 3));
             PumpUntil(() => others.Parent == Square(form, 5) && others.Player.PlayerLocation == 5, "the token on square 5");
             Assert.Same(Square(form, 0), mine.Parent);
         });
@@ -61,9 +61,9 @@ public class BoardTests
         {
             GUIModule gui = GuiOf(form);
             Player me = gui.Players.GetOwnPlayer();
-            peer.Send(new StartGameMessage(k_OwnId));
+            peer.Send(new StartGameMessage(OWN_ID));
             PumpUntil(() => gui.IsGameStarted, "the start");
-            peer.Send(new DropDiceAnswerMessage(k_OwnId, 1, 2));
+            peer.Send(new DropDiceAnswerMessage(OWN_ID, 1, 2));
             PumpUntil(() => me.PlayerLocation == 3, "the move to square 3");
 
             CardLayout square = Square(form, 3);
@@ -72,8 +72,8 @@ public class BoardTests
 
             int money = me.Money;
             int price = ((PropertyCard)square.RelatedCard).Price;
-            peer.Send(new BuyPropertyMessage(3) { UserID = k_OwnId });
-            PumpUntil(() => ((PropertyCard)square.RelatedCard).OwnerID == k_OwnId, "the purchase");
+            peer.Send(new BuyPropertyMessage(3) { UserID = OWN_ID });
+            PumpUntil(() => ((PropertyCard)square.RelatedCard).OwnerID == OWN_ID, "the purchase");
             Application.DoEvents();
 
             // the owner's mark sits in the strip that faces the board's centre (the top of a bottom-row square)
@@ -81,7 +81,7 @@ public class BoardTests
             square.DrawToBitmap(after, new Rectangle(0, 0, square.Width, square.Height));
             Assert.NotEqual(before.GetPixel(5, 6), after.GetPixel(5, 6));
 
-            Control moneyLabel = gui.UserList.GetListItemForPlayerId(k_OwnId).Controls["MoneyLabel"];
+            Control moneyLabel = gui.UserList.GetListItemForPlayerId(OWN_ID).Controls["MoneyLabel"];
             Assert.StartsWith((money - price).ToString(), moneyLabel.Text);
             Assert.Equal(((PropertyCard)square.RelatedCard).GetBuyString("Me"), NewestLogLine(form));
         });
@@ -96,15 +96,15 @@ public class BoardTests
             string kickText = Translator.Translate("@Kick");
             List<Label> marks = AllControls(form).OfType<Label>().Where(l => l.Text == kickText).ToList();
             Label mark = Assert.Single(marks);
-            Assert.Equal(k_OtherId, (int)mark.Tag);
+            Assert.Equal(OTHER_ID, (int)mark.Tag);
 
             Click(mark);
-            Assert.Equal(k_OtherId, peer.Receive<PlayerKickMessage>().PlayerToKick);
+            Assert.Equal(OTHER_ID, peer.Receive<PlayerKickMessage>().PlayerToKick);
 
-            peer.Send(new PlayerKickMessage(k_OtherId));
+            peer.Send(new PlayerKickMessage(OTHER_ID));
             PumpUntil(() => gui.Players.Count == 1, "the kicked player to leave");
             Assert.Null(mark.Parent);
-            Assert.Null(gui.UserList.GetListItemForPlayerId(k_OtherId));
+            Assert.Null(gui.UserList.GetListItemForPlayerId(OTHER_ID));
         });
     }
 
@@ -114,14 +114,14 @@ public class BoardTests
         Run((peer, form) =>
         {
             GUIModule gui = GuiOf(form);
-            peer.Send(new StartGameMessage(k_OtherId));
+            peer.Send(new StartGameMessage(OTHER_ID));
             PumpUntil(() => gui.IsGameStarted, "the start");
 
-            Click(gui.UserList.GetListItemForPlayerId(k_OtherId));
+            Click(gui.UserList.GetListItemForPlayerId(OTHER_ID));
             PlayersDetailsForm details = Application.OpenForms.OfType<PlayersDetailsForm>().Single();
             Assert.True(PlayersDetailsForm.IsOpen);
-            Control otherRow = details.Controls.Find("PlayerRow" + k_OtherId, true).Single();
-            Assert.Empty(details.Controls.Find("PlayerRow" + k_OwnId, true).Single().Controls.Find("ProposeButton", false));
+            Control otherRow = details.Controls.Find("PlayerRow" + OTHER_ID, true).Single();
+            Assert.Empty(details.Controls.Find("PlayerRow" + OWN_ID, true).Single().Controls.Find("ProposeButton", false));
             Assert.Contains("1500", otherRow.Controls["MoneyLabel"].Text);
 
             ((IButtonControl)otherRow.Controls["ProposeButton"]).PerformClick();
@@ -140,10 +140,10 @@ public class BoardTests
             try
             {
                 GUIModule gui = GuiOf(form);
-                Click(gui.UserList.GetListItemForPlayerId(k_OwnId));
+                Click(gui.UserList.GetListItemForPlayerId(OWN_ID));
                 PlayersDetailsForm details = Application.OpenForms.OfType<PlayersDetailsForm>().Single();
-                Assert.Empty(details.Controls.Find("PlayerRow" + k_OwnId, true).Single().Controls.Find("BanButton", false));
-                Control banButton = details.Controls.Find("PlayerRow" + k_OtherId, true).Single().Controls["BanButton"];
+                Assert.Empty(details.Controls.Find("PlayerRow" + OWN_ID, true).Single().Controls.Find("BanButton", false));
+                Control banButton = details.Controls.Find("PlayerRow" + OTHER_ID, true).Single().Controls["BanButton"];
 
                 // BanPlayerForm is modal: fill it in from its own message loop
                 fillBanForm.Interval = 50;
@@ -165,14 +165,14 @@ public class BoardTests
 
                 BanPlayerMessage sent = peer.Receive<BanPlayerMessage>();
                 Assert.Equal(7, sent.GameId);
-                Assert.Equal(k_OwnPK, sent.InspectorPK);
-                Assert.Equal(k_OtherPK, sent.PlayerPKToBan);
+                Assert.Equal(OWN_PK, sent.InspectorPK);
+                Assert.Equal(OTHER_PK, sent.PlayerPKToBan);
                 Assert.Equal("cheating", sent.Reason);
                 Assert.Equal(24, sent.Hours);
                 Assert.Equal(10, sent.Points);
                 Assert.True(sent.KickFromGame);
 
-                peer.Send(new BanPlayerMessage(7, k_OwnPK, k_OtherPK, "cheating", 24, 10, true, "127.0.0.1"));
+                peer.Send(new BanPlayerMessage(7, OWN_PK, OTHER_PK, "cheating", 24, 10, true, "127.0.0.1"));
                 PumpUntil(() => NewestLogLine(form).Contains("Other"), "the ban in the log");
             }
             finally

@@ -19,10 +19,10 @@ public class GameBusinessLogicTests
         Run((peer, form) =>
         {
             GUIModule gui = GuiOf(form);
-            Assert.Equal(k_OwnId, gui.Players.GetOwnPlayerID());
-            Assert.Equal(k_OwnId, Message.m_OwnPlayerID);
-            Assert.NotNull(gui.UserList.GetListItemForPlayerId(k_OwnId));
-            Assert.NotNull(gui.UserList.GetListItemForPlayerId(k_OtherId));
+            Assert.Equal(OWN_ID, gui.Players.GetOwnPlayerID());
+            Assert.Equal(OWN_ID, Message.m_OwnPlayerID);
+            Assert.NotNull(gui.UserList.GetListItemForPlayerId(OWN_ID));
+            Assert.NotNull(gui.UserList.GetListItemForPlayerId(OTHER_ID));
 
             // the tokens that G3's decoding created belong to the UI thread
             List<PlayerLayout> tokens = AllControls(form).OfType<PlayerLayout>().ToList();
@@ -30,7 +30,7 @@ public class GameBusinessLogicTests
             Assert.All(tokens, token => Assert.False(token.InvokeRequired));
 
             // another player leaves (G22 as the others see it)
-            peer.Send(new UserDisconnectMessage { UserID = k_OtherId });
+            peer.Send(new UserDisconnectMessage { UserID = OTHER_ID });
             PumpUntil(() => gui.Players.Count == 1, "the other player to leave");
         });
     }
@@ -62,9 +62,9 @@ public class GameBusinessLogicTests
             ChatMessage sent = peer.Receive<ChatMessage>();
             Assert.True(sent.IsForEveryBody);
             Assert.Equal("hello all", sent.MessageText);
-            Assert.Equal(k_OwnId, sent.UserID);
+            Assert.Equal(OWN_ID, sent.UserID);
 
-            peer.Send(new ChatMessage(false, k_OwnId, "psst") { UserID = k_OtherId });
+            peer.Send(new ChatMessage(false, OWN_ID, "psst") { UserID = OTHER_ID });
             RichTextBox chatBox = Find<RichTextBox>(form, "ChatBox");
             PumpUntil(() => chatBox.Text.Contains("Other") && chatBox.Text.Contains("psst"), "the private message");
         });
@@ -79,16 +79,16 @@ public class GameBusinessLogicTests
             ((IButtonControl)Find<Control>(form, "StartGameButton")).PerformClick();
             peer.Receive<StartGameRequestMessage>();
 
-            peer.Send(new StartGameMessage(k_OwnId));
+            peer.Send(new StartGameMessage(OWN_ID));
             PumpUntil(() => gui.IsGameStarted, "the start");
-            Assert.Equal(k_OwnId, gui.CurrentTurn);
+            Assert.Equal(OWN_ID, gui.CurrentTurn);
             PumpUntil(() => Find<Control>(form, "DropDiceButton").Visible, "the drop dice button");
         });
     }
 
     private static void StartAndDropDice(LoopbackPeer a_Peer, MainForm a_Form)
     {
-        a_Peer.Send(new StartGameMessage(k_OwnId));
+        a_Peer.Send(new StartGameMessage(OWN_ID));
         Click(a_Form, "DropDiceButton");
         a_Peer.Receive<DropDiceRequestMessage>();
     }
@@ -101,7 +101,7 @@ public class GameBusinessLogicTests
             GUIModule gui = GuiOf(form);
             Player me = gui.Players.GetOwnPlayer();
             StartAndDropDice(peer, form);
-            peer.Send(new DropDiceAnswerMessage(k_OwnId, 1, 2));
+            peer.Send(new DropDiceAnswerMessage(OWN_ID, 1, 2));
 
             Control endTurn = Find<Control>(form, "EndTurnButton");
             PumpUntil(() => endTurn.Visible, "the end turn button");
@@ -111,8 +111,8 @@ public class GameBusinessLogicTests
 
             ((IButtonControl)endTurn).PerformClick();
             peer.Receive<EndTurnMessage>();
-            peer.Send(new NextTurnMessage(k_OtherId, new List<int> { 1234, 1500 }));
-            PumpUntil(() => gui.CurrentTurn == k_OtherId, "the next turn");
+            peer.Send(new NextTurnMessage(OTHER_ID, new List<int> { 1234, 1500 }));
+            PumpUntil(() => gui.CurrentTurn == OTHER_ID, "the next turn");
             Assert.Equal(1234, me.Money);
         });
     }
@@ -126,12 +126,12 @@ public class GameBusinessLogicTests
             Player me = gui.Players.GetOwnPlayer();
             StartAndDropDice(peer, form);
 
-            peer.Send(new DropDiceAnswerMessage(k_OwnId, 1, 2));
-            peer.Send(new NextTurnMessage(k_OtherId, new List<int> { 1500, 1500 }));
+            peer.Send(new DropDiceAnswerMessage(OWN_ID, 1, 2));
+            peer.Send(new NextTurnMessage(OTHER_ID, new List<int> { 1500, 1500 }));
             int locationWhenTurnChanged = -1;
             PumpUntil(() =>
             {
-                if (gui.CurrentTurn == k_OtherId)
+                if (gui.CurrentTurn == OTHER_ID)
                 {
                     locationWhenTurnChanged = me.PlayerLocation;
                 }
@@ -147,7 +147,7 @@ public class GameBusinessLogicTests
         Run((peer, form) =>
         {
             GUIModule gui = GuiOf(form);
-            peer.Send(new StartGameMessage(k_OtherId));
+            peer.Send(new StartGameMessage(OTHER_ID));
             PumpUntil(() => gui.IsGameStarted, "the start");
 
             form.ExitButton.PerformClick();

@@ -22,18 +22,18 @@ public class GameJobsTests
             GUIModule gui = GuiOf(form);
             Click(Find<Control>(form, "PlayPanelFrame"), "DropDiceButton");
             peer.Receive<DropDiceRequestMessage>();
-            peer.Send(new DropDiceAnswerMessage(k_OwnId, 1, 1));  // 0 -> 2, a lucky square
+            peer.Send(new DropDiceAnswerMessage(OWN_ID, 1, 1));  // 0 -> 2, a lucky square
 
             int type = ((LuckyCard)gui.GetCards()[2]).CardType;
             GiveOrTakeLuckCard card = (GiveOrTakeLuckCard)gui.LuckyCards.GetCard(type, 4);  // every player gives you
             Assert.Equal(GiveOrTakeLuckCard.eWhoToWho.All, card.FromWho);
-            peer.Send(new LuckyCardAnswerMessage(type, 4, k_OwnId));  // G10
+            peer.Send(new LuckyCardAnswerMessage(type, 4, OWN_ID));  // G10
 
             LuckyCardFrame frame = null;
             PumpUntil(() => (frame = Application.OpenForms.OfType<LuckyCardFrame>().FirstOrDefault(f => f.Visible)) != null, "the card");
             Assert.Equal(card.Text, frame.Controls["CardInfoLabel"].Text);
             Assert.Equal(1500 + card.CalculatePayment(), gui.Players.GetOwnPlayer().Money);
-            Assert.Equal(1500 - card.CalculatePayment(), gui.Players.GetPlayerByID(k_OtherId).Money);
+            Assert.Equal(1500 - card.CalculatePayment(), gui.Players.GetPlayerByID(OTHER_ID).Money);
 
             ((IButtonControl)frame.Controls["CloseButton"]).PerformClick();
             Assert.False(frame.Visible);
@@ -49,9 +49,9 @@ public class GameJobsTests
             HostPlace street = (HostPlace)gui.GetCards()[3];
             foreach (int index in new int[] { 1, 3 })  // city 0: Nile Street and Tahrir Square
             {
-                peer.Send(new BuyPropertyMessage(index) { UserID = k_OwnId });
+                peer.Send(new BuyPropertyMessage(index) { UserID = OWN_ID });
             }
-            PumpUntil(() => ((PropertyCard)gui.GetCards()[1]).OwnerID == k_OwnId && street.OwnerID == k_OwnId, "the purchases");
+            PumpUntil(() => ((PropertyCard)gui.GetCards()[1]).OwnerID == OWN_ID && street.OwnerID == OWN_ID, "the purchases");
 
             Click(AllControls(form).OfType<CardLayout>().Single(c => c.RelatedCard.CardIndex == 3));
             Control details = Find<Control>(form, "CardDetails");
@@ -61,7 +61,7 @@ public class GameJobsTests
             Click(details, "BuyButton");
             BuyHouseMessage buy = peer.Receive<BuyHouseMessage>();
             Assert.Equal(3, buy.PropertyID);
-            peer.Send(new BuyHouseMessage(3) { UserID = k_OwnId });  // G11
+            peer.Send(new BuyHouseMessage(3) { UserID = OWN_ID });  // G11
             PumpUntil(() => street.NumberOfHouses == 1, "the house");
             int money = gui.Players.GetOwnPlayer().Money;
             Assert.Equal(1500 - ((PropertyCard)gui.GetCards()[1]).Price - street.Price - street.HouseCost, money);
@@ -71,7 +71,7 @@ public class GameJobsTests
             PumpUntil(() => (warning = Application.OpenForms.OfType<HalfPriceWarningForm>().FirstOrDefault()) != null, "the warning");
             ((IButtonControl)warning.Controls["ConfirmButton"]).PerformClick();
             Assert.Equal(3, peer.Receive<SellHouseMessage>().PropertyID);
-            peer.Send(new SellHouseMessage(3) { UserID = k_OwnId });
+            peer.Send(new SellHouseMessage(3) { UserID = OWN_ID });
             PumpUntil(() => street.NumberOfHouses == 0, "the sale");
             Assert.Equal(money + street.HouseCost / 2, gui.Players.GetOwnPlayer().Money);
         });
@@ -83,7 +83,7 @@ public class GameJobsTests
         Run((peer, form) =>
         {
             GUIModule gui = GuiOf(form);
-            peer.Send(new StartGameMessage(k_OtherId));
+            peer.Send(new StartGameMessage(OTHER_ID));
             PumpUntil(() => gui.IsGameStarted, "the start");
 
             Click(form, "BankRubButton");
@@ -93,8 +93,8 @@ public class GameJobsTests
             BankRubMessage bankRub = peer.Receive<BankRubMessage>();
 
             peer.Send(bankRub);  // G21, with the player's id
-            PumpUntil(() => gui.Players.GetPlayerByID(k_OwnId) == null, "the player to leave");
-            Assert.NotNull(gui.Players.GetPlayerByID(k_OtherId));
+            PumpUntil(() => gui.Players.GetPlayerByID(OWN_ID) == null, "the player to leave");
+            Assert.NotNull(gui.Players.GetPlayerByID(OTHER_ID));
             Assert.False(Find<Control>(form, "BankRubButton").Visible);
         });
     }
@@ -105,7 +105,7 @@ public class GameJobsTests
         Run(peer => OpenAsObserver(peer), (peer, form) =>
         {
             GUIModule gui = GuiOf(form);
-            peer.Send(new StartGameMessage(k_OwnId));
+            peer.Send(new StartGameMessage(OWN_ID));
             PumpUntil(() => gui.IsGameStarted, "the start");
             foreach (string name in new string[] { "PlayPanelFrame", "JailPlayPanelFrame", "GameSettings", "BankRubButton", "ProposeButton" })
             {
@@ -143,7 +143,7 @@ public class GameJobsTests
     /// <summary>Whether the turn timer beside the own player in the players list shows a_Seconds.</summary>
     private static bool OwnTimerShows(MainForm a_Form, int a_Seconds)
     {
-        return a_Form.Controls.OfType<Label>().Any(l => k_OwnId.Equals(l.Tag) && l.Text == "(" + a_Seconds + ")");
+        return a_Form.Controls.OfType<Label>().Any(l => OWN_ID.Equals(l.Tag) && l.Text == "(" + a_Seconds + ")");
     }
 
     /// <summary>The game window joined (G1-G3) and started with the own turn (G7).</summary>
@@ -151,8 +151,8 @@ public class GameJobsTests
     {
         MainForm form = Join(a_Peer);
         form.Show();
-        a_Peer.Send(new StartGameMessage(k_OwnId));
-        PumpUntil(() => GuiOf(form).IsGameStarted && GuiOf(form).CurrentTurn == k_OwnId, "the own turn");
+        a_Peer.Send(new StartGameMessage(OWN_ID));
+        PumpUntil(() => GuiOf(form).IsGameStarted && GuiOf(form).CurrentTurn == OWN_ID, "the own turn");
         return form;
     }
 
@@ -160,7 +160,7 @@ public class GameJobsTests
     private static MainForm OpenAsObserver(LoopbackPeer a_Peer)
     {
         GameModule server = NewServerGame();
-        server.AddPlayer(k_OtherId, k_OtherPK, "Other", 2, 0, 0, 0, 0, 0);
+        server.AddPlayer(OTHER_ID, OTHER_PK, "Other", 2, 0, 0, 0, 0, 0);
         PersonalDetails.PlayerName = "Watcher";
         Message.m_OwnPlayerID = 0;
         MainForm form = new MainForm(7, 105, "127.0.0.1", a_Peer.Port, true, false);

@@ -15,11 +15,11 @@ using Message = MonopolXP.Message;
 /// </summary>
 internal static class GameWindow
 {
-    public const int k_OwnId = 1;
-    public const int k_OtherId = 2;
-    public const int k_ThirdId = 3;
-    public const int k_OwnPK = 101;
-    public const int k_OtherPK = 102;
+    public const int OWN_ID = 1;
+    public const int OTHER_ID = 2;
+    public const int THIRD_ID = 3;
+    public const int OWN_PK = 101;
+    public const int OTHER_PK = 102;
 
     /// <summary>Pumps Application.DoEvents until a_Condition holds; fails naming a_What after a_TimeoutMs.</summary>
     public static void PumpUntil(Func<bool> a_Condition, string a_What = "the condition", int a_TimeoutMs = 10000)
@@ -80,7 +80,7 @@ internal static class GameWindow
     public static GameModule NewServerGame()
     {
         GameModule l_Server = new GameModule(true, false);
-        l_Server.AddPlayer(k_OwnId, k_OwnPK, "Me", 1, 0, 0, 0, 0, 0);
+        l_Server.AddPlayer(OWN_ID, OWN_PK, "Me", 1, 0, 0, 0, 0, 0);
         return l_Server;
     }
 
@@ -91,21 +91,21 @@ internal static class GameWindow
     public static MainForm Join(LoopbackPeer a_Peer, GameModule a_Server = null, bool a_WithThird = false)
     {
         PersonalDetails.PlayerName = "Me";
-        PersonalDetails.PlayerPK = k_OwnPK;
+        PersonalDetails.PlayerPK = OWN_PK;
         Message.m_OwnPlayerID = 0;
-        MainForm l_Form = new MainForm(7, k_OwnPK, "127.0.0.1", a_Peer.Port, false, false);
+        MainForm l_Form = new MainForm(7, OWN_PK, "127.0.0.1", a_Peer.Port, false, false);
         GUIModule l_Gui = GuiOf(l_Form);
 
         HelloMessage l_Hello = a_Peer.Receive<HelloMessage>();
         Assert.Equal(7, l_Hello.GameId);
         Assert.Equal("Me", l_Hello.PlayerName);
 
-        a_Peer.Send(new GamePortMessage(a_Peer.Port, k_OwnId, false, false));
+        a_Peer.Send(new GamePortMessage(a_Peer.Port, OWN_ID, false, false));
         a_Peer.Send(new GameJoinAnswerMessage(a_Server ?? NewServerGame(), true));
-        a_Peer.Send(new UserConnectedMessage(k_OtherId, k_OtherPK, "Other", 2, 0, 0, 0, 0, 0));
+        a_Peer.Send(new UserConnectedMessage(OTHER_ID, OTHER_PK, "Other", 2, 0, 0, 0, 0, 0));
         if (a_WithThird)
         {
-            a_Peer.Send(new UserConnectedMessage(k_ThirdId, 103, "Third", 3, 0, 0, 0, 0, 0));
+            a_Peer.Send(new UserConnectedMessage(THIRD_ID, 103, "Third", 3, 0, 0, 0, 0, 0));
         }
         PumpUntil(() => l_Gui.Players.Count == (a_WithThird ? 3 : 2), "the players");
         return l_Form;

@@ -20,7 +20,7 @@ public class PanelTests
             Control playPanel = Find<Control>(form, "PlayPanelFrame");
             Click(playPanel, "DropDiceButton");
             peer.Receive<DropDiceRequestMessage>();
-            peer.Send(new DropDiceAnswerMessage(k_OwnId, 1, 2));  // 0 -> 3, a street of the bank
+            peer.Send(new DropDiceAnswerMessage(OWN_ID, 1, 2));  // 0 -> 3, a street of the bank
 
             PumpUntil(() => VisibleButton(playPanel, "OkButton") != null, "the question");
             VisibleButton(playPanel, "OkButton").PerformClick();
@@ -30,7 +30,7 @@ public class PanelTests
 
             peer.Send(buy);  // the server passes it on to all (G11)
             PropertyCard street = (PropertyCard)GuiOf(form).GetCards()[3];
-            PumpUntil(() => street.OwnerID == k_OwnId, "the purchase");
+            PumpUntil(() => street.OwnerID == OWN_ID, "the purchase");
             Assert.Equal(1500 - street.Price, GuiOf(form).Players.GetOwnPlayer().Money);
         });
     }
@@ -41,7 +41,7 @@ public class PanelTests
         GameModule server = NewServerGame();
         foreach (int station in new int[] { 5, 15, 25, 35 })
         {
-            ((PropertyCard)server.GetCards()[station]).OwnerID = k_OwnId;
+            ((PropertyCard)server.GetCards()[station]).OwnerID = OWN_ID;
         }
 
         Run(peer => OpenGame(peer, server), (peer, form) =>
@@ -49,7 +49,7 @@ public class PanelTests
             Control playPanel = Find<Control>(form, "PlayPanelFrame");
             Click(playPanel, "DropDiceButton");
             peer.Receive<DropDiceRequestMessage>();
-            peer.Send(new DropDiceAnswerMessage(k_OwnId, 1, 4));  // 0 -> 5, his own station
+            peer.Send(new DropDiceAnswerMessage(OWN_ID, 1, 4));  // 0 -> 5, his own station
 
             PumpUntil(() => VisibleButton(playPanel, "OkButton") != null, "the question");
             VisibleButton(playPanel, "OkButton").PerformClick();
@@ -126,12 +126,12 @@ public class PanelTests
     private static GameModule NewServerGameInJail(bool a_WithOutOfJailCard)
     {
         GameModule server = NewServerGame();
-        Player own = server.Players.GetPlayerByID(k_OwnId);
+        Player own = server.Players.GetPlayerByID(OWN_ID);
         own.PlayerLocation = 10;
         own.IsInJail = true;
         if (a_WithOutOfJailCard)
         {
-            server.GetOutOfJailCard().OwnerID = k_OwnId;
+            server.GetOutOfJailCard().OwnerID = OWN_ID;
         }
         return server;
     }
@@ -143,8 +143,8 @@ public class PanelTests
     {
         MainForm form = Join(a_Peer, a_ServerGame);
         form.Show();
-        a_Peer.Send(new StartGameMessage(k_OwnId));
-        PumpUntil(() => GuiOf(form).IsGameStarted && GuiOf(form).CurrentTurn == k_OwnId, "the own turn");
+        a_Peer.Send(new StartGameMessage(OWN_ID));
+        PumpUntil(() => GuiOf(form).IsGameStarted && GuiOf(form).CurrentTurn == OWN_ID, "the own turn");
         return form;
     }
 

@@ -27,7 +27,7 @@ public class TradeTests
     {
         MainForm form = Join(a_Peer, null, a_WithThird);
         GUIModule gui = GuiOf(form);
-        a_Peer.Send(new StartGameMessage(k_OwnId));
+        a_Peer.Send(new StartGameMessage(OWN_ID));
         for (int i = 0; i < a_Cards.Length; i += 2)
         {
             a_Peer.Send(new BuyPropertyMessage(a_Cards[i]) { UserID = a_Cards[i + 1] });
@@ -46,16 +46,16 @@ public class TradeTests
     [Fact]
     public void AcceptedProposalMovesTheCardsAndTheMoneyOnBothSides()
     {
-        Run(peer => StartGame(peer, false, NILE, k_OwnId, HEATHROW, k_OtherId), (peer, form) =>
+        Run(peer => StartGame(peer, false, NILE, OWN_ID, HEATHROW, OTHER_ID), (peer, form) =>
         {
             GUIModule gui = GuiOf(form);
-            Player me = gui.Players.GetPlayerByID(k_OwnId);
-            Player other = gui.Players.GetPlayerByID(k_OtherId);
+            Player me = gui.Players.GetPlayerByID(OWN_ID);
+            Player other = gui.Players.GetPlayerByID(OTHER_ID);
             int myMoney = me.Money;
             int otherMoney = other.Money;
 
             // Other offers Heathrow and 100 for Nile (G17, passed on by the server)
-            peer.Send(new ProposalRequestMessage(new List<int> { HEATHROW }, new List<int> { NILE }, k_OwnId, 100, false) { UserID = k_OtherId });
+            peer.Send(new ProposalRequestMessage(new List<int> { HEATHROW }, new List<int> { NILE }, OWN_ID, 100, false) { UserID = OTHER_ID });
             ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
             PumpUntil(() => proposal.Visible, "the received offer");
             Assert.True(Find<CardLayout>(form, "CardLayout" + NILE).Selected);
@@ -66,15 +66,15 @@ public class TradeTests
             ProposalAcceptMessage accept = peer.Receive<ProposalAcceptMessage>();
             Assert.Equal(new List<int> { HEATHROW }, accept.SendProperties);
             Assert.Equal(new List<int> { NILE }, accept.GetProperties);
-            Assert.Equal(k_OtherId, accept.ProposeToPlayerID);
+            Assert.Equal(OTHER_ID, accept.ProposeToPlayerID);
             Assert.Equal(100, accept.MoneyGiven);
             Assert.False(proposal.Visible);
             Assert.False(Find<CardLayout>(form, "CardLayout" + NILE).Selected);
 
             // the server passes the accept on to all (G18)
-            peer.Send(new ProposalAcceptMessage(accept.SendProperties, accept.GetProperties, k_OtherId, 100) { UserID = k_OwnId });
-            PumpUntil(() => CardOf(gui, NILE).OwnerID == k_OtherId, "the deal");
-            Assert.Equal(k_OwnId, CardOf(gui, HEATHROW).OwnerID);
+            peer.Send(new ProposalAcceptMessage(accept.SendProperties, accept.GetProperties, OTHER_ID, 100) { UserID = OWN_ID });
+            PumpUntil(() => CardOf(gui, NILE).OwnerID == OTHER_ID, "the deal");
+            Assert.Equal(OWN_ID, CardOf(gui, HEATHROW).OwnerID);
             Assert.Equal(myMoney + 100, me.Money);
             Assert.Equal(otherMoney - 100, other.Money);
         });
@@ -83,7 +83,7 @@ public class TradeTests
     [Fact]
     public void ProposalPutTogetherOnTheBoardGoesOutAndItsRejectionTellsTheProposer()
     {
-        Run(peer => StartGame(peer, false, NILE, k_OwnId, HEATHROW, k_OtherId, ORLY, k_OtherId), (peer, form) =>
+        Run(peer => StartGame(peer, false, NILE, OWN_ID, HEATHROW, OTHER_ID, ORLY, OTHER_ID), (peer, form) =>
         {
             GUIModule gui = GuiOf(form);
             Click(form, "ProposeButton");
@@ -103,60 +103,60 @@ public class TradeTests
             ProposalRequestMessage request = peer.Receive<ProposalRequestMessage>();
             Assert.Equal(new List<int> { NILE }, request.SendProperties);
             Assert.Equal(new List<int> { HEATHROW }, request.GetProperties);
-            Assert.Equal(k_OtherId, request.ProposeToPlayerID);
+            Assert.Equal(OTHER_ID, request.ProposeToPlayerID);
             Assert.Equal(-50, request.MoneyGiven);
             Assert.False(proposal.Visible);
             Assert.True(Find<Control>(form, "CancelProposeButton").Visible);
 
             // Other rejects (G19)
-            peer.Send(new ProposalRejectMessage(k_OwnId, true, false, false) { UserID = k_OtherId });
+            peer.Send(new ProposalRejectMessage(OWN_ID, true, false, false) { UserID = OTHER_ID });
             PumpUntil(() => BoxShown("Other"), "the rejection box");
             Assert.True(Find<Control>(form, "ProposeButton").Visible);
             Assert.False(Find<Control>(form, "CancelProposeButton").Visible);
-            Assert.Equal(k_OwnId, CardOf(gui, NILE).OwnerID);
+            Assert.Equal(OWN_ID, CardOf(gui, NILE).OwnerID);
         });
     }
 
     [Fact]
     public void OfferOfCardsSoldMeanwhileIsRejectedAsNotActual()
     {
-        Run(peer => StartGame(peer, false, NILE, k_OwnId, HEATHROW, k_OtherId), (peer, form) =>
+        Run(peer => StartGame(peer, false, NILE, OWN_ID, HEATHROW, OTHER_ID), (peer, form) =>
         {
             GUIModule gui = GuiOf(form);
-            peer.Send(new ProposalRequestMessage(new List<int> { HEATHROW }, new List<int> { NILE }, k_OwnId, 0, true) { UserID = k_OtherId });
+            peer.Send(new ProposalRequestMessage(new List<int> { HEATHROW }, new List<int> { NILE }, OWN_ID, 0, true) { UserID = OTHER_ID });
             ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
             PumpUntil(() => proposal.Visible, "the received offer");
 
             // Other sells Heathrow before the answer
-            peer.Send(new NextTurnMessage(k_OtherId, new List<int> { 1440, 1300 }));
-            peer.Send(new SellPropertyMessage(HEATHROW) { UserID = k_OtherId });
+            peer.Send(new NextTurnMessage(OTHER_ID, new List<int> { 1440, 1300 }));
+            peer.Send(new SellPropertyMessage(HEATHROW) { UserID = OTHER_ID });
             PumpUntil(() => CardOf(gui, HEATHROW).OwnerID == PropertyCard.BANK, "the sale");
 
             Click(proposal, "AcceptButton");
             ProposalRejectMessage reject = peer.Receive<ProposalRejectMessage>();
-            Assert.Equal(k_OtherId, reject.RejectedPlayer);
+            Assert.Equal(OTHER_ID, reject.RejectedPlayer);
             Assert.False(reject.IsActual);
             Assert.False(proposal.Visible);
-            Assert.Equal(k_OwnId, CardOf(gui, NILE).OwnerID);
+            Assert.Equal(OWN_ID, CardOf(gui, NILE).OwnerID);
         });
     }
 
     [Fact]
     public void PlayerWaitingForAnAnswerRejectsAnotherOfferAsBusy()
     {
-        Run(peer => StartGame(peer, true, NILE, k_OwnId, HEATHROW, k_OtherId, ORLY, k_ThirdId), (peer, form) =>
+        Run(peer => StartGame(peer, true, NILE, OWN_ID, HEATHROW, OTHER_ID, ORLY, THIRD_ID), (peer, form) =>
         {
             GUIModule gui = GuiOf(form);
-            gui.OpenProposalControl(gui.Players.GetPlayerByID(k_OtherId));
+            gui.OpenProposalControl(gui.Players.GetPlayerByID(OTHER_ID));
             ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
             Find<CardLayout>(form, "CardLayout" + HEATHROW).PerdormClick();
             Click(proposal, "SendButton");
             peer.Receive<ProposalRequestMessage>();
 
             // Third's offer comes while Other has not answered
-            peer.Send(new ProposalRequestMessage(new List<int> { ORLY }, new List<int>(), k_OwnId, 0, false) { UserID = k_ThirdId });
+            peer.Send(new ProposalRequestMessage(new List<int> { ORLY }, new List<int>(), OWN_ID, 0, false) { UserID = THIRD_ID });
             ProposalRejectMessage reject = peer.Receive<ProposalRejectMessage>();
-            Assert.Equal(k_ThirdId, reject.RejectedPlayer);
+            Assert.Equal(THIRD_ID, reject.RejectedPlayer);
             Assert.True(reject.IsActual);
             Assert.True(reject.IsBusy);
             PumpUntil(() => !Find<CardLayout>(form, "CardLayout" + ORLY).Selected, "the board to drop the busy offer");
@@ -164,21 +164,21 @@ public class TradeTests
 
             // the own deal is still on: the cancel button cancels it with Other (G20)
             Click(form, "CancelProposeButton");
-            Assert.Equal(k_OtherId, peer.Receive<ProposalCancelMessage>().PlayerToCancel);
+            Assert.Equal(OTHER_ID, peer.Receive<ProposalCancelMessage>().PlayerToCancel);
         });
     }
 
     [Fact]
     public void TotalSellLeavesThePlayerOutOfMinus()
     {
-        Run(peer => StartGame(peer, false, FIFTH_AVENUE, k_OwnId, PARK_AVENUE, k_OwnId, BOND, k_OwnId, OXFORD, k_OwnId, REGENT, k_OwnId), (peer, form) =>
+        Run(peer => StartGame(peer, false, FIFTH_AVENUE, OWN_ID, PARK_AVENUE, OWN_ID, BOND, OWN_ID, OXFORD, OWN_ID, REGENT, OWN_ID), (peer, form) =>
         {
             GUIModule gui = GuiOf(form);
             Player me = gui.Players.GetOwnPlayer();
             Assert.Equal(-170, me.Money);
 
             // the server refused the end of the turn (G13)
-            peer.Send(new TotalSellScreenMessage(k_OwnId));
+            peer.Send(new TotalSellScreenMessage(OWN_ID));
             TotalSellScreen screen = Find<TotalSellScreen>(form, "TotalSellScreen");
             PumpUntil(() => screen.Visible, "the total sell screen");
 
@@ -199,7 +199,7 @@ public class TradeTests
             Assert.False(screen.Visible);
 
             // the server passes the sale on to all (G14)
-            peer.Send(new TotalSellAnswerMessage(answer.Properties, answer.SellingList) { UserID = k_OwnId });
+            peer.Send(new TotalSellAnswerMessage(answer.Properties, answer.SellingList) { UserID = OWN_ID });
             PumpUntil(() => CardOf(gui, OXFORD).OwnerID == PropertyCard.BANK, "the sale");
             Assert.Equal(PropertyCard.BANK, CardOf(gui, REGENT).OwnerID);
             Assert.Equal(130, me.Money);

@@ -12,8 +12,8 @@ namespace MonopolXP.GUI
     /// </summary>
     internal class JailPlayPanelFrame : UserControl
     {
-        const int k_Throws = 3;
-        const int k_AnimationInterval = 600;
+        const int THROWS = 3;
+        const int ANIMATION_INTERVAL = 600;
 
         GameBusinessLogic m_GameBusinessLogic;
         GUIModule m_GUIModule;
@@ -113,7 +113,7 @@ namespace MonopolXP.GUI
             m_AnimatedKubes = new List<int>(a_Kubes);
             m_ShownThrows = 0;
             m_AnimationDone = false;
-            KubesTimer.Interval = k_AnimationInterval;
+            KubesTimer.Interval = ANIMATION_INTERVAL;
             KubesTimer.Start();
         }
 
@@ -137,7 +137,7 @@ namespace MonopolXP.GUI
                 InfoLabel.Text = m_GotOutByKubesText;
                 m_AnimationDone = true;
             }
-            else if (m_ShownThrows == k_Throws)
+            else if (m_ShownThrows == THROWS)
             {
                 InfoLabel.Text = m_StayInJailText;
                 m_AnimationDone = true;
@@ -302,7 +302,7 @@ namespace MonopolXP.GUI
             // 
             // KubesTimer
             // 
-            this.KubesTimer.Interval = k_AnimationInterval;
+            this.KubesTimer.Interval = ANIMATION_INTERVAL;
             this.KubesTimer.Tick += new System.EventHandler(this.KubesTimer_Tick);
             // 
             // JailPlayPanelFrame

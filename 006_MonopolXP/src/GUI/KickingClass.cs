@@ -10,7 +10,7 @@ namespace MonopolXP.GUI
     /// </summary>
     internal class KickingClass : SideLabelClass
     {
-        private const int k_LabelWidth = 45;
+        private const int LABEL_WIDTH = 45;
 
         private ToolTip m_ToolTip;
 
@@ -29,7 +29,7 @@ namespace MonopolXP.GUI
         protected override void InitPlayerIdToLabelDic()
         {
             m_ToolTip = new ToolTip();
-            Left = m_GUIModule.UserList.Left + m_GUIModule.UserList.Width - k_LabelWidth;
+            Left = m_GUIModule.UserList.Left + m_GUIModule.UserList.Width - LABEL_WIDTH;
             base.InitPlayerIdToLabelDic();
 
             int ownPlayerId = m_GUIModule.Players.GetOwnPlayerID();

@@ -11,8 +11,8 @@ namespace MonopolXP.GUI
     /// </summary>
     internal class MoneypolyBox : Form
     {
-        private const string k_DefaultTitle = "@MoneyPoly";
-        private const int k_FrameWidth = 2;
+        private const string DEFAULT_TITLE = "@MoneyPoly";
+        private const int FRAME_WIDTH = 2;
 
         protected MoneypolyButton moneypolyButton1;
         protected Label Label1;
@@ -29,7 +29,7 @@ namespace MonopolXP.GUI
         /// </summary>
         internal static void Show(string a_Text)
         {
-            Show(a_Text, k_DefaultTitle);
+            Show(a_Text, DEFAULT_TITLE);
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace MonopolXP.GUI
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            GUIUtilities.DrawFrame(e, this, k_FrameWidth);
+            GUIUtilities.DrawFrame(e, this, FRAME_WIDTH);
         }
 
         private void moneypolyButton1_Click(object sender, EventArgs e)

@@ -12,10 +12,10 @@ namespace MonopolXP.GUI
     internal class PlayerLayout : UserControl
     {
         #region Variables
-        private const int k_BorderWidth = 2;
-        private const int k_DefaultPictureSize = 20;
+        private const int BORDER_WIDTH = 2;
+        private const int DEFAULT_PICTURE_SIZE = 20;
 
-        private static readonly Color sr_ActiveColor = Color.Gold;
+        private static readonly Color m_ActiveColor = Color.Gold;
 
         private Player m_Player;
         private PictureBox m_PlayerPicture;
@@ -32,12 +32,12 @@ namespace MonopolXP.GUI
             m_PlayerPicture.Name = "PlayerPicture";
             m_PlayerPicture.BackColor = Color.Transparent;
             m_PlayerPicture.SizeMode = PictureBoxSizeMode.StretchImage;
-            m_PlayerPicture.Location = new Point(k_BorderWidth, k_BorderWidth);
-            m_PlayerPicture.Size = new Size(k_DefaultPictureSize, k_DefaultPictureSize);
+            m_PlayerPicture.Location = new Point(BORDER_WIDTH, BORDER_WIDTH);
+            m_PlayerPicture.Size = new Size(DEFAULT_PICTURE_SIZE, DEFAULT_PICTURE_SIZE);
             m_PlayerPicture.Click += PlayerPicture_Click;
             m_PlayerPicture.Parent = this;
 
-            Size = new Size(k_DefaultPictureSize + (2 * k_BorderWidth), k_DefaultPictureSize + (2 * k_BorderWidth));
+            Size = new Size(DEFAULT_PICTURE_SIZE + (2 * BORDER_WIDTH), DEFAULT_PICTURE_SIZE + (2 * BORDER_WIDTH));
         }
         #endregion
 
@@ -68,7 +68,7 @@ namespace MonopolXP.GUI
         {
             set
             {
-                BackColor = value ? sr_ActiveColor : Color.Transparent;
+                BackColor = value ? m_ActiveColor : Color.Transparent;
                 if (value)
                 {
                     BringToFront();
@@ -118,7 +118,7 @@ namespace MonopolXP.GUI
             if (picture != null)
             {
                 m_PlayerPicture.Size = picture.Size;
-                Size = new Size(picture.Width + (2 * k_BorderWidth), picture.Height + (2 * k_BorderWidth));
+                Size = new Size(picture.Width + (2 * BORDER_WIDTH), picture.Height + (2 * BORDER_WIDTH));
             }
             Visible = picture != null;
 

@@ -14,14 +14,14 @@ namespace MonopolXP.GUI
     internal class PlayersDetailsForm : Form
     {
         #region Variables
-        private const int k_RowHeight = 72;
-        private const int k_RowSpacing = 4;
-        private const int k_PictureSize = 30;
-        private const int k_ButtonWidth = 100;
-        private const int k_ButtonHeight = 26;
-        private const int k_FormWidth = 700;
+        private const int ROW_HEIGHT = 72;
+        private const int ROW_SPACING = 4;
+        private const int PICTURE_SIZE = 30;
+        private const int BUTTON_WIDTH = 100;
+        private const int BUTTON_HEIGHT = 26;
+        private const int FORM_WIDTH = 700;
 
-        private static PlayersDetailsForm s_OpenForm;
+        private static PlayersDetailsForm m_OpenForm;
 
         private PlayersList m_Players;
         private GUIModule m_GUIModule;
@@ -39,7 +39,7 @@ namespace MonopolXP.GUI
             m_GUIModule = a_GUIModule;
             m_ShownPlayerIds = new List<int>();
             m_MoneyTypeText = Translator.Translate("@MoneyType");
-            s_OpenForm = this;
+            m_OpenForm = this;
 
             InitializeComponent();
             GUIUtilities.ArrangeControl(this);
@@ -59,7 +59,7 @@ namespace MonopolXP.GUI
         {
             get
             {
-                return s_OpenForm != null && !s_OpenForm.IsDisposed;
+                return m_OpenForm != null && !m_OpenForm.IsDisposed;
             }
         }
         #endregion
@@ -99,14 +99,14 @@ namespace MonopolXP.GUI
             m_CloseButton.Name = "CloseButton";
             m_CloseButton.Text = "@CloseWindow";
             m_CloseButton.ForeColor = Color.White;
-            m_CloseButton.Size = new Size(k_ButtonWidth, k_ButtonHeight);
+            m_CloseButton.Size = new Size(BUTTON_WIDTH, BUTTON_HEIGHT);
             m_CloseButton.Click += CloseButton_Click;
             m_CloseButton.Parent = this;
 
             int rows = Math.Max(1, MetaData.Instance.MaxPlayers());
-            ClientSize = new Size(k_FormWidth, (rows * (k_RowHeight + k_RowSpacing)) + k_ButtonHeight + 24);
-            m_RowsPanel.Size = new Size(ClientSize.Width - 12, rows * (k_RowHeight + k_RowSpacing));
-            m_CloseButton.Location = new Point((ClientSize.Width - k_ButtonWidth) / 2, m_RowsPanel.Bottom + 8);
+            ClientSize = new Size(FORM_WIDTH, (rows * (ROW_HEIGHT + ROW_SPACING)) + BUTTON_HEIGHT + 24);
+            m_RowsPanel.Size = new Size(ClientSize.Width - 12, rows * (ROW_HEIGHT + ROW_SPACING));
+            m_CloseButton.Location = new Point((ClientSize.Width - BUTTON_WIDTH) / 2, m_RowsPanel.Bottom + 8);
 
             Form mainForm = m_GUIModule.MainForm;
             if (mainForm != null && !mainForm.IsDisposed)
@@ -140,12 +140,12 @@ namespace MonopolXP.GUI
                 Panel row = new Panel();
                 row.Name = "PlayerRow" + player.PlayerID;
                 row.Tag = player;
-                row.Bounds = new Rectangle(0, top, m_RowsPanel.Width - 20, k_RowHeight);
+                row.Bounds = new Rectangle(0, top, m_RowsPanel.Width - 20, ROW_HEIGHT);
                 row.BackColor = Color.FromArgb(231, 236, 239);
 
                 PictureBox picture = new PictureBox();
                 picture.Name = "Picture";
-                picture.Bounds = new Rectangle(4, 4, k_PictureSize, k_PictureSize);
+                picture.Bounds = new Rectangle(4, 4, PICTURE_SIZE, PICTURE_SIZE);
                 picture.SizeMode = PictureBoxSizeMode.Zoom;
                 picture.Parent = row;
 
@@ -153,7 +153,7 @@ namespace MonopolXP.GUI
                 AddLabel(row, "MoneyLabel", new Rectangle(40, 24, 180, 18), FontStyle.Regular);
                 AddLabel(row, "SquareLabel", new Rectangle(40, 44, 180, 18), FontStyle.Regular);
                 AddLabel(row, "JailLabel", new Rectangle(4, 44, 34, 18), FontStyle.Bold).ForeColor = Color.DarkRed;
-                AddLabel(row, "CardsLabel", new Rectangle(224, 4, row.Width - 224 - k_ButtonWidth - 12, k_RowHeight - 8), FontStyle.Regular);
+                AddLabel(row, "CardsLabel", new Rectangle(224, 4, row.Width - 224 - BUTTON_WIDTH - 12, ROW_HEIGHT - 8), FontStyle.Regular);
 
                 int buttonTop = 6;
                 if (player != ownPlayer)
@@ -161,7 +161,7 @@ namespace MonopolXP.GUI
                     if (canPropose)
                     {
                         AddButton(row, "ProposeButton", "@Propose a deal", buttonTop, ProposeButton_Click);
-                        buttonTop += k_ButtonHeight + 6;
+                        buttonTop += BUTTON_HEIGHT + 6;
                     }
 
                     if (PersonalDetails.Inspector)
@@ -172,7 +172,7 @@ namespace MonopolXP.GUI
 
                 row.Parent = m_RowsPanel;
                 m_ShownPlayerIds.Add(player.PlayerID);
-                top += k_RowHeight + k_RowSpacing;
+                top += ROW_HEIGHT + ROW_SPACING;
             }
             m_RowsPanel.ResumeLayout(false);
 
@@ -205,7 +205,7 @@ namespace MonopolXP.GUI
             button.Text = Translator.Translate(a_Text);
             button.ForeColor = Color.White;
             button.Font = new Font("Arial", 8.25F, FontStyle.Bold);
-            button.Bounds = new Rectangle(a_Row.Width - k_ButtonWidth - 6, a_Top, k_ButtonWidth, k_ButtonHeight);
+            button.Bounds = new Rectangle(a_Row.Width - BUTTON_WIDTH - 6, a_Top, BUTTON_WIDTH, BUTTON_HEIGHT);
             button.Tag = a_Row.Tag;
             button.Click += a_OnClick;
             button.Parent = a_Row;
@@ -352,9 +352,9 @@ namespace MonopolXP.GUI
         {
             m_RefreshTimer.Enabled = false;
             m_RefreshTimer.Dispose();
-            if (s_OpenForm == this)
+            if (m_OpenForm == this)
             {
-                s_OpenForm = null;
+                m_OpenForm = null;
             }
         }
         #endregion

@@ -23,8 +23,8 @@ namespace MonopolXP.GUI
         }
 
         #region Variables
-        private static readonly Color sr_ThemeColor = Color.FromArgb(180, 39, 37);
-        private const int k_FrameWidth = 2;
+        private static readonly Color m_ThemeColor = Color.FromArgb(180, 39, 37);
+        private const int FRAME_WIDTH = 2;
 
         private GUIModule m_GUIModule;
         private GameBusinessLogic m_GameBusinessLogic;
@@ -89,11 +89,11 @@ namespace MonopolXP.GUI
 
             m_TitleLabel = new Label();
             m_TitleLabel.Name = "TitleLabel";
-            m_TitleLabel.BackColor = sr_ThemeColor;
+            m_TitleLabel.BackColor = m_ThemeColor;
             m_TitleLabel.ForeColor = Color.White;
             m_TitleLabel.Font = new Font("Arial", 9.75F, FontStyle.Bold);
             m_TitleLabel.TextAlign = ContentAlignment.MiddleCenter;
-            m_TitleLabel.Bounds = new Rectangle(k_FrameWidth, k_FrameWidth, 498 - 2 * k_FrameWidth, 24);
+            m_TitleLabel.Bounds = new Rectangle(FRAME_WIDTH, FRAME_WIDTH, 498 - 2 * FRAME_WIDTH, 24);
 
             m_InfoLabel = CreateLabel("InfoLabel", new Rectangle(10, 30, 478, 36));
             m_InfoLabel.TextAlign = ContentAlignment.MiddleCenter;
@@ -183,7 +183,7 @@ namespace MonopolXP.GUI
             button.Bounds = a_Bounds;
             button.ForeColor = Color.White;
             button.Font = new Font("Arial", 9.75F, FontStyle.Bold);
-            button.ThemeColor = sr_ThemeColor;
+            button.ThemeColor = m_ThemeColor;
             button.Click += a_Click;
             return button;
         }
@@ -191,7 +191,7 @@ namespace MonopolXP.GUI
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            GUIUtilities.DrawFrame(e, this, k_FrameWidth);
+            GUIUtilities.DrawFrame(e, this, FRAME_WIDTH);
         }
         #endregion
 

@@ -10,7 +10,7 @@ namespace MonopolXP.GUI
     /// </summary>
     internal class ServerDisconnectedFrame : UserControl
     {
-        private const int k_FrameWidth = 2;
+        private const int FRAME_WIDTH = 2;
 
         private Label m_TitleLabel;
         private Label m_MessageLabel;
@@ -24,7 +24,7 @@ namespace MonopolXP.GUI
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            GUIUtilities.DrawFrame(e, this, k_FrameWidth);
+            GUIUtilities.DrawFrame(e, this, FRAME_WIDTH);
         }
 
         #region Component Designer generated code

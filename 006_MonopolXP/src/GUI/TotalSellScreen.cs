@@ -72,9 +72,9 @@ namespace MonopolXP.GUI
         }
 
         #region Variables
-        private static readonly Color sr_ThemeColor = Color.FromArgb(180, 39, 37);
-        private const int k_FrameWidth = 2;
-        private const int k_RowHeight = 26;
+        private static readonly Color m_ThemeColor = Color.FromArgb(180, 39, 37);
+        private const int FRAME_WIDTH = 2;
+        private const int ROW_HEIGHT = 26;
 
         private Player m_Player;
         private GameBusinessLogic m_GameBusinessLogic;
@@ -115,8 +115,8 @@ namespace MonopolXP.GUI
             Font = new Font("Arial", 9F, FontStyle.Bold);
             ForeColor = Color.FromArgb(5, 11, 99);
 
-            m_TitleLabel = CreateLabel("TitleLabel", "@Total sell", new Rectangle(k_FrameWidth, k_FrameWidth, 440 - 2 * k_FrameWidth, 24));
-            m_TitleLabel.BackColor = sr_ThemeColor;
+            m_TitleLabel = CreateLabel("TitleLabel", "@Total sell", new Rectangle(FRAME_WIDTH, FRAME_WIDTH, 440 - 2 * FRAME_WIDTH, 24));
+            m_TitleLabel.BackColor = m_ThemeColor;
             m_TitleLabel.ForeColor = Color.White;
             m_TitleLabel.Font = new Font("Arial", 9.75F, FontStyle.Bold);
             m_TitleLabel.TextAlign = ContentAlignment.MiddleCenter;
@@ -168,14 +168,14 @@ namespace MonopolXP.GUI
             button.Bounds = a_Bounds;
             button.ForeColor = Color.White;
             button.Font = new Font("Arial", 9.75F, FontStyle.Bold);
-            button.ThemeColor = sr_ThemeColor;
+            button.ThemeColor = m_ThemeColor;
             return button;
         }
 
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            GUIUtilities.DrawFrame(e, this, k_FrameWidth);
+            GUIUtilities.DrawFrame(e, this, FRAME_WIDTH);
         }
         #endregion
 
@@ -264,7 +264,7 @@ namespace MonopolXP.GUI
                 }
                 row.SellCardCheckBox.Tag = row;
                 m_Rows.Add(row);
-                top += k_RowHeight;
+                top += ROW_HEIGHT;
             }
             m_RowsPanel.ResumeLayout(true);
         }
@@ -305,7 +305,7 @@ namespace MonopolXP.GUI
             m_DebtLabel.Text = string.Format(Translator.Translate("@Your debt: {0} {1}"), Math.Max(0, -m_Player.Money), moneyType);
             m_SaleLabel.Text = string.Format(Translator.Translate("@The sale brings: {0} {1}"), sale, moneyType);
             m_ResultLabel.Text = string.Format(Translator.Translate("@Your money after the sale: {0} {1}"), result, moneyType);
-            m_ResultLabel.ForeColor = result < 0 ? sr_ThemeColor : Color.FromArgb(0, 110, 0);
+            m_ResultLabel.ForeColor = result < 0 ? m_ThemeColor : Color.FromArgb(0, 110, 0);
         }
 
         private int GetResult()

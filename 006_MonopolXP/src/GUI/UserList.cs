@@ -14,16 +14,16 @@ namespace MonopolXP.GUI
     internal class UserList : UserControl
     {
         #region Variables
-        private const int k_ItemHeight = 34;
-        private const int k_ItemSpacing = 4;
-        private const int k_PictureSize = 30;
-        private const int k_DefaultLeft = 110;
-        private const int k_DefaultTop = 130;
-        private const int k_DefaultWidth = 170;
-        private const int k_SideLabelWidth = 47; // room at an item's right end for the kick mark beside it
+        private const int ITEM_HEIGHT = 34;
+        private const int ITEM_SPACING = 4;
+        private const int PICTURE_SIZE = 30;
+        private const int DEFAULT_LEFT = 110;
+        private const int DEFAULT_TOP = 130;
+        private const int DEFAULT_WIDTH = 170;
+        private const int SIDE_LABEL_WIDTH = 47; // room at an item's right end for the kick mark beside it
 
-        private static readonly Color sr_ItemColor = Color.FromArgb(186, 186, 188);
-        private static readonly Color sr_TurnColor = Color.FromArgb(255, 214, 90);
+        private static readonly Color m_ItemColor = Color.FromArgb(186, 186, 188);
+        private static readonly Color m_TurnColor = Color.FromArgb(255, 214, 90);
 
         private PlayersList m_Players;
         private GUIModule m_GUIModule;
@@ -42,10 +42,10 @@ namespace MonopolXP.GUI
             m_MoneyTypeText = Translator.Translate("@MoneyType");
 
             BackColor = Color.Transparent;
-            Left = k_DefaultLeft;
-            Top = k_DefaultTop;
-            Width = k_DefaultWidth;
-            Height = MetaData.Instance.MaxPlayers() * (k_ItemHeight + k_ItemSpacing);
+            Left = DEFAULT_LEFT;
+            Top = DEFAULT_TOP;
+            Width = DEFAULT_WIDTH;
+            Height = MetaData.Instance.MaxPlayers() * (ITEM_HEIGHT + ITEM_SPACING);
 
             Synchronize();
             Parent = a_MainForm;
@@ -86,7 +86,7 @@ namespace MonopolXP.GUI
             m_TurnPlayerId = a_PlayerID;
             foreach (KeyValuePair<int, Panel> pair in m_PlayerIdToItem)
             {
-                pair.Value.BackColor = pair.Key == m_TurnPlayerId ? sr_TurnColor : sr_ItemColor;
+                pair.Value.BackColor = pair.Key == m_TurnPlayerId ? m_TurnColor : m_ItemColor;
             }
         }
 
@@ -140,7 +140,7 @@ namespace MonopolXP.GUI
 
                 UpdateItem(item, player);
                 item.Top = top;
-                top += k_ItemHeight + k_ItemSpacing;
+                top += ITEM_HEIGHT + ITEM_SPACING;
             }
         }
 
@@ -150,15 +150,15 @@ namespace MonopolXP.GUI
             item.Name = "UserListItem" + a_Player.PlayerID;
             item.Left = 0;
             item.Width = Width;
-            item.Height = k_ItemHeight;
-            item.BackColor = sr_ItemColor;
+            item.Height = ITEM_HEIGHT;
+            item.BackColor = m_ItemColor;
             item.Cursor = Cursors.Hand;
             item.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             item.Click += Item_Click;
 
             PictureBox picture = new PictureBox();
             picture.Name = "Picture";
-            picture.Bounds = new Rectangle(2, (k_ItemHeight - k_PictureSize) / 2, k_PictureSize, k_PictureSize);
+            picture.Bounds = new Rectangle(2, (ITEM_HEIGHT - PICTURE_SIZE) / 2, PICTURE_SIZE, PICTURE_SIZE);
             picture.SizeMode = PictureBoxSizeMode.Zoom;
             picture.BackColor = Color.Transparent;
             picture.Click += Item_Click;
@@ -166,7 +166,7 @@ namespace MonopolXP.GUI
 
             Label nameLabel = new Label();
             nameLabel.Name = "NameLabel";
-            nameLabel.Bounds = new Rectangle(k_PictureSize + 6, 1, Width - k_PictureSize - 8 - k_SideLabelWidth, (k_ItemHeight / 2) - 1);
+            nameLabel.Bounds = new Rectangle(PICTURE_SIZE + 6, 1, Width - PICTURE_SIZE - 8 - SIDE_LABEL_WIDTH, (ITEM_HEIGHT / 2) - 1);
             nameLabel.Font = new Font("Arial", 9F, FontStyle.Bold);
             nameLabel.AutoEllipsis = true;
             nameLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
@@ -176,7 +176,7 @@ namespace MonopolXP.GUI
 
             Label moneyLabel = new Label();
             moneyLabel.Name = "MoneyLabel";
-            moneyLabel.Bounds = new Rectangle(k_PictureSize + 6, k_ItemHeight / 2, Width - k_PictureSize - 8 - k_SideLabelWidth, (k_ItemHeight / 2) - 1);
+            moneyLabel.Bounds = new Rectangle(PICTURE_SIZE + 6, ITEM_HEIGHT / 2, Width - PICTURE_SIZE - 8 - SIDE_LABEL_WIDTH, (ITEM_HEIGHT / 2) - 1);
             moneyLabel.Font = new Font("Arial", 9F, FontStyle.Regular);
             moneyLabel.BackColor = Color.Transparent;
             moneyLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
@@ -204,7 +204,7 @@ namespace MonopolXP.GUI
             moneyLabel.Text = a_Player.Money + m_MoneyTypeText;
             moneyLabel.ForeColor = a_Player.Money < 0 ? Color.Red : Color.Black;
 
-            a_Item.BackColor = a_Player.PlayerID == m_TurnPlayerId ? sr_TurnColor : sr_ItemColor;
+            a_Item.BackColor = a_Player.PlayerID == m_TurnPlayerId ? m_TurnColor : m_ItemColor;
         }
         #endregion
 

@@ -12,9 +12,9 @@ namespace MonopolXP.GUI.CardDetails
     /// </summary>
     internal abstract class WarningForm : Form
     {
-        private const int k_FrameWidth = 2;
+        private const int FRAME_WIDTH = 2;
 
-        private static bool s_ShowForm = true;
+        private static bool m_ShowForm = true;
 
         private IButtonControl m_OpeningButton;
         private EmptyDelegate m_Action;
@@ -41,11 +41,11 @@ namespace MonopolXP.GUI.CardDetails
         {
             get
             {
-                return s_ShowForm;
+                return m_ShowForm;
             }
-            private protected set
+            set
             {
-                s_ShowForm = value;
+                m_ShowForm = value;
             }
         }
 
@@ -63,7 +63,7 @@ namespace MonopolXP.GUI.CardDetails
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            GUIUtilities.DrawFrame(e, this, k_FrameWidth);
+            GUIUtilities.DrawFrame(e, this, FRAME_WIDTH);
         }
 
         /// <summary>

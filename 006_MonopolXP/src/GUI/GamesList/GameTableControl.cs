@@ -13,8 +13,8 @@ namespace MonopolXP.GUI.GamesList
     /// </summary>
     internal class GameTableControl : UserControl
     {
-        private const int k_PlayerSlots = 4;
-        private static readonly Color sr_ThemeColor = Color.FromArgb(180, 39, 37);
+        private const int PLAYER_SLOTS = 4;
+        private static readonly Color m_ThemeColor = Color.FromArgb(180, 39, 37);
 
         private GameTable.GameTable m_GameTable;
         private Label m_TitleLabel;
@@ -60,7 +60,7 @@ namespace MonopolXP.GUI.GamesList
 
             List<BoardPlayer> pictures = MetaData.Instance.GetPlayerPictures();
             int playersCount = m_GameTable.PlayersNames == null ? 0 : m_GameTable.PlayersNames.Count;
-            for (int i = 0; i < k_PlayerSlots; i++)
+            for (int i = 0; i < PLAYER_SLOTS; i++)
             {
                 if (i < playersCount)
                 {
@@ -171,8 +171,8 @@ namespace MonopolXP.GUI.GamesList
             this.m_TimeLabel = new Label();
             this.m_JoinButton = new MoneypolyButton();
             this.m_WatchButton = new MoneypolyButton();
-            this.m_PlayerPictures = new PictureBox[k_PlayerSlots];
-            this.m_PlayerNames = new Label[k_PlayerSlots];
+            this.m_PlayerPictures = new PictureBox[PLAYER_SLOTS];
+            this.m_PlayerNames = new Label[PLAYER_SLOTS];
             this.SuspendLayout();
             // 
             // m_TitleLabel
@@ -199,7 +199,7 @@ namespace MonopolXP.GUI.GamesList
             // 
             // the player slots: a picture with the name below it
             // 
-            for (int i = 0; i < k_PlayerSlots; i++)
+            for (int i = 0; i < PLAYER_SLOTS; i++)
             {
                 PictureBox picture = new PictureBox();
                 picture.Location = new Point(138 + (i * 58), 6);
@@ -232,7 +232,7 @@ namespace MonopolXP.GUI.GamesList
             this.m_JoinButton.Size = new Size(96, 24);
             this.m_JoinButton.TabIndex = 0;
             this.m_JoinButton.Text = "@Join";
-            this.m_JoinButton.ThemeColor = sr_ThemeColor;
+            this.m_JoinButton.ThemeColor = m_ThemeColor;
             this.m_JoinButton.Click += new EventHandler(this.m_JoinButton_Click);
             // 
             // m_WatchButton
@@ -245,7 +245,7 @@ namespace MonopolXP.GUI.GamesList
             this.m_WatchButton.Size = new Size(96, 24);
             this.m_WatchButton.TabIndex = 1;
             this.m_WatchButton.Text = "@Watch";
-            this.m_WatchButton.ThemeColor = sr_ThemeColor;
+            this.m_WatchButton.ThemeColor = m_ThemeColor;
             this.m_WatchButton.Click += new EventHandler(this.m_WatchButton_Click);
             // 
             // GameTableControl

@@ -11,7 +11,7 @@ namespace MonopolXP.GUI.General
     /// </summary>
     internal static class GUIUtilities
     {
-        private const string k_ControlElement = "Control";
+        private const string CONTROL_ELEMENT = "Control";
 
         /// <summary>
         /// Applies the layout that MetaData holds for the control's name, if any.
@@ -36,7 +36,7 @@ namespace MonopolXP.GUI.General
                 return;
             }
 
-            XPathNodeIterator children = a_Node.SelectChildren(k_ControlElement, string.Empty);
+            XPathNodeIterator children = a_Node.SelectChildren(CONTROL_ELEMENT, string.Empty);
             while (children.MoveNext())
             {
                 XPathNavigator child = children.Current;

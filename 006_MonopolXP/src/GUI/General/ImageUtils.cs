@@ -12,7 +12,7 @@ namespace MonopolXP.GUI.General
     /// </summary>
     internal class ImageUtils
     {
-        private static readonly ImageUtils sr_Instance = new ImageUtils();
+        private static readonly ImageUtils m_Instance = new ImageUtils();
 
         private readonly Dictionary<string, Bitmap> m_Bitmaps;
         private readonly Dictionary<string, Bitmap> m_GreyBitmaps;
@@ -29,7 +29,7 @@ namespace MonopolXP.GUI.General
         {
             get
             {
-                return sr_Instance;
+                return m_Instance;
             }
         }
 
