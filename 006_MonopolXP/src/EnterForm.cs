@@ -1,7 +1,6 @@
 using System;
 using System.Configuration;
 using System.Windows.Forms;
-using General;
 using MonopolXP.GUI.GamesList;
 
 namespace MonopolXP
@@ -14,7 +13,6 @@ namespace MonopolXP
     {
         private GLBusinessLogic m_GLBusinessLogic;
         private GamesForm m_GamesForm;
-        private bool m_Started;
 
         internal EnterForm()
         {
@@ -25,29 +23,19 @@ namespace MonopolXP
         }
 
         /// <summary>
-        /// The first show opens the games list instead of this form.
+        /// Once this form has loaded (Mono's timers tick only then), it opens the games list and steps out of sight.
         /// </summary>
-        protected override void SetVisibleCore(bool a_Value)
+        protected override void OnShown(EventArgs e)
         {
-            if (a_Value && !m_Started)
-            {
-                m_Started = true;
-                OpenGamesList();
-            }
-            base.SetVisibleCore(false);
+            base.OnShown(e);
+            OpenGamesList();
+            Hide();
         }
 
         private void OpenGamesList()
         {
             string ip = ConfigurationManager.AppSettings["LobbyServerIP"];
-            int port;
-            if (string.IsNullOrEmpty(ip) || !int.TryParse(ConfigurationManager.AppSettings["LobbyServerPort"], out port))
-            {
-                MessageBox.Show(Translator.Translate("@The lobby server is missing in MoneyPolyGame.exe.config"));
-                Application.Exit();
-                return;
-            }
-
+            int port = int.Parse(ConfigurationManager.AppSettings["LobbyServerPort"]);
             m_GLBusinessLogic = new GLBusinessLogic();
             m_GamesForm = new GamesForm(ip, port, m_GLBusinessLogic);
             m_GamesForm.Show();

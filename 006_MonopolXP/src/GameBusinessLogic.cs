@@ -130,12 +130,6 @@ namespace MonopolXP
                 return;
             }
 
-            if (message is GamePortMessage)
-            {
-                // Our own messages (and the keep-alive) carry the given id from now on.
-                Message.m_OwnPlayerID = ((GamePortMessage)message).GivenUserID;
-            }
-
             PostToUIThread(delegate { HandleMessage(message); });
         }
 
@@ -377,6 +371,10 @@ namespace MonopolXP
             m_GUIModule.SetWatchMode(m_Watch);
             m_GUIModule.RefreshCards();
             m_GUIModule.RefreshPlayers();
+            foreach (Player player in m_GUIModule.Players)
+            {
+                m_GUIModule.FireUserAddedEvent(player.PlayerID);
+            }
             m_GUIModule.RefreshStartGameButton();
 
             if (m_GUIModule.IsGameStarted)

@@ -218,10 +218,12 @@ namespace MonopolServer
                     return l_Turn && DropDice(l_Player);
 
                 case Message.eMessageType.mtBuyProperty:
+                    return l_Playing && PropertyAction(l_Id, (PropertyMessage)a_Message);
+
                 case Message.eMessageType.mtBuyHouse:
                 case Message.eMessageType.mtSellHouse:
                 case Message.eMessageType.mtSellProperty:
-                    return l_Playing && PropertyAction(l_Id, (PropertyMessage)a_Message);
+                    return l_Turn && PropertyAction(l_Id, (PropertyMessage)a_Message);
 
                 case Message.eMessageType.mtJumpToNextTransportStation:
                     if (!l_Turn)
@@ -315,6 +317,12 @@ namespace MonopolServer
                     return true;
 
                 case Message.eMessageType.mtBankRub:
+                    if (l_Player != null && !m_Module.IsGameStarted)
+                    {
+                        // before the start, giving up (a ban that kicks) is leaving the game
+                        Leave(a_Connection);
+                        return true;
+                    }
                     if (!l_Playing)
                     {
                         return false;
@@ -327,10 +335,6 @@ namespace MonopolServer
 
                 case Message.eMessageType.mtQuitMessage:
                     Leave(a_Connection);
-                    return true;
-
-                case Message.eMessageType.mtSyncRequest:
-                    a_Connection.Send(new GameJoinAnswerMessage(m_Module, true));
                     return true;
 
                 case Message.eMessageType.mtBanPlayerMessage:

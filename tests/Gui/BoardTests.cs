@@ -1,11 +1,16 @@
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Windows.Forms;
 using General;
 using MonopolXP;
 using MonopolXP.GUI;
+using MonopolServer;
 using Xunit;
+using Message = MonopolXP.Message;
 using static GameWindow;
 
 /// <summary>
@@ -181,5 +186,42 @@ public class BoardTests
                 fillBanForm.Dispose();
             }
         });
+    }
+
+    [Fact]
+    public void ABanThatKicksBeforeTheStartTakesThePlayerOutOfTheStandInsGame()
+    {
+        // the stand-in server with the inspector "Ins", who joins first through the program's CommunicationModule
+        TcpListener freePort = new TcpListener(IPAddress.Loopback, 0);
+        freePort.Start();
+        int port = ((IPEndPoint)freePort.LocalEndpoint).Port;
+        freePort.Stop();
+        LobbyServer lobby = new LobbyServer(0, new List<string> { "Ins" });
+        GameServer games = new GameServer(port, lobby);
+        lobby.GameServer = games;
+        games.Start();
+        int gameId = games.CreateGame(false);
+        BlockingCollection<Message> toInspector = new BlockingCollection<Message>();
+        CommunicationModule inspector = new CommunicationModule(new MessageFactory((id, log) => new GameModule(false, false)),
+            () => new HelloMessage(gameId, 0, "Ins", string.Empty, false, 0, 0, 0, 0));
+        inspector.OnMessageReceived += (sender, e) => toInspector.Add(e.Message);
+        inspector.ConnectToServer("127.0.0.1", port, false, false);
+        Message received;
+        Assert.True(toInspector.TryTake(out received, 5000) && received is GamePortMessage);
+
+        PersonalDetails.PlayerName = "Me";
+        PersonalDetails.PlayerPK = OWN_PK;
+        MainForm form = new MainForm(gameId, OWN_PK, "127.0.0.1", port, false, false);
+        try
+        {
+            PumpUntil(() => GuiOf(form).Players.Count == 2, "the players");
+            inspector.SendMessage(new BanPlayerMessage(gameId, lobby.GetPlayerPK("Ins"), OWN_PK, "cheating", 0, 0, true, "127.0.0.1"));
+            PumpUntil(() => toInspector.TryTake(out received) && received is UserDisconnectMessage && received.UserID == 2, "the banned player to leave");
+        }
+        finally
+        {
+            inspector.UnInitialize();
+            Close(form);
+        }
     }
 }

@@ -67,6 +67,17 @@ public class GameBusinessLogicTests
             peer.Send(new ChatMessage(false, OWN_ID, "psst") { UserID = OTHER_ID });
             RichTextBox chatBox = Find<RichTextBox>(form, "ChatBox");
             PumpUntil(() => chatBox.Text.Contains("Other") && chatBox.Text.Contains("psst"), "the private message");
+
+            // a private message to Other, whom the addressee box lists with this player
+            ComboBox addressees = Find<ComboBox>(form, "SelectUserCheckBox");
+            Assert.Contains("Me", addressees.Items.Cast<string>());
+            addressees.Text = "Other";
+            sendBox.Text = "psst back";
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(sendBox, new object[] { new KeyEventArgs(Keys.Enter) });
+            sent = peer.Receive<ChatMessage>();
+            Assert.False(sent.IsForEveryBody);
+            Assert.Equal(OTHER_ID, sent.ToUserID);
+            Assert.Contains("Me(" + General.Translator.Translate("@Private") + "): psst back", chatBox.Text);
         });
     }
 

@@ -83,9 +83,18 @@ namespace MonopolXP.GUI.GamesList
         {
             if (sender == m_CommunicationModule)
             {
-                Disconnect();
-                MoneypolyBox.Show("@The connection to the games server was lost");
+                LoginFailed("@The connection to the games server was lost");
             }
+        }
+
+        /// <summary>
+        /// Drops the connection and tells the player, who may then correct the name and connect again.
+        /// </summary>
+        private void LoginFailed(string a_Text)
+        {
+            Disconnect();
+            GamesForm.sGamesForm.panel1.Enabled = true;
+            MoneypolyBox.Show(a_Text);
         }
 
         #endregion
@@ -133,18 +142,15 @@ namespace MonopolXP.GUI.GamesList
             }
             else if (message is PasswordIncorrectMessage)
             {
-                Disconnect();
-                MoneypolyBox.Show("@Password incorrect");
+                LoginFailed("@Password incorrect");
             }
             else if (message is TooManyConnectionsMessage)
             {
-                Disconnect();
-                MoneypolyBox.Show("@Too many connections, try again later");
+                LoginFailed("@Too many connections, try again later");
             }
             else if (message is YouAreBannedMessage)
             {
-                Disconnect();
-                MoneypolyBox.Show(string.Format(Translator.Translate("@You are banned for {0} minutes"),
+                LoginFailed(string.Format(Translator.Translate("@You are banned for {0} minutes"),
                     ((YouAreBannedMessage)message).Minutes));
             }
         }

@@ -240,7 +240,7 @@ namespace MonopolXP.GUI.GamesList
         #endregion
 
         private System.Windows.Forms.SplitContainer splitContainer1;
-        private System.Windows.Forms.Panel panel1;
+        internal System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.TextBox PlayerNameTextBox;
         private System.Windows.Forms.Button button3;
         private System.Windows.Forms.Panel panel2;
