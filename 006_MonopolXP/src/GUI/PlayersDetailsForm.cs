@@ -27,8 +27,6 @@ namespace MonopolXP.GUI
         private GUIModule m_GUIModule;
         private Panel m_RowsPanel;
         private MoneypolyButton m_CloseButton;
-        private Timer m_RefreshTimer;
-        private List<int> m_ShownPlayerIds;
         private string m_MoneyTypeText;
         #endregion
 
@@ -37,7 +35,6 @@ namespace MonopolXP.GUI
         {
             m_Players = a_Players;
             m_GUIModule = a_GUIModule;
-            m_ShownPlayerIds = new List<int>();
             m_MoneyTypeText = Translator.Translate("@MoneyType");
             m_OpenForm = this;
 
@@ -46,11 +43,6 @@ namespace MonopolXP.GUI
             Translator.Translate(this);
 
             BuildRows();
-
-            m_RefreshTimer = new Timer();
-            m_RefreshTimer.Interval = 1000;
-            m_RefreshTimer.Tick += RefreshTimer_Tick;
-            m_RefreshTimer.Enabled = true;
         }
         #endregion
 
@@ -65,15 +57,6 @@ namespace MonopolXP.GUI
         #endregion
 
         #region Methods
-        protected override void Dispose(bool a_Disposing)
-        {
-            if (a_Disposing && m_RefreshTimer != null)
-            {
-                m_RefreshTimer.Dispose();
-            }
-            base.Dispose(a_Disposing);
-        }
-
         private void InitializeComponent()
         {
             SuspendLayout();
@@ -125,13 +108,7 @@ namespace MonopolXP.GUI
         private void BuildRows()
         {
             m_RowsPanel.SuspendLayout();
-            foreach (Control row in new List<Control>(GetRows()))
-            {
-                row.Parent = null;
-                row.Dispose();
-            }
-            m_ShownPlayerIds.Clear();
-
+            List<Card> cards = m_GUIModule.GetCards();
             Player ownPlayer = m_Players.GetOwnPlayer();
             bool canPropose = m_GUIModule.IsGameStarted && ownPlayer != null;
             int top = 0;
@@ -147,13 +124,31 @@ namespace MonopolXP.GUI
                 picture.Name = "Picture";
                 picture.Bounds = new Rectangle(4, 4, PICTURE_SIZE, PICTURE_SIZE);
                 picture.SizeMode = PictureBoxSizeMode.Zoom;
+                if (player.PlayerPictureID > 0 && player.PlayerPictureID < MetaData.Instance.GetPlayersCount())
+                {
+                    picture.Image = ImageUtils.Instance.GetBitmap(MetaData.Instance.GetPlayerPictures()[player.PlayerPictureID].ListPicture);
+                }
                 picture.Parent = row;
 
-                AddLabel(row, "NameLabel", new Rectangle(40, 4, 180, 18), FontStyle.Bold);
-                AddLabel(row, "MoneyLabel", new Rectangle(40, 24, 180, 18), FontStyle.Regular);
-                AddLabel(row, "SquareLabel", new Rectangle(40, 44, 180, 18), FontStyle.Regular);
-                AddLabel(row, "JailLabel", new Rectangle(4, 44, 34, 18), FontStyle.Bold).ForeColor = Color.DarkRed;
-                AddLabel(row, "CardsLabel", new Rectangle(224, 4, row.Width - 224 - BUTTON_WIDTH - 12, ROW_HEIGHT - 8), FontStyle.Regular);
+                List<string> cardNames = new List<string>();
+                foreach (Card card in m_GUIModule.GetCards(player.PlayerID))
+                {
+                    cardNames.Add(GetCardName(card));
+                }
+
+                string square = player.PlayerLocation >= 0 && player.PlayerLocation < cards.Count
+                    ? GetCardName(cards[player.PlayerLocation])
+                    : string.Empty;
+                string jail = player.IsInJail ? Translator.Translate("@In jail") : string.Empty;
+                string cardsText = cardNames.Count == 0
+                    ? Translator.Translate("@No properties")
+                    : string.Join(", ", cardNames.ToArray());
+
+                AddLabel(row, "NameLabel", player.PlayerName, new Rectangle(40, 4, 180, 18), FontStyle.Bold);
+                AddLabel(row, "MoneyLabel", player.Money + m_MoneyTypeText, new Rectangle(40, 24, 180, 18), FontStyle.Regular).ForeColor = player.Money < 0 ? Color.Red : Color.Black;
+                AddLabel(row, "SquareLabel", square, new Rectangle(40, 44, 180, 18), FontStyle.Regular);
+                AddLabel(row, "JailLabel", jail, new Rectangle(4, 44, 34, 18), FontStyle.Bold).ForeColor = Color.DarkRed;
+                AddLabel(row, "CardsLabel", cardsText, new Rectangle(224, 4, row.Width - 224 - BUTTON_WIDTH - 12, ROW_HEIGHT - 8), FontStyle.Regular);
 
                 int buttonTop = 6;
                 if (player != ownPlayer)
@@ -171,26 +166,16 @@ namespace MonopolXP.GUI
                 }
 
                 row.Parent = m_RowsPanel;
-                m_ShownPlayerIds.Add(player.PlayerID);
                 top += ROW_HEIGHT + ROW_SPACING;
             }
             m_RowsPanel.ResumeLayout(false);
-
-            UpdateRows();
         }
 
-        private IEnumerable<Control> GetRows()
-        {
-            foreach (Control control in m_RowsPanel.Controls)
-            {
-                yield return control;
-            }
-        }
-
-        private static Label AddLabel(Panel a_Row, string a_Name, Rectangle a_Bounds, FontStyle a_FontStyle)
+        private static Label AddLabel(Panel a_Row, string a_Name, string a_Text, Rectangle a_Bounds, FontStyle a_FontStyle)
         {
             Label label = new Label();
             label.Name = a_Name;
+            label.Text = a_Text;
             label.Bounds = a_Bounds;
             label.Font = new Font("Arial", 9F, a_FontStyle);
             label.AutoEllipsis = true;
@@ -209,83 +194,6 @@ namespace MonopolXP.GUI
             button.Tag = a_Row.Tag;
             button.Click += a_OnClick;
             button.Parent = a_Row;
-        }
-
-        /// <summary>
-        /// Shows each player's current values; rebuilds the rows when players came or went or the game started.
-        /// </summary>
-        private void UpdateRows()
-        {
-            List<int> playerIds = new List<int>();
-            foreach (Player player in m_Players.CopyPlayers())
-            {
-                playerIds.Add(player.PlayerID);
-            }
-
-            bool proposeShown = false;
-            foreach (Control row in m_RowsPanel.Controls)
-            {
-                proposeShown |= row.Controls.ContainsKey("ProposeButton");
-            }
-            bool canPropose = m_GUIModule.IsGameStarted && m_Players.GetOwnPlayer() != null && playerIds.Count > 1;
-
-            if (!IsSameList(playerIds, m_ShownPlayerIds) || proposeShown != canPropose)
-            {
-                BuildRows();
-                return;
-            }
-
-            List<Card> cards = m_GUIModule.GetCards();
-            foreach (Control row in m_RowsPanel.Controls)
-            {
-                Player player = (Player)row.Tag;
-
-                Image picture = null;
-                if (player.PlayerPictureID > 0 && player.PlayerPictureID < MetaData.Instance.GetPlayersCount())
-                {
-                    picture = ImageUtils.Instance.GetBitmap(MetaData.Instance.GetPlayerPictures()[player.PlayerPictureID].ListPicture);
-                }
-                ((PictureBox)row.Controls["Picture"]).Image = picture;
-
-                row.Controls["NameLabel"].Text = player.PlayerName;
-
-                Control moneyLabel = row.Controls["MoneyLabel"];
-                moneyLabel.Text = player.Money + m_MoneyTypeText;
-                moneyLabel.ForeColor = player.Money < 0 ? Color.Red : Color.Black;
-
-                string square = player.PlayerLocation >= 0 && player.PlayerLocation < cards.Count
-                    ? GetCardName(cards[player.PlayerLocation])
-                    : string.Empty;
-                row.Controls["SquareLabel"].Text = square;
-
-                row.Controls["JailLabel"].Text = player.IsInJail ? Translator.Translate("@In jail") : string.Empty;
-
-                List<string> cardNames = new List<string>();
-                foreach (Card card in m_GUIModule.GetCards(player.PlayerID))
-                {
-                    cardNames.Add(GetCardName(card));
-                }
-                row.Controls["CardsLabel"].Text = cardNames.Count == 0
-                    ? Translator.Translate("@No properties")
-                    : string.Join(", ", cardNames.ToArray());
-            }
-        }
-
-        private static bool IsSameList(List<int> a_First, List<int> a_Second)
-        {
-            if (a_First.Count != a_Second.Count)
-            {
-                return false;
-            }
-
-            for (int i = 0; i < a_First.Count; i++)
-            {
-                if (a_First[i] != a_Second[i])
-                {
-                    return false;
-                }
-            }
-            return true;
         }
 
         /// <summary>
@@ -322,11 +230,6 @@ namespace MonopolXP.GUI
         #endregion
 
         #region Events
-        private void RefreshTimer_Tick(object sender, EventArgs e)
-        {
-            UpdateRows();
-        }
-
         private void ProposeButton_Click(object sender, EventArgs e)
         {
             Player player = (Player)((Control)sender).Tag;
@@ -350,8 +253,6 @@ namespace MonopolXP.GUI
 
         private void PlayersDetailsForm_FormClosed(object sender, FormClosedEventArgs e)
         {
-            m_RefreshTimer.Enabled = false;
-            m_RefreshTimer.Dispose();
             if (m_OpenForm == this)
             {
                 m_OpenForm = null;
