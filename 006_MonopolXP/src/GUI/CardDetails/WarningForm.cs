@@ -7,7 +7,7 @@ using MonopolXP.GUI.General;
 namespace MonopolXP.GUI.CardDetails
 {
     /// <summary>
-    /// The confirmation before a sale, opened next to the button that asked for the sale. "Yes" runs the sale,
+    /// The confirmation before a sale, opened in the centre of the screen. "Yes" runs the sale,
     /// "No" closes; with "don't show again" checked, a "Yes" also turns this warning off (ShouldShowForm).
     /// </summary>
     internal abstract class WarningForm : Form
@@ -16,7 +16,6 @@ namespace MonopolXP.GUI.CardDetails
 
         private static bool m_ShowForm = true;
 
-        private IButtonControl m_OpeningButton;
         private EmptyDelegate m_Action;
 
         protected Label Label1;
@@ -27,7 +26,6 @@ namespace MonopolXP.GUI.CardDetails
 
         protected WarningForm(IButtonControl a_ConfirmButton, EmptyDelegate a_Action)
         {
-            m_OpeningButton = a_ConfirmButton;
             m_Action = a_Action;
 
             InitializeComponent();
@@ -57,38 +55,13 @@ namespace MonopolXP.GUI.CardDetails
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            PlaceNextToOpeningButton();
+            GUIUtilities.forceCenterScreen(this);
         }
 
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
             GUIUtilities.DrawFrame(e, this, FRAME_WIDTH);
-        }
-
-        /// <summary>
-        /// Opens the form just above the button that asked for the sale, inside the screen.
-        /// </summary>
-        private void PlaceNextToOpeningButton()
-        {
-            Control button = m_OpeningButton as Control;
-            if (button == null || !button.IsHandleCreated)
-            {
-                GUIUtilities.forceCenterScreen(this);
-                return;
-            }
-
-            Point buttonLocation = button.PointToScreen(Point.Empty);
-            Rectangle area = Screen.FromControl(button).WorkingArea;
-            int left = buttonLocation.X + (button.Width / 2) - (Width / 2);
-            int top = buttonLocation.Y - Height;
-            if (top < area.Top)
-            {
-                top = buttonLocation.Y + button.Height;
-            }
-            left = Math.Max(area.Left, Math.Min(left, area.Right - Width));
-            top = Math.Max(area.Top, Math.Min(top, area.Bottom - Height));
-            Location = new Point(left, top);
         }
 
         private void m_ConfirmButton_Click(object sender, EventArgs e)
