@@ -12,8 +12,6 @@ namespace MonopolXP.GUI
     {
         private const int LABEL_WIDTH = 45;
 
-        private ToolTip m_ToolTip;
-
         internal event EventHandler<PlayerIdEventArgs> OnKickClick;
 
         internal KickingClass(GUIModule a_GUIModule)
@@ -28,7 +26,6 @@ namespace MonopolXP.GUI
         /// </summary>
         protected override void InitPlayerIdToLabelDic()
         {
-            m_ToolTip = new ToolTip();
             Left = m_GUIModule.UserList.Left + m_GUIModule.UserList.Width - LABEL_WIDTH;
             base.InitPlayerIdToLabelDic();
 
@@ -49,7 +46,6 @@ namespace MonopolXP.GUI
             kickLabel.ForeColor = Color.DarkRed;
             kickLabel.Cursor = Cursors.Hand;
             kickLabel.Click += KickLabel_Click;
-            m_ToolTip.SetToolTip(kickLabel, Translator.Translate("@Kick this player out of the game"));
             return kickLabel;
         }
 
