@@ -53,12 +53,12 @@ public class MetaDataTests
             Assert.NotNull(m_Data.GetLogIcon(key));
         }
         Assert.Null(m_Data.GetLogIcon("NoSuchIcon"));
-        foreach (string image in new[] { "OwnerMark", "House", "Hotel", "DefaultButton", "DefaultButtonOver" })
+        foreach (string image in new[] { m_Data.GetImage("OwnerMark"), m_Data.GetImage("House"), m_Data.GetImage("Hotel"),
+            m_Data.GetKubeImage(6), m_Data.GetLeftKubeImage(1), m_Data.GetRightKubeImage(1), m_Data.GetSoundPicture(),
+            m_Data.GetNoSoundPicture(), m_Data.GetFocusedLogButton(), m_Data.GetUnfocusedLogButton() })
         {
-            Assert.NotNull(m_Data.GetImage(image));
+            Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, image)), image);
         }
-        Assert.NotNull(m_Data.GetKubeImage(6) + m_Data.GetLeftKubeImage(1) + m_Data.GetRightKubeImage(1) + m_Data.GetSoundPicture()
-            + m_Data.GetNoSoundPicture() + m_Data.GetFocusedLogButton() + m_Data.GetUnfocusedLogButton());
 
         Assert.NotEqual(0, m_Data.GetFormColor("MainForm").ToArgb());
         Assert.True(m_Data.GetFrameWidth("MainForm") > 0);
