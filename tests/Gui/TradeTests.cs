@@ -191,7 +191,7 @@ public class TradeTests
             PumpUntil(() => BoxShown(General.Translator.Translate("@The sale does not cover the debt")), "the refusal");
             Assert.True(screen.Visible);
 
-            Click(screen, "RecommendedButton");
+            Find<CheckBox>(screen, "SellCardCheckBox" + OXFORD).Checked = true;
             Click(screen, "SellButton");
             TotalSellAnswerMessage answer = peer.Receive<TotalSellAnswerMessage>();
             Assert.Equal(new List<int> { REGENT, OXFORD }, answer.Properties);

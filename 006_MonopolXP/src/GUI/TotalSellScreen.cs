@@ -94,7 +94,6 @@ namespace MonopolXP.GUI
         private Label m_SaleLabel;
         private Label m_ResultLabel;
         private MoneypolyButton m_SellButton;
-        private MoneypolyButton m_RecommendedButton;
         #endregion
 
         #region Construction
@@ -140,13 +139,11 @@ namespace MonopolXP.GUI
             m_SaleLabel = CreateLabel("SaleLabel", string.Empty, new Rectangle(10, 340, 420, 18));
             m_ResultLabel = CreateLabel("ResultLabel", string.Empty, new Rectangle(10, 360, 420, 18));
 
-            m_SellButton = CreateButton("SellButton", "@Sell", new Rectangle(10, 396, 150, 32));
+            m_SellButton = CreateButton("SellButton", "@Sell", new Rectangle(145, 396, 150, 32));
             m_SellButton.Click += SellButton_Click;
-            m_RecommendedButton = CreateButton("RecommendedButton", "@Recommended", new Rectangle(280, 396, 150, 32));
-            m_RecommendedButton.Click += RecommendedButton_Click;
 
             Controls.AddRange(new Control[] { m_TitleLabel, m_InfoLabel, m_CardHeaderLabel, m_HousesHeaderLabel, m_SellHeaderLabel,
-                m_ValueHeaderLabel, m_RowsPanel, m_DebtLabel, m_SaleLabel, m_ResultLabel, m_SellButton, m_RecommendedButton });
+                m_ValueHeaderLabel, m_RowsPanel, m_DebtLabel, m_SaleLabel, m_ResultLabel, m_SellButton });
             ResumeLayout(false);
         }
 
@@ -369,11 +366,6 @@ namespace MonopolXP.GUI
                 m_Filling = false;
             }
             UpdateSums();
-        }
-
-        private void RecommendedButton_Click(object sender, EventArgs e)
-        {
-            ApplyRecommendation();
         }
 
         private void SellButton_Click(object sender, EventArgs e)
