@@ -752,10 +752,9 @@ namespace MonopolXP.GUI
 
         private void OutOfJailCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (!m_RefreshingView && (m_Mode == eMode.Propose || m_Mode == eMode.ChoosePlayer))
+            if (!m_RefreshingView)
             {
-                m_OutOfJailInDeal = m_OutOfJailCheckBox.Checked;
-                RefreshView();
+                m_GUIModule.SelectCard(m_GUIModule.GetOutOfJailCard());
             }
         }
         #endregion
