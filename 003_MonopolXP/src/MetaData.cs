@@ -165,46 +165,189 @@ namespace MonopolXP
 
         #region Rules
 
-        public int MaxPlayers() { return Int("Rules/@MaxPlayers"); }
-        public int MaxTurnsInJail() { return Int("Rules/@MaxTurnsInJail"); }
-        public int MaxDoubleAllowed() { return Int("Rules/@MaxDoubleAllowed"); }
-        public int GetOutOfJailPayment() { return Int("Rules/@OutOfJailPayment"); }
-        public int GetMoneyGivenPerRound() { return Int("Rules/@MoneyGivenPerRound"); }
-        public int GetStartingMoney() { return Int("Rules/@StartingMoney"); }
-        public int GetPlayersCount() { return Count("Players/Player"); }
+        /// <summary>
+        /// The most players a game takes.
+        /// </summary>
+        public int MaxPlayers()
+        {
+            return Int("Rules/@MaxPlayers");
+        }
+
+        /// <summary>
+        /// The turns a player stays in jail at most.
+        /// </summary>
+        public int MaxTurnsInJail()
+        {
+            return Int("Rules/@MaxTurnsInJail");
+        }
+
+        /// <summary>
+        /// The doubles in a row that send a player to jail.
+        /// </summary>
+        public int MaxDoubleAllowed()
+        {
+            return Int("Rules/@MaxDoubleAllowed");
+        }
+
+        /// <summary>
+        /// What a player pays to get out of jail.
+        /// </summary>
+        public int GetOutOfJailPayment()
+        {
+            return Int("Rules/@OutOfJailPayment");
+        }
+
+        /// <summary>
+        /// What a player gets when passing Good Speed.
+        /// </summary>
+        public int GetMoneyGivenPerRound()
+        {
+            return Int("Rules/@MoneyGivenPerRound");
+        }
+
+        /// <summary>
+        /// The money of each player at the start.
+        /// </summary>
+        public int GetStartingMoney()
+        {
+            return Int("Rules/@StartingMoney");
+        }
+
+        /// <summary>
+        /// The count of player pictures, the first ("no picture chosen yet") included.
+        /// </summary>
+        public int GetPlayersCount()
+        {
+            return Count("Players/Player");
+        }
 
         /// <summary>
         /// The rent of a transport station; the index is the owner's station count - 1.
         /// </summary>
-        public int GetTransportStationRent(int a_Index) { return Int(string.Format("TransportStationRents/Rent[{0}]/@Value", a_Index + 1)); }
-        public int GetTransportStationCount() { return Count("TransportStationRents/Rent"); }
+        public int GetTransportStationRent(int a_Index)
+        {
+            return Int(string.Format("TransportStationRents/Rent[{0}]/@Value", a_Index + 1));
+        }
+
+        /// <summary>
+        /// The count of transport station rents.
+        /// </summary>
+        public int GetTransportStationCount()
+        {
+            return Count("TransportStationRents/Rent");
+        }
 
         /// <summary>
         /// The dice multiple of a company whose owner holds a_OwnedCount companies.
         /// </summary>
-        public int GetCompanyMultiple(int a_OwnedCount) { return Int(string.Format("CompanyMultiples/Multiple[{0}]/@Value", a_OwnedCount)); }
+        public int GetCompanyMultiple(int a_OwnedCount)
+        {
+            return Int(string.Format("CompanyMultiples/Multiple[{0}]/@Value", a_OwnedCount));
+        }
 
         #endregion
 
         #region Names
 
-        public string GetTransportStation(int a_Index) { return Value(string.Format("Board/TransportStation[{0}]/@Name", a_Index + 1)); }
-        public string GetCompany(int a_Index) { return Value(string.Format("Board/PublicCompany[{0}]/@Name", a_Index + 1)); }
-        public string GetCity(int a_Classification) { return Value(string.Format("Cities/City[{0}]/@Name", a_Classification + 1)); }
-        public string GetStreet(int a_HostPlaceIndex) { return Value(string.Format("Board/HostPlace[{0}]/@Street", a_HostPlaceIndex + 1)); }
+        /// <summary>
+        /// The name of a transport station by its index among the stations.
+        /// </summary>
+        public string GetTransportStation(int a_Index)
+        {
+            return Value(string.Format("Board/TransportStation[{0}]/@Name", a_Index + 1));
+        }
+
+        /// <summary>
+        /// The name of a public company by its index among the companies.
+        /// </summary>
+        public string GetCompany(int a_Index)
+        {
+            return Value(string.Format("Board/PublicCompany[{0}]/@Name", a_Index + 1));
+        }
+
+        /// <summary>
+        /// The name of the city of a classification.
+        /// </summary>
+        public string GetCity(int a_Classification)
+        {
+            return Value(string.Format("Cities/City[{0}]/@Name", a_Classification + 1));
+        }
+
+        /// <summary>
+        /// The street of a host place by its index among the host places.
+        /// </summary>
+        public string GetStreet(int a_HostPlaceIndex)
+        {
+            return Value(string.Format("Board/HostPlace[{0}]/@Street", a_HostPlaceIndex + 1));
+        }
 
         #endregion
 
         #region Timers
 
-        public int GetTotalSellTime() { return Int("Timers/@TotalSell"); }
-        public int GetEndTurnAfterJailTime() { return Int("Timers/@EndTurnAfterJail"); }
-        public int GetEndTurnNothingToDoTime() { return Int("Timers/@EndTurnNothingToDo"); }
-        public int GetEndTurnTime() { return Int("Timers/@EndTurn"); }
-        public int GetDropDiceJailTime() { return Int("Timers/@DropDiceJail"); }
-        public int GetDropDiceTime() { return Int("Timers/@DropDice"); }
-        public int GetDropDiceAgainTime() { return Int("Timers/@DropDiceAgain"); }
-        public int GetGetOutTheMinusTime() { return Int("Timers/@GetOutTheMinus"); }
+        /// <summary>
+        /// The seconds of the total-sell screen.
+        /// </summary>
+        public int GetTotalSellTime()
+        {
+            return Int("Timers/@TotalSell");
+        }
+
+        /// <summary>
+        /// The seconds to end the turn after a jail turn.
+        /// </summary>
+        public int GetEndTurnAfterJailTime()
+        {
+            return Int("Timers/@EndTurnAfterJail");
+        }
+
+        /// <summary>
+        /// The seconds to end a turn with nothing to do.
+        /// </summary>
+        public int GetEndTurnNothingToDoTime()
+        {
+            return Int("Timers/@EndTurnNothingToDo");
+        }
+
+        /// <summary>
+        /// The seconds to end the turn.
+        /// </summary>
+        public int GetEndTurnTime()
+        {
+            return Int("Timers/@EndTurn");
+        }
+
+        /// <summary>
+        /// The seconds to drop the dice in jail.
+        /// </summary>
+        public int GetDropDiceJailTime()
+        {
+            return Int("Timers/@DropDiceJail");
+        }
+
+        /// <summary>
+        /// The seconds to drop the dice.
+        /// </summary>
+        public int GetDropDiceTime()
+        {
+            return Int("Timers/@DropDice");
+        }
+
+        /// <summary>
+        /// The seconds to drop the dice again after a double.
+        /// </summary>
+        public int GetDropDiceAgainTime()
+        {
+            return Int("Timers/@DropDiceAgain");
+        }
+
+        /// <summary>
+        /// The seconds to get out of the minus.
+        /// </summary>
+        public int GetGetOutTheMinusTime()
+        {
+            return Int("Timers/@GetOutTheMinus");
+        }
 
         #endregion
 
@@ -215,9 +358,29 @@ namespace MonopolXP
             return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Value(string.Format("Sounds/Sound[@Name='{0}']/@Path", a_Sound)));
         }
 
-        public string GetCardImage(int a_CardIndex) { return Value(string.Format("Board/*[{0}]/@Image", a_CardIndex + 1)); }
-        public string GetCardLogIcon(int a_CardIndex) { return Value(string.Format("Board/*[{0}]/@LogIcon", a_CardIndex + 1)); }
-        public string GetLogIcon(string a_Key) { return Value(string.Format("LogIcons/Icon[@Key='{0}']/@Path", a_Key)); }
+        /// <summary>
+        /// The image of a square.
+        /// </summary>
+        public string GetCardImage(int a_CardIndex)
+        {
+            return Value(string.Format("Board/*[{0}]/@Image", a_CardIndex + 1));
+        }
+
+        /// <summary>
+        /// The log icon key of a square; null for a square without one.
+        /// </summary>
+        public string GetCardLogIcon(int a_CardIndex)
+        {
+            return Value(string.Format("Board/*[{0}]/@LogIcon", a_CardIndex + 1));
+        }
+
+        /// <summary>
+        /// The image of a log icon key; null for an unknown key.
+        /// </summary>
+        public string GetLogIcon(string a_Key)
+        {
+            return Value(string.Format("LogIcons/Icon[@Key='{0}']/@Path", a_Key));
+        }
 
         public LocationAndSize GetCardLocationAndSize(int a_CardIndex)
         {
@@ -231,14 +394,69 @@ namespace MonopolXP
             return location;
         }
 
-        public string GetFocusedLogButton() { return GetImage("LogButtonFocused"); }
-        public string GetUnfocusedLogButton() { return GetImage("LogButtonUnfocused"); }
-        public string GetSoundPicture() { return GetImage("Sound"); }
-        public string GetNoSoundPicture() { return GetImage("NoSound"); }
-        public string GetKubeImage(int a_Die) { return Value(string.Format("Kubes/Kube[@Value={0}]/@Image", a_Die)); }
-        public string GetLeftKubeImage(int a_Die) { return Value(string.Format("Kubes/Kube[@Value={0}]/@Left", a_Die)); }
-        public string GetRightKubeImage(int a_Die) { return Value(string.Format("Kubes/Kube[@Value={0}]/@Right", a_Die)); }
-        public string GetImage(string a_Key) { return Value(string.Format("Images/Image[@Key='{0}']/@Path", a_Key)); }
+        /// <summary>
+        /// The image of the focused log button.
+        /// </summary>
+        public string GetFocusedLogButton()
+        {
+            return GetImage("LogButtonFocused");
+        }
+
+        /// <summary>
+        /// The image of an unfocused log button.
+        /// </summary>
+        public string GetUnfocusedLogButton()
+        {
+            return GetImage("LogButtonUnfocused");
+        }
+
+        /// <summary>
+        /// The picture of the sound on.
+        /// </summary>
+        public string GetSoundPicture()
+        {
+            return GetImage("Sound");
+        }
+
+        /// <summary>
+        /// The picture of the sound off.
+        /// </summary>
+        public string GetNoSoundPicture()
+        {
+            return GetImage("NoSound");
+        }
+
+        /// <summary>
+        /// The image of a die showing a_Die.
+        /// </summary>
+        public string GetKubeImage(int a_Die)
+        {
+            return Value(string.Format("Kubes/Kube[@Value={0}]/@Image", a_Die));
+        }
+
+        /// <summary>
+        /// The image of the left die showing a_Die while it rolls.
+        /// </summary>
+        public string GetLeftKubeImage(int a_Die)
+        {
+            return Value(string.Format("Kubes/Kube[@Value={0}]/@Left", a_Die));
+        }
+
+        /// <summary>
+        /// The image of the right die showing a_Die while it rolls.
+        /// </summary>
+        public string GetRightKubeImage(int a_Die)
+        {
+            return Value(string.Format("Kubes/Kube[@Value={0}]/@Right", a_Die));
+        }
+
+        /// <summary>
+        /// The image of a key of the Images node.
+        /// </summary>
+        public string GetImage(string a_Key)
+        {
+            return Value(string.Format("Images/Image[@Key='{0}']/@Path", a_Key));
+        }
 
         /// <summary>
         /// The back colour of a form; Color.Empty (the default colour) when the form has none.
@@ -268,11 +486,45 @@ namespace MonopolXP
 
         #region Layouts
 
-        public XPathNavigator GetFormLayout(string a_FormName) { return Node(string.Format("Layouts/Layout[@Name='{0}']", a_FormName)); }
-        public XPathNavigator GetHostPlaceDetailsNode() { return Node("CardDetails/HostPlace"); }
-        public XPathNavigator GetTransportStationDetailsNode() { return Node("CardDetails/TransportStation"); }
-        public XPathNavigator GetPublicCompanyDetailsNode() { return Node("CardDetails/PublicCompany"); }
-        public XPathNavigator GetSpesificCardDetails(int a_CardIndex) { return Node(string.Format("CardDetails/Card[@Index={0}]", a_CardIndex)); }
+        /// <summary>
+        /// The layout of a form or control; null for one without a layout.
+        /// </summary>
+        public XPathNavigator GetFormLayout(string a_FormName)
+        {
+            return Node(string.Format("Layouts/Layout[@Name='{0}']", a_FormName));
+        }
+
+        /// <summary>
+        /// The layout of a host place's card details.
+        /// </summary>
+        public XPathNavigator GetHostPlaceDetailsNode()
+        {
+            return Node("CardDetails/HostPlace");
+        }
+
+        /// <summary>
+        /// The layout of a transport station's card details.
+        /// </summary>
+        public XPathNavigator GetTransportStationDetailsNode()
+        {
+            return Node("CardDetails/TransportStation");
+        }
+
+        /// <summary>
+        /// The layout of a public company's card details.
+        /// </summary>
+        public XPathNavigator GetPublicCompanyDetailsNode()
+        {
+            return Node("CardDetails/PublicCompany");
+        }
+
+        /// <summary>
+        /// The layout of the card details of one card index; null for a card without one.
+        /// </summary>
+        public XPathNavigator GetSpesificCardDetails(int a_CardIndex)
+        {
+            return Node(string.Format("CardDetails/Card[@Index={0}]", a_CardIndex));
+        }
 
         #endregion
 
@@ -283,7 +535,10 @@ namespace MonopolXP
         /// </summary>
         private XPathNavigator Root
         {
-            get { return m_Root.Clone(); }
+            get
+            {
+                return m_Root.Clone();
+            }
         }
 
         private XPathNavigator Node(string a_XPath)
