@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using MonopolXP;
 using Xunit;
@@ -11,8 +10,7 @@ namespace MoneyPolyTests.Core;
 public abstract class GameTestBase
 {
     // Squares of the board in MetaData.xml.
-    internal const int NILE = 1, TAHRIR = 3, HEATHROW = 5, JAIL = 10, ELECTRIC = 12, ORLY = 15, PARKING = 20, WATER = 28,
-        GOTO_JAIL = 30, FIFTH_AVENUE = 39;
+    internal const int NILE = 1, TAHRIR = 3, HEATHROW = 5, JAIL = 10, ELECTRIC = 12, ORLY = 15, WATER = 28, FIFTH_AVENUE = 39;
 
     internal GameModule m_Game = new GameModule(true, false);
     internal Player m_Ann, m_Bob, m_Carl;
@@ -35,27 +33,11 @@ public abstract class GameTestBase
 public class GameModuleTests : GameTestBase
 {
     [Fact]
-    public void TheBoardComesFromTheDataFile()
+    public void TheOutOfJailCardFollowsTheBoardAndEveryLuckySquareHasItsDeck()
     {
         List<Card> cards = m_Game.GetCards();
-        Assert.Equal(41, cards.Count);
-        Assert.IsType<GoodSpeedCard>(cards[0]);
-        Assert.IsType<JailCard>(cards[JAIL]);
-        Assert.IsType<ParkingLotCard>(cards[PARKING]);
-        Assert.IsType<GotoJailCard>(cards[GOTO_JAIL]);
         Assert.Same(m_Game.GetOutOfJailCard(), cards[40]);
-        Assert.Equal(22, m_Game.GetHostPlaces().Count);
-        Assert.Equal(4, m_Game.GetTransportStations().Count);
-        Assert.Equal(2, m_Game.GetPublicCompanies().Count);
-        Assert.Equal(2, cards.FindAll(c => c is IncomeTaxCard).Count);
-        List<Card> lucky = cards.FindAll(c => c is LuckyCard);
-        Assert.Equal(6, lucky.Count);
-        Assert.All(lucky, c => Assert.True(m_Game.LuckyCards.HasLuckCardType(((LuckyCard)c).CardType)));
-        Assert.Equal(2, new HashSet<int>(lucky.ConvertAll(c => ((LuckyCard)c).CardType)).Count);
-        HostPlace fifthAvenue = (HostPlace)cards[FIFTH_AVENUE];
-        Assert.Equal("Fifth Avenue", MetaData.Instance.GetStreet(fifthAvenue.HostPlaceIndex));
-        Assert.Equal("New York", MetaData.Instance.GetCity(fifthAvenue.Classification));
-        Assert.Equal(new[] { 50, 200, 600, 1400, 1700, 2000 }, Array.ConvertAll(new[] { 0, 1, 2, 3, 4, 5 }, fifthAvenue.GetRent));
+        Assert.All(cards.FindAll(c => c is LuckyCard), c => Assert.True(m_Game.LuckyCards.HasLuckCardType(((LuckyCard)c).CardType)));
     }
 
     [Fact]

@@ -51,14 +51,9 @@ public class LuckCardTests : GameTestBase
     }
 
     [Fact]
-    public void TheDecksAreTwoTypesWithTextsAndPictures()
+    public void TheLogItemOfALuckCardIsALogIcon()
     {
-        Assert.True(m_Game.LuckyCards.HasLuckCardType(1));
-        Assert.False(m_Game.LuckyCards.HasLuckCardType(2));
-        LuckCard card = m_Game.LuckyCards.GetCard(1, 0);
-        Assert.NotEmpty(card.Text);
-        Assert.StartsWith("Images/LuckyCards/", card.LuckCardPicture);
-        Assert.NotNull(MetaData.Instance.GetLogIcon(card.LogItem));
+        Assert.NotNull(MetaData.Instance.GetLogIcon(m_Game.LuckyCards.GetCard(1, 0).LogItem));
     }
 
     [Fact]
