@@ -95,6 +95,10 @@ namespace MonopolXP.GUI
 
         internal void ShowCard(LuckCard a_LuckCard, Player a_Player)
         {
+            if (Visible)
+            {
+                Hide();
+            }
             transparentPictureBox1.Image = MonopolXP.GUI.General.ImageUtils.Instance.GetBitmap(a_LuckCard.LuckCardPicture);
             CardInfoLabel.Text = a_LuckCard.Text;
             BringToFront();

@@ -115,6 +115,7 @@ namespace MonopolXP.GUI.CardDetails
 
         internal void SetRelatedCard(Card a_Card)
         {
+            this.Visible = true;
             //Remove old details:
             BaseCardDetails lastDetailsControl = m_CurrentCardDetails;
 
@@ -122,10 +123,9 @@ namespace MonopolXP.GUI.CardDetails
             if (m_CardDetails.ContainsKey(newCardType))
             {
                 m_CurrentCardDetails = m_CardDetails[newCardType];
-                if (m_CurrentCardDetails != lastDetailsControl) // do not change unless necceccary
+                foreach (BaseCardDetails cardDetails in m_CardDetails.Values)
                 {
-                    lastDetailsControl.Visible = false;
-                    m_CurrentCardDetails.Visible = true;
+                    cardDetails.Visible = cardDetails == m_CurrentCardDetails;
                 }
                 
 
@@ -136,7 +136,6 @@ namespace MonopolXP.GUI.CardDetails
                     TransparentLabel.RefreshControl(m_CurrentCardDetails);
                 }
             }
-            this.Visible = true;
         }
 
         protected override void Dispose(bool disposing)
@@ -176,7 +175,6 @@ namespace MonopolXP.GUI.CardDetails
             this.publicCompanyCardDetails.Players = null;
             this.publicCompanyCardDetails.Size = new Size(154, 283);
             this.publicCompanyCardDetails.TabIndex = 23;
-            this.publicCompanyCardDetails.Visible = false;
             this.publicCompanyCardDetails.WatchOnly = false;
             // 
             // transportStationCardDetails
@@ -190,7 +188,6 @@ namespace MonopolXP.GUI.CardDetails
             this.transportStationCardDetails.Players = null;
             this.transportStationCardDetails.Size = new Size(154, 283);
             this.transportStationCardDetails.TabIndex = 22;
-            this.transportStationCardDetails.Visible = false;
             this.transportStationCardDetails.WatchOnly = false;
             // 
             // hostPlaceCardDetails
