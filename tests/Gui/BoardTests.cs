@@ -215,8 +215,13 @@ public class BoardTests
         try
         {
             PumpUntil(() => GuiOf(form).Players.Count == 2, "the players");
-            inspector.SendMessage(new BanPlayerMessage(gameId, lobby.GetPlayerPK("Ins"), OWN_PK, "cheating", 0, 0, true, "127.0.0.1"));
-            PumpUntil(() => toInspector.TryTake(out received) && received is UserDisconnectMessage && received.UserID == 2, "the banned player to leave");
+            List<string> told = new List<string>();
+            using (AnswerBoxes(told))
+            {
+                inspector.SendMessage(new BanPlayerMessage(gameId, lobby.GetPlayerPK("Ins"), OWN_PK, "cheating", 0, 0, true, "127.0.0.1"));
+                PumpUntil(() => toInspector.TryTake(out received) && received is UserDisconnectMessage && received.UserID == 2, "the banned player to leave");
+            }
+            Assert.Contains("cheating", told.Single());
         }
         finally
         {

@@ -45,9 +45,33 @@ public class GameBusinessLogicTests
         }, (peer, form) =>
         {
             peer.Receive<HelloMessage>();
-            peer.Send(new GamePortMessage(peer.Port, 0, true, false));
-            PumpUntil(() => form.IsDisposed, "the window to close");
-            Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is MoneypolyBox);
+            List<string> told = new List<string>();
+            bool openWhileTold = false;
+            using (AnswerBoxes(told, () => openWhileTold = !form.IsDisposed))
+            {
+                peer.Send(new GamePortMessage(peer.Port, 0, true, false));
+                PumpUntil(() => form.IsDisposed, "the window to close");
+            }
+            Assert.Equal(new[] { General.Translator.Translate("@The game has already started") }, told);
+            Assert.True(openWhileTold);
+        });
+    }
+
+    [Fact]
+    public void AKickedPlayerIsToldBeforeTheWindowCloses()
+    {
+        Run((peer, form) =>
+        {
+            List<string> told = new List<string>();
+            bool openWhileTold = false;
+            using (AnswerBoxes(told, () => openWhileTold = !form.IsDisposed))
+            {
+                peer.Send(new PlayerKickMessage(OWN_ID));
+                PumpUntil(() => form.IsDisposed, "the window to close");
+            }
+            Assert.Equal(new[] { General.Translator.Translate("@You have been kicked from the game!") }, told);
+            Assert.True(openWhileTold);
+            peer.Receive<QuitMessage>();
         });
     }
 

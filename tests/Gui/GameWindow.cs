@@ -76,6 +76,26 @@ internal static class GameWindow
         ((IButtonControl)l_Button).PerformClick();
     }
 
+    /// <summary>
+    /// Answers each message box with OK, as the player does, until the returned timer is disposed (a box waits for OK,
+    /// as a message box does); a_Told gets each box's text, a_WhileShown runs while the box is open.
+    /// </summary>
+    public static IDisposable AnswerBoxes(List<string> a_Told, Action a_WhileShown = null)
+    {
+        System.Windows.Forms.Timer l_Answer = new System.Windows.Forms.Timer { Interval = 50 };
+        l_Answer.Tick += (a_Sender, a_Args) =>
+        {
+            foreach (MoneypolyBox l_Box in Application.OpenForms.OfType<MoneypolyBox>().Where(a_Box => a_Box.Visible).ToList())
+            {
+                a_WhileShown?.Invoke();
+                a_Told.Add(Find<Label>(l_Box, "Label1").Text);
+                Click(l_Box, "moneypolyButton1");
+            }
+        };
+        l_Answer.Start();
+        return l_Answer;
+    }
+
     /// <summary>The server's game with this player (id 1, the owner, token 1, "Me") in it.</summary>
     public static GameModule NewServerGame()
     {

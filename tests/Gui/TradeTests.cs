@@ -14,11 +14,6 @@ public class TradeTests
 {
     private const int NILE = 1, HEATHROW = 5, ORLY = 15, REGENT = 31, OXFORD = 32, BOND = 34, PARK_AVENUE = 37, FIFTH_AVENUE = 39;
 
-    private static bool BoxShown(string a_Text)
-    {
-        return Application.OpenForms.OfType<MoneypolyBox>().Any(box => box.Controls.Cast<Control>().Any(c => c.Text.Contains(a_Text)));
-    }
-
     /// <summary>
     /// Joins the game as player 1 (G1-G4) with "Other" (2) and, when asked, "Third" (3), starts it on player 1's
     /// turn and lets the server pass on the purchases: each card in a_Cards goes to the player given beside it.
@@ -109,8 +104,13 @@ public class TradeTests
             Assert.True(Find<Control>(form, "CancelProposeButton").Visible);
 
             // Other rejects (G19)
-            peer.Send(new ProposalRejectMessage(OWN_ID, true, false, false) { UserID = OTHER_ID });
-            PumpUntil(() => BoxShown("Other"), "the rejection box");
+            List<string> told = new List<string>();
+            using (AnswerBoxes(told))
+            {
+                peer.Send(new ProposalRejectMessage(OWN_ID, true, false, false) { UserID = OTHER_ID });
+                PumpUntil(() => told.Count == 1, "the rejection box");
+            }
+            Assert.Contains("Other", told[0]);
             Assert.True(Find<Control>(form, "ProposeButton").Visible);
             Assert.False(Find<Control>(form, "CancelProposeButton").Visible);
             Assert.Equal(OWN_ID, CardOf(gui, NILE).OwnerID);
@@ -132,7 +132,12 @@ public class TradeTests
             peer.Send(new SellPropertyMessage(HEATHROW) { UserID = OTHER_ID });
             PumpUntil(() => CardOf(gui, HEATHROW).OwnerID == PropertyCard.BANK, "the sale");
 
-            Click(proposal, "AcceptButton");
+            List<string> told = new List<string>();
+            using (AnswerBoxes(told))
+            {
+                Click(proposal, "AcceptButton");
+            }
+            Assert.Equal(General.Translator.Translate("@Proposal Not actual"), told.Single());
             ProposalRejectMessage reject = peer.Receive<ProposalRejectMessage>();
             Assert.Equal(OTHER_ID, reject.RejectedPlayer);
             Assert.False(reject.IsActual);
@@ -187,8 +192,13 @@ public class TradeTests
             Assert.True(Find<CheckBox>(screen, "SellCardCheckBox" + OXFORD).Checked);
             Assert.False(Find<CheckBox>(screen, "SellCardCheckBox" + FIFTH_AVENUE).Checked);
             Find<CheckBox>(screen, "SellCardCheckBox" + OXFORD).Checked = false;
-            Click(screen, "SellButton");
-            PumpUntil(() => BoxShown(General.Translator.Translate("@The sale does not cover the debt")), "the refusal");
+            List<string> told = new List<string>();
+            using (AnswerBoxes(told))
+            {
+                Click(screen, "SellButton");
+                PumpUntil(() => told.Count == 1, "the refusal");
+            }
+            Assert.Equal(General.Translator.Translate("@The sale does not cover the debt"), told[0]);
             Assert.True(screen.Visible);
 
             Find<CheckBox>(screen, "SellCardCheckBox" + OXFORD).Checked = true;

@@ -33,7 +33,8 @@ namespace MonopolXP.GUI
         }
 
         /// <summary>
-        /// Shows a message box with the (translated) text and title. It does not wait for the user.
+        /// Shows a message box with the (translated) text and title, and waits for OK as a message box does (called from
+        /// another thread, the box opens on the window's thread).
         /// </summary>
         internal static void Show(string a_Text, string a_Title)
         {
@@ -55,8 +56,7 @@ namespace MonopolXP.GUI
             MoneypolyBox box = new MoneypolyBox();
             box.TitleLabel.Text = Translator.Translate(a_Title ?? string.Empty);
             box.SetText(Translator.Translate(a_Text ?? string.Empty));
-            box.Show();
-            box.BringToFront();
+            box.ShowDialog();
         }
 
         /// <summary>
