@@ -9,8 +9,8 @@ using General;
 using MonopolXP;
 
 /// <summary>
-/// A fake game server for one client on 127.0.0.1 (any free port). It frames and decodes messages exactly as
-/// CommunicationModule does (a ushort length, then the MessageFactory's coded message).
+/// A fake game server for one client at a time on 127.0.0.1 (any free port unless given). It frames and decodes
+/// messages exactly as CommunicationModule does (a ushort length, then the MessageFactory's coded message).
 /// </summary>
 internal sealed class LoopbackPeer : IDisposable
 {
@@ -24,9 +24,9 @@ internal sealed class LoopbackPeer : IDisposable
     private NetworkStream m_Stream;
     private volatile bool m_Disposed;
 
-    public LoopbackPeer()
+    public LoopbackPeer(int a_Port = 0)
     {
-        m_Listener = new TcpListener(IPAddress.Loopback, 0);
+        m_Listener = new TcpListener(IPAddress.Loopback, a_Port);
         m_Listener.Start();
         Port = ((IPEndPoint)m_Listener.LocalEndpoint).Port;
         m_Thread = new Thread(Run) { IsBackground = true, Name = "LoopbackPeer" };
@@ -105,11 +105,25 @@ internal sealed class LoopbackPeer : IDisposable
     {
         try
         {
-            m_Client = m_Listener.AcceptTcpClient();
-            m_Client.NoDelay = true;
-            m_Stream = m_Client.GetStream();
-            m_Connected.Set();
+            while (!m_Disposed)
+            {
+                m_Client = m_Listener.AcceptTcpClient();
+                m_Client.NoDelay = true;
+                m_Stream = m_Client.GetStream();
+                m_Connected.Set();
+                ReadMessages();
+            }
+        }
+        catch (Exception)
+        {
+            // the listener was closed
+        }
+    }
 
+    private void ReadMessages()
+    {
+        try
+        {
             byte[] l_Header = new byte[2];
             while (!m_Disposed)
             {
@@ -134,7 +148,7 @@ internal sealed class LoopbackPeer : IDisposable
         }
         catch (Exception)
         {
-            // the listener or the connection was closed
+            // the connection was closed
         }
     }
 
