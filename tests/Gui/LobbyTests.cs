@@ -228,7 +228,14 @@ namespace MoneyPolyTests.Gui
             {
                 a_BeforeTheStart?.Invoke();
                 Application.Idle += runTest;
-                Application.Run(new EnterForm());
+                try
+                {
+                    Application.Run(new EnterForm());
+                }
+                catch (Exception)
+                {
+                    // the failure, thrown to end the loop: it is reported from the tests' thread below
+                }
             });
             program.IsBackground = true;
             program.SetApartmentState(ApartmentState.STA);
