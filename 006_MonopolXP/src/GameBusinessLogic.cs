@@ -24,6 +24,7 @@ namespace MonopolXP
         private bool m_Connected;
         private bool m_UnInitialized;
         private bool m_Suspended;
+        private bool m_Handling;
         private int m_UIThreadId;
 
         private MainForm m_MainForm;
@@ -164,20 +165,37 @@ namespace MonopolXP
             HandlePendingMessages();
         }
 
+        /// <summary>
+        /// Handles the waiting messages in order; not again from inside a handler (a message box's own loop runs the
+        /// posts that arrive while it is open), so that the later messages wait until the box is answered.
+        /// </summary>
         private void HandlePendingMessages()
         {
-            while (true)
+            if (m_Handling)
             {
-                MethodInvoker work;
-                lock (m_PendingLock)
+                return;
+            }
+
+            m_Handling = true;
+            try
+            {
+                while (true)
                 {
-                    if (m_Suspended || m_UnInitialized || m_PendingMessages.Count == 0)
+                    MethodInvoker work;
+                    lock (m_PendingLock)
                     {
-                        return;
+                        if (m_Suspended || m_UnInitialized || m_PendingMessages.Count == 0)
+                        {
+                            return;
+                        }
+                        work = m_PendingMessages.Dequeue();
                     }
-                    work = m_PendingMessages.Dequeue();
+                    work();
                 }
-                work();
+            }
+            finally
+            {
+                m_Handling = false;
             }
         }
 

@@ -103,14 +103,24 @@ public class TradeTests
             Assert.False(proposal.Visible);
             Assert.True(Find<Control>(form, "CancelProposeButton").Visible);
 
-            // Other rejects (G19)
+            // Other rejects (G19); a message that comes while the box is open is handled after OK
             List<string> told = new List<string>();
-            using (AnswerBoxes(told))
+            RichTextBox chatBox = Find<RichTextBox>(form, "ChatBox");
+            bool chatWhileShown = true;
+            using (AnswerBoxes(told, () =>
+            {
+                peer.Send(new ChatMessage(true, 0, "meanwhile") { UserID = OTHER_ID });
+                System.Threading.Thread.Sleep(500);
+                Application.DoEvents();
+                chatWhileShown = chatBox.Text.Contains("meanwhile");
+            }))
             {
                 peer.Send(new ProposalRejectMessage(OWN_ID, true, false, false) { UserID = OTHER_ID });
                 PumpUntil(() => told.Count == 1, "the rejection box");
             }
             Assert.Contains("Other", told[0]);
+            Assert.False(chatWhileShown);
+            PumpUntil(() => chatBox.Text.Contains("meanwhile"), "the message after OK");
             Assert.True(Find<Control>(form, "ProposeButton").Visible);
             Assert.False(Find<Control>(form, "CancelProposeButton").Visible);
             Assert.Equal(OWN_ID, CardOf(gui, NILE).OwnerID);
