@@ -56,7 +56,9 @@ public class GameJobsTests
             Click(AllControls(form).OfType<CardLayout>().Single(c => c.RelatedCard.CardIndex == 3));
             Control details = Find<Control>(form, "CardDetails");
             Assert.True(details.Visible);
-            Assert.Equal(MetaData.Instance.GetStreet(street.HostPlaceIndex), details.Controls.Find("StreetNameLabel", true).Single().Text);
+            Control streetName = details.Controls.Find("StreetNameLabel", true).Single();
+            Assert.True(streetName.Visible);
+            Assert.Equal(MetaData.Instance.GetStreet(street.HostPlaceIndex), streetName.Text);
 
             Click(details, "BuyButton");
             BuyHouseMessage buy = peer.Receive<BuyHouseMessage>();
