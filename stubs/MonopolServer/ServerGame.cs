@@ -215,7 +215,8 @@ namespace MonopolServer
                     return Kick(l_Player, (PlayerKickMessage)a_Message);
 
                 case Message.eMessageType.mtDropDiceRequest:
-                    return l_Turn && DropDice(l_Player);
+                    // a player in minus asks for the roll when his time to get out of the minus runs out: his turn ends
+                    return l_Turn && (l_Player.Money < 0 ? EndTurn() : DropDice(l_Player));
 
                 case Message.eMessageType.mtBuyProperty:
                     return l_Playing && PropertyAction(l_Id, (PropertyMessage)a_Message);
