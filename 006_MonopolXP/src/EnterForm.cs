@@ -23,13 +23,13 @@ namespace MonopolXP
         }
 
         /// <summary>
-        /// Once this form has loaded (Mono's timers tick only then), it opens the games list and steps out of sight.
+        /// Once this form has loaded (Mono's timers tick only then), it steps out of sight and opens the games list.
         /// </summary>
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
-            OpenGamesList();
             Hide();
+            OpenGamesList();
         }
 
         private void OpenGamesList()

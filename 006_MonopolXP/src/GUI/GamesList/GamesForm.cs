@@ -236,7 +236,7 @@ namespace MonopolXP.GUI.GamesList
                 double minutes = DateTime.Now.Subtract(dateTime).TotalMinutes;
                 if (minutes > 5)
                 {
-                    Application.Exit();
+                    Close();
                 }
             }
             else
