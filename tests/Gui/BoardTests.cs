@@ -1,14 +1,10 @@
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Windows.Forms;
 using General;
 using MonopolXP;
 using MonopolXP.GUI;
-using MonopolServer;
 using Xunit;
 using Message = MonopolXP.Message;
 using static GameWindow;
@@ -189,44 +185,17 @@ public class BoardTests
     }
 
     [Fact]
-    public void ABanThatKicksBeforeTheStartTakesThePlayerOutOfTheStandInsGame()
+    public void ABannedPlayerIsToldTheReasonAndAKickGivesUpTheGame()
     {
-        // the stand-in server with the inspector "Ins", who joins first through the program's CommunicationModule
-        TcpListener freePort = new TcpListener(IPAddress.Loopback, 0);
-        freePort.Start();
-        int port = ((IPEndPoint)freePort.LocalEndpoint).Port;
-        freePort.Stop();
-        LobbyServer lobby = new LobbyServer(0, new List<string> { "Ins" });
-        GameServer games = new GameServer(port, lobby);
-        lobby.GameServer = games;
-        games.Start();
-        int gameId = games.CreateGame(false);
-        BlockingCollection<Message> toInspector = new BlockingCollection<Message>();
-        CommunicationModule inspector = new CommunicationModule(new MessageFactory((id, log) => new GameModule(false, false)),
-            () => new HelloMessage(gameId, 0, "Ins", string.Empty, false, 0, 0, 0, 0));
-        inspector.OnMessageReceived += (sender, e) => toInspector.Add(e.Message);
-        inspector.ConnectToServer("127.0.0.1", port, false, false);
-        Message received;
-        Assert.True(toInspector.TryTake(out received, 5000) && received is GamePortMessage);
-
-        PersonalDetails.PlayerName = "Me";
-        PersonalDetails.PlayerPK = OWN_PK;
-        MainForm form = new MainForm(gameId, OWN_PK, "127.0.0.1", port, false, false);
-        try
+        Run((peer, form) =>
         {
-            PumpUntil(() => GuiOf(form).Players.Count == 2, "the players");
             List<string> told = new List<string>();
             using (AnswerBoxes(told))
             {
-                inspector.SendMessage(new BanPlayerMessage(gameId, lobby.GetPlayerPK("Ins"), OWN_PK, "cheating", 0, 0, true, "127.0.0.1"));
-                PumpUntil(() => toInspector.TryTake(out received) && received is UserDisconnectMessage && received.UserID == 2, "the banned player to leave");
+                peer.Send(new BanPlayerMessage(7, 103, OWN_PK, "cheating", 24, 10, true, "127.0.0.1"));
+                peer.Receive<BankRubMessage>();
             }
             Assert.Contains("cheating", told.Single());
-        }
-        finally
-        {
-            inspector.UnInitialize();
-            Close(form);
-        }
+        });
     }
 }

@@ -232,9 +232,10 @@ namespace MoneyPolyTests.Gui
                 {
                     Application.Run(new EnterForm());
                 }
-                catch (Exception)
+                catch (Exception exception)
                 {
-                    // the failure, thrown to end the loop: it is reported from the tests' thread below
+                    // the failure thrown to end the loop, or the start's own: the first is reported from the tests' thread below
+                    failure = failure ?? exception;
                 }
             });
             program.IsBackground = true;

@@ -35,12 +35,6 @@ internal sealed class LoopbackPeer : IDisposable
 
     public int Port { get; }
 
-    /// <summary>True once the client has connected.</summary>
-    public bool IsConnected
-    {
-        get { return m_Connected.WaitOne(0); }
-    }
-
     /// <summary>
     /// The next message of type T that the client sent (messages of other types are skipped), pumping
     /// Application.DoEvents while waiting. Throws TimeoutException when none comes within a_TimeoutMs.

@@ -299,26 +299,7 @@ namespace MonopolXP.GUI
         /// </summary>
         internal void ChangeOutOfJailStatus(OutOfJailCard a_Card)
         {
-            Player ownPlayer = GetOwnPlayer();
-            if (ownPlayer == null || a_Card == null || a_Card.OwnerID == PropertyCard.BANK)
-            {
-                return;
-            }
-
-            if (m_Mode == eMode.ChoosePlayer && a_Card.OwnerID != ownPlayer.PlayerID)
-            {
-                Player owner = m_GUIModule.Players.GetPlayerByID(a_Card.OwnerID);
-                if (owner == null)
-                {
-                    return;
-                }
-                StartProposingTo(owner);
-                m_OutOfJailInDeal = true;
-            }
-            else if ((m_Mode == eMode.ChoosePlayer || m_Mode == eMode.Propose) && IsDealParty(a_Card.OwnerID))
-            {
-                m_OutOfJailInDeal = !m_OutOfJailInDeal;
-            }
+            m_OutOfJailInDeal = !m_OutOfJailInDeal;
             RefreshView();
         }
 
