@@ -48,6 +48,7 @@ namespace General
                     m_Strings.Add(l_StrLine, l_StrAlternate);
                 }
             }
+            l_StreamReader.Close();
         }
 #endregion
 
@@ -119,11 +120,17 @@ namespace General
         public static void WriteMissingString()
         {
             StreamWriter l_StreamWriter = new StreamWriter("MissingString.dat");
-            foreach(string l_Str in m_MissingStrings)
+            try
             {
-                l_StreamWriter.WriteLine(l_Str);
+                foreach(string l_Str in m_MissingStrings)
+                {
+                    l_StreamWriter.WriteLine(l_Str);
+                }
             }
-            l_StreamWriter.Close();
+            finally
+            {
+                l_StreamWriter.Close();
+            }
         }
 #endregion
     }

@@ -99,6 +99,9 @@ namespace MonopolXP
 		//are we running the game?
 		private bool m_GameRunning = true;
 
+		//one message at a time on the stream (keep alive, receive and UI threads all send)
+		private readonly object m_SendLock = new object();
+
 		public CommunicationModule(MessageFactory a_MessageFactory, GetFirstMessageDelegate a_FirstMessageDelegate)
 		{
 			m_MessageFactory = a_MessageFactory;
@@ -235,7 +238,10 @@ namespace MonopolXP
 				int readData = 0;
 				readData = byteStreamToSend.Read(byteArrayToSend, 0, byteArrayToSend.Length);
 
-				m_MessageStream.Write(byteArrayToSend, 0, readData);
+				lock(m_SendLock)
+				{
+					m_MessageStream.Write(byteArrayToSend, 0, readData);
+				}
 			}
 			catch(Exception)
 			{
@@ -244,7 +250,7 @@ namespace MonopolXP
 				if(null != m_ReceiveThread)
 				{
 					m_MessageStream.Close();
-					if (m_ReceiveThread.IsAlive)
+					if (m_ReceiveThread.IsAlive && m_ReceiveThread != Thread.CurrentThread)
 						m_ReceiveThread.Join();
 				}	
 				
@@ -290,6 +296,8 @@ namespace MonopolXP
 				m_MessageStream.Close();
 				if (m_ReceiveThread.IsAlive)
 					m_ReceiveThread.Join();
+				//the old receive thread stopped the old session; the new one runs
+				m_GameRunning = true;
 			}	
 				
 			m_ReceiveThread = new Thread(new ThreadStart(ReceiveData));

@@ -336,7 +336,7 @@ namespace MonopolXP
                             List<HostPlace> hostPlaces = GetHostPlaces();
                             foreach (HostPlace hostPlace in hostPlaces)
                             {
-                                if (hostPlace.OwnerID == card.OwnerID)
+                                if (hostPlace.OwnerID == card.OwnerID && hostPlace.Classification == card.Classification)
                                     if (!a_SelectedCardsIndex.Contains(hostPlace.CardIndex))
                                         return true;
                             }
@@ -645,7 +645,7 @@ namespace MonopolXP
         {
             foreach (HostPlace hostPlace in m_HostPlaces)
             {
-                if (hostPlace.OwnerID == this.CurrentTurn)
+                if (hostPlace.OwnerID == a_Player)
                 {
                     if (hostPlace.NumberOfHouses > 0 && hostPlace.OwnerID == a_Player && hostPlace.Classification == a_Classification)
                         return true;
@@ -1470,7 +1470,12 @@ namespace MonopolXP
             for (int i = player.PlayerPictureID + 1; i != player.PlayerPictureID; i++)
             {
                 if (i >= MetaData.Instance.GetPlayersCount())
+                {
+                    //every picture from 1 on was tried: picture 0 (none) and 1 never come round again
+                    if (player.PlayerPictureID <= 1)
+                        return false;
                     i = 1;
+                }
                 if (m_Players.GetPlayerByPictureID(i) == null)
                 {
                     player.PlayerPictureID = i;

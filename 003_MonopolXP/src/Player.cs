@@ -247,6 +247,7 @@ namespace MonopolXP
         {
             base.Clear();
             m_PlayerIdToPlayer.Clear();
+            m_OwnPlayer = null;
         }
 
         public new void Remove(Player a_Player)
@@ -281,7 +282,11 @@ namespace MonopolXP
 
         public void Remove(int a_PlayerId)
         {
-            Remove(GetPlayerByID(a_PlayerId));
+            Player player = GetPlayerByID(a_PlayerId);
+            if (player != null)
+            {
+                Remove(player);
+            }
         }
 
         public PlayersList Clone()

@@ -68,6 +68,7 @@ namespace GameTable
             m_EndPoint = a_Points[a_ByteStream.ReadByte()];
 
             m_IsStarted = m_Time != 0;
+            m_StartedTime = DateTime.Now.AddSeconds(-m_Time);
         }
 
         public void ToBuffer(ByteStream a_ByteStream, bool a_IncludePlayerPKs, 

@@ -44,7 +44,7 @@ namespace MonopolXP
             a_Stream.WriteInteger(m_PlayerSecondaryPoints);
             a_Stream.WriteInteger(m_PlayerSecondaryRanking);
             a_Stream.WriteInteger(m_GamesPlayed);
-            a_Stream.WriteInteger(m_Inspector);
+            a_Stream.WriteUshort(m_Inspector);
         }
 
         public int YourPK

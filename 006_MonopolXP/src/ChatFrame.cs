@@ -20,6 +20,8 @@ namespace MonopolXP
 		private List<int> m_UsersIDs;
 		private PlayersList m_Players;
 		private int m_OwnUserID;
+		// the names and the players' details are bold, in one font for all of them
+		private Font m_BoldFont;
 	
 		#region RTB support
 
@@ -78,7 +80,9 @@ namespace MonopolXP
 			ChatBox.AppendText(playerName + ": ");
 			ChatBox.Select(ChatBox.Text.Length - playerName.Length - 2, playerName.Length + 1);
 			ChatBox.SelectionColor = messageColor;
-			ChatBox.SelectionFont = new Font(ChatBox.Font.FontFamily, ChatBox.Font.Size, FontStyle.Bold);
+			if (m_BoldFont == null)
+				m_BoldFont = new Font(ChatBox.Font.FontFamily, ChatBox.Font.Size, FontStyle.Bold);
+			ChatBox.SelectionFont = m_BoldFont;
 			ChatBox.ForeColor = Color.Black;
 
 			ChatBox.AppendText(e.Text + "\n");
@@ -124,7 +128,7 @@ namespace MonopolXP
 			// 
 			this.SendTextBox.Anchor = System.Windows.Forms.AnchorStyles.None;
 			this.SendTextBox.BorderStyle = System.Windows.Forms.BorderStyle.None;
-			float resolutionScaleRatioChat = this.CreateGraphics().DpiX/96;
+			float resolutionScaleRatioChat = GUI.General.GUIUtilities.GetDpiX(this)/96;
 			this.SendTextBox.Font = new System.Drawing.Font("Arial", 9.75F/resolutionScaleRatioChat, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(177)));
 			this.SendTextBox.Location = new System.Drawing.Point(22, 93);
 			this.SendTextBox.MaxLength = 400;
@@ -231,7 +235,9 @@ namespace MonopolXP
 			ChatBox.AppendText(infoMessage);
 			ChatBox.Select(ChatBox.Text.Length - infoMessage.Length + 2, infoMessage.Length);
 			ChatBox.SelectionColor = Color.Red;
-			ChatBox.SelectionFont = new Font(ChatBox.Font.FontFamily, ChatBox.Font.Size, FontStyle.Bold);
+			if (m_BoldFont == null)
+				m_BoldFont = new Font(ChatBox.Font.FontFamily, ChatBox.Font.Size, FontStyle.Bold);
+			ChatBox.SelectionFont = m_BoldFont;
 			ChatBox.AppendText("\n");
 			SendMessage((int) ChatBox.Handle, WM_SETREDRAW, 1, 0);
 			ChatBox.ScrollToCaret();

@@ -166,7 +166,7 @@ namespace MonopolXP
             // m_TimeLabel
             // 
             this.m_TimeLabel.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(186)))), ((int)(((byte)(186)))), ((int)(((byte)(188)))));
-            this.m_TimeLabel.Font = new System.Drawing.Font("Arial", 10.3125F / (CreateGraphics().DpiX / 96), System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.m_TimeLabel.Font = new System.Drawing.Font("Arial", 10.3125F / (GUIUtilities.GetDpiX(this) / 96), System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.m_TimeLabel.Location = new System.Drawing.Point(44, 85);
             this.m_TimeLabel.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
             this.m_TimeLabel.Name = "m_TimeLabel";

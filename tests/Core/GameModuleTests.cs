@@ -193,6 +193,39 @@ public class GameModuleTests : GameTestBase
         Assert.Equal(1, ((PropertyCard)m_Game.GetCards()[HEATHROW]).OwnerID);
         Assert.Equal(1500 - 60 - 100, m_Ann.Money);
         Assert.Equal(1500 - 200 + 100, m_Bob.Money);
+
+        // a street of a city with houses goes only with the whole city; the owner's streets elsewhere may stay
+        m_Game.BuyProperty(2, TAHRIR);
+        m_Game.BuyProperty(2, FIFTH_AVENUE);
+        m_Game.BuyHouse(TAHRIR);
+        Assert.True(m_Game.DepartAnyMonopol(new List<int> { NILE }, 2));
+        Assert.False(m_Game.DepartAnyMonopol(new List<int> { NILE, TAHRIR }, 2));
+    }
+
+    [Fact]
+    public void ANewPictureIsLookedForOnceRoundAndAnUnknownPlayerIsNotRemoved()
+    {
+        int picture = 0;
+        m_Game.AddPlayer(4, 104, "Dan", 0, 0, 0, 0, 0, 0);
+        Assert.True(m_Game.SetAvailablePictureID(4, ref picture));
+        Assert.Equal(4, picture);
+        for (int id = 5; id < MetaData.Instance.GetPlayersCount(); id++)
+        {
+            m_Game.AddPlayer(id, 100 + id, "P" + id, id, 0, 0, 0, 0, 0);
+        }
+
+        // every picture is taken: the one without (0) and the first one (1) find none, and the search ends
+        m_Game.AddPlayer(20, 120, "Eve", 0, 0, 0, 0, 0, 0);
+        foreach (int playerId in new[] { 20, 1, 2 })
+        {
+            System.Threading.Tasks.Task<bool> search = System.Threading.Tasks.Task.Run(() => m_Game.SetAvailablePictureID(playerId, ref picture));
+            Assert.True(search.Wait(2000));
+            Assert.False(search.Result);
+        }
+
+        int count = m_Game.Players.Count;
+        m_Game.Players.Remove(99);
+        Assert.Equal(count, m_Game.Players.Count);
     }
 
     [Fact]

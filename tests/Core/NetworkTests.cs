@@ -73,6 +73,42 @@ public class NetworkTests
                 Assert.True(received.WaitOne(5000));
                 Assert.Equal("reply", Assert.IsType<ChatMessage>(receivedMessage).MessageText);
             }
+
+            // connecting again while the first connection's threads still run: the new connection receives
+            module.ConnectToServer("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, false, false);
+            using (TcpClient client = listener.AcceptTcpClient())
+            {
+                NetworkStream stream = client.GetStream();
+                stream.ReadTimeout = 5000;
+                byte[] header = ReadExactly(stream, 2);
+                ReadExactly(stream, header[0] | header[1] << 8);
+                received.Reset();
+                byte[] again = ToWire(new ChatMessage(true, 0, "again"));
+                stream.Write(again, 0, again.Length);
+                Assert.True(received.WaitOne(5000));
+                Assert.Equal("again", Assert.IsType<ChatMessage>(receivedMessage).MessageText);
+
+                // a handler that answers on the receive thread after the server reset the connection: the module
+                // tells of the lost connection
+                ManualResetEvent gotBye = new ManualResetEvent(false), reset = new ManualResetEvent(false), lost = new ManualResetEvent(false);
+                module.OnServerDisconnect += (sender, e) => lost.Set();
+                module.OnMessageReceived += (sender, e) =>
+                {
+                    gotBye.Set();
+                    if (reset.WaitOne(5000))
+                    {
+                        module.SendMessage(new ChatMessage(true, 0, "answer"));
+                    }
+                };
+                byte[] bye = ToWire(new ChatMessage(true, 0, "bye"));
+                stream.Write(bye, 0, bye.Length);
+                Assert.True(gotBye.WaitOne(5000));
+                client.LingerState = new LingerOption(true, 0);
+                client.Close();
+                Thread.Sleep(200);
+                reset.Set();
+                Assert.True(lost.WaitOne(5000));
+            }
         }
         finally
         {

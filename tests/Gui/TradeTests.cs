@@ -128,6 +128,24 @@ public class TradeTests
     }
 
     [Fact]
+    public void ACounterOfferStaysWhenADealWithAnotherPlayerIsAskedForAndItsCancelRejectsTheOffer()
+    {
+        Run(peer => StartGame(peer, true, NILE, OWN_ID, HEATHROW, OTHER_ID), (peer, form) =>
+        {
+            GUIModule gui = GuiOf(form);
+            peer.Send(new ProposalRequestMessage(new List<int> { HEATHROW }, new List<int> { NILE }, OWN_ID, 0, true) { UserID = OTHER_ID });
+            ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
+            PumpUntil(() => proposal.Visible, "the received offer");
+            Click(proposal, "CounterOfferButton");
+
+            // the players details propose a deal to Third meanwhile (PlayersDetailsForm.ProposeButton_Click)
+            gui.OpenProposalControl(gui.Players.GetPlayerByID(THIRD_ID));
+            Click(proposal, "CancelButton");
+            Assert.Equal(OTHER_ID, peer.Receive<ProposalRejectMessage>().RejectedPlayer);
+        });
+    }
+
+    [Fact]
     public void OfferOfCardsSoldMeanwhileIsRejectedAsNotActual()
     {
         Run(peer => StartGame(peer, false, NILE, OWN_ID, HEATHROW, OTHER_ID), (peer, form) =>

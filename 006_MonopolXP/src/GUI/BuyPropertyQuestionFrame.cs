@@ -166,7 +166,7 @@ namespace MonopolXP.GUI
             // 
             this.QuestionLabel.BackColor = System.Drawing.Color.Transparent;
             this.QuestionLabel.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.QuestionLabel.Font = new System.Drawing.Font("Arial", 9.75F / (this.CreateGraphics().DpiX / 96), System.Drawing.FontStyle.Bold);
+            this.QuestionLabel.Font = new System.Drawing.Font("Arial", 9.75F / (General.GUIUtilities.GetDpiX(this) / 96), System.Drawing.FontStyle.Bold);
             this.QuestionLabel.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(5)))), ((int)(((byte)(11)))), ((int)(((byte)(99)))));
             this.QuestionLabel.Location = new System.Drawing.Point(0, 0);
             this.QuestionLabel.Name = "QuestionLabel";

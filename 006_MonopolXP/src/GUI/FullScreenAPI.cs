@@ -62,13 +62,14 @@ namespace MonopolXP.GUI
                 control.BackgroundImageLayout = ImageLayout.Stretch;
 
                 PictureBox pictureBox = control as PictureBox;
-                control.Font = new Font(control.Font.FontFamily.Name, (float)(int)Math.Round(control.Font.Size * a_HeightExchange));
                 if (pictureBox != null)
                 {
                     pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
                 }
 
                 ChangeSizeOfAllControls(control, a_WidthExchange, a_HeightExchange);
+                //after the children, so that those that inherit this font are not scaled twice
+                control.Font = new Font(control.Font.FontFamily.Name, (float)(int)Math.Round(control.Font.Size * a_HeightExchange), control.Font.Style);
 
             }
         }

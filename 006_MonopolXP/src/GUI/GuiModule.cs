@@ -375,6 +375,7 @@ namespace MonopolXP.GUI
                 if (timerObject.Seconds == 0)
                 {
                     (timerObject.Button as Control).Click -= a_Button_Click;
+                    (timerObject.Button as Control).Text = timerObject.OriginalText;
                     timerObject.Button.PerformClick();
                     m_TimerList.Remove(timerObject);
                 }

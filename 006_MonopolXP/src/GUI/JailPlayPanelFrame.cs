@@ -263,7 +263,7 @@ namespace MonopolXP.GUI
             // InfoLabel
             // 
             this.InfoLabel.BackColor = System.Drawing.Color.Transparent;
-            this.InfoLabel.Font = new System.Drawing.Font("Arial", 9.75F / (this.CreateGraphics().DpiX / 96), System.Drawing.FontStyle.Bold);
+            this.InfoLabel.Font = new System.Drawing.Font("Arial", 9.75F / (General.GUIUtilities.GetDpiX(this) / 96), System.Drawing.FontStyle.Bold);
             this.InfoLabel.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(5)))), ((int)(((byte)(11)))), ((int)(((byte)(99)))));
             this.InfoLabel.Location = new System.Drawing.Point(10, 4);
             this.InfoLabel.Name = "InfoLabel";
@@ -340,7 +340,7 @@ namespace MonopolXP.GUI
         {
             a_Button.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(167)))), ((int)(((byte)(173)))), ((int)(((byte)(205)))));
             a_Button.DialogResult = System.Windows.Forms.DialogResult.OK;
-            a_Button.Font = new System.Drawing.Font("Arial", 11.25F / (this.CreateGraphics().DpiX / 96), System.Drawing.FontStyle.Bold);
+            a_Button.Font = new System.Drawing.Font("Arial", 11.25F / (General.GUIUtilities.GetDpiX(this) / 96), System.Drawing.FontStyle.Bold);
             a_Button.ForeColor = System.Drawing.Color.White;
             a_Button.Location = a_Location;
             a_Button.Name = a_Name;

@@ -45,7 +45,7 @@ namespace MonopolXP.GUI
             // CardInfoLabel
             // 
             this.CardInfoLabel.BackColor = System.Drawing.Color.White;
-            this.CardInfoLabel.Font = new System.Drawing.Font("Arial", 9F / (this.CreateGraphics().DpiX / 96), System.Drawing.FontStyle.Bold , System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.CardInfoLabel.Font = new System.Drawing.Font("Arial", 9F / (General.GUIUtilities.GetDpiX(this) / 96), System.Drawing.FontStyle.Bold , System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.CardInfoLabel.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(5)))), ((int)(((byte)(11)))), ((int)(((byte)(99)))));
             this.CardInfoLabel.Location = new System.Drawing.Point(12, 120);
             this.CardInfoLabel.Name = "CardInfoLabel";

@@ -41,7 +41,7 @@ namespace MonopolXP.GUI
             Form guiForm = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
             if (guiForm != null && guiForm.InvokeRequired)
             {
-                guiForm.BeginInvoke(new ShowBoxDelegate(ShowBox), a_Text, a_Title);
+                guiForm.Invoke(new ShowBoxDelegate(ShowBox), a_Text, a_Title);
             }
             else
             {
@@ -57,6 +57,7 @@ namespace MonopolXP.GUI
             box.TitleLabel.Text = Translator.Translate(a_Title ?? string.Empty);
             box.SetText(Translator.Translate(a_Text ?? string.Empty));
             box.ShowDialog();
+            box.Dispose();
         }
 
         /// <summary>

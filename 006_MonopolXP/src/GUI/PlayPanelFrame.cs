@@ -265,7 +265,7 @@ namespace MonopolXP.GUI
             // 
             this.OkButton.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(167)))), ((int)(((byte)(173)))), ((int)(((byte)(205)))));
             this.OkButton.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.OkButton.Font = new System.Drawing.Font("Arial", 11.25F / (this.CreateGraphics().DpiX / 96), System.Drawing.FontStyle.Bold);
+            this.OkButton.Font = new System.Drawing.Font("Arial", 11.25F / (General.GUIUtilities.GetDpiX(this) / 96), System.Drawing.FontStyle.Bold);
             this.OkButton.ForeColor = System.Drawing.Color.White;
             this.OkButton.Location = new System.Drawing.Point(272, 144);
             this.OkButton.Name = "OkButton";
@@ -280,7 +280,7 @@ namespace MonopolXP.GUI
             // 
             this.MoveToNextTransportStationButton.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(167)))), ((int)(((byte)(173)))), ((int)(((byte)(205)))));
             this.MoveToNextTransportStationButton.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.MoveToNextTransportStationButton.Font = new System.Drawing.Font("Arial", 11.25F / (this.CreateGraphics().DpiX / 96), System.Drawing.FontStyle.Bold);
+            this.MoveToNextTransportStationButton.Font = new System.Drawing.Font("Arial", 11.25F / (General.GUIUtilities.GetDpiX(this) / 96), System.Drawing.FontStyle.Bold);
             this.MoveToNextTransportStationButton.ForeColor = System.Drawing.Color.White;
             this.MoveToNextTransportStationButton.Location = new System.Drawing.Point(272, 144);
             this.MoveToNextTransportStationButton.Name = "OkButton";
@@ -306,7 +306,7 @@ namespace MonopolXP.GUI
             // 
             this.DropDiceButton.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(167)))), ((int)(((byte)(173)))), ((int)(((byte)(205)))));
             this.DropDiceButton.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.DropDiceButton.Font = new System.Drawing.Font("Arial", 11.25F / (this.CreateGraphics().DpiX / 96), System.Drawing.FontStyle.Bold);
+            this.DropDiceButton.Font = new System.Drawing.Font("Arial", 11.25F / (General.GUIUtilities.GetDpiX(this) / 96), System.Drawing.FontStyle.Bold);
             this.DropDiceButton.ForeColor = System.Drawing.Color.White;
             this.DropDiceButton.Location = new System.Drawing.Point(142, 144);
             this.DropDiceButton.Name = "DropDiceButton";
@@ -320,7 +320,7 @@ namespace MonopolXP.GUI
             // 
             this.EndTurnButton.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(167)))), ((int)(((byte)(173)))), ((int)(((byte)(205)))));
             this.EndTurnButton.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.EndTurnButton.Font = new System.Drawing.Font("Arial", 11.25F / (this.CreateGraphics().DpiX / 96), System.Drawing.FontStyle.Bold);
+            this.EndTurnButton.Font = new System.Drawing.Font("Arial", 11.25F / (General.GUIUtilities.GetDpiX(this) / 96), System.Drawing.FontStyle.Bold);
             this.EndTurnButton.ForeColor = System.Drawing.Color.White;
             this.EndTurnButton.Location = new System.Drawing.Point(10, 144);
             this.EndTurnButton.Name = "EndTurnButton";

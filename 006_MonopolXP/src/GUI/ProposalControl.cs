@@ -244,6 +244,12 @@ namespace MonopolXP.GUI
                 return;
             }
 
+            // a counter-offer answers an offer, as the Receive mode does: it is sent or cancelled first
+            if (m_CounterOfferTo != null)
+            {
+                return;
+            }
+
             if (m_Mode != eMode.ChoosePlayer)
             {
                 ClearDeal();
@@ -376,9 +382,10 @@ namespace MonopolXP.GUI
 
         private void BuildPlayersButtons()
         {
-            foreach (Control control in m_PlayersPanel.Controls)
+            for (int i = m_PlayersPanel.Controls.Count - 1; i >= 0; i--)
             {
-                control.Click -= PlayerButton_Click;
+                m_PlayersPanel.Controls[i].Click -= PlayerButton_Click;
+                m_PlayersPanel.Controls[i].Dispose();
             }
             m_PlayersPanel.Controls.Clear();
 

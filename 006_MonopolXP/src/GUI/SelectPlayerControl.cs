@@ -33,6 +33,7 @@ namespace MonopolXP.GUI
             {
                 box.Click -= pic_Click;
                 box.Parent = null;
+                box.Dispose();
             }
             m_Pictures.Clear();
         }

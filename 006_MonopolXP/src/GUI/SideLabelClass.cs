@@ -34,7 +34,7 @@ namespace MonopolXP.GUI
 
                 foreach (int playerId in m_PlayerIdToLabel.Keys)
                 {
-                    m_PlayerIdToLabel[playerId].Top = m_GUIModule.UserList.GetListItemForPlayerId(playerId).Top + m_GUIModule.UserList.Top + 2;
+                    m_PlayerIdToLabel[playerId].Top = m_GUIModule.UserList.GetListItemForPlayerId(playerId).Top + m_GUIModule.UserList.Top;
                 }
             }
         }
@@ -63,7 +63,7 @@ namespace MonopolXP.GUI
             playerSideLabel.RightToLeft = RightToLeft.No;
             playerSideLabel.TextAlign = ContentAlignment.MiddleRight;
             playerSideLabel.Top = m_GUIModule.UserList.GetListItemForPlayerId(a_PLayer.PlayerID).Top + m_GUIModule.UserList.Top;
-            playerSideLabel.Font = new Font("Arial", 10.3125f / (MainForm.sMainForm.CreateGraphics().DpiX / 96), FontStyle.Bold, GraphicsUnit.Point, ((byte)(177)));
+            playerSideLabel.Font = new Font("Arial", 10.3125f / (General.GUIUtilities.GetDpiX(MainForm.sMainForm) / 96), FontStyle.Bold, GraphicsUnit.Point, ((byte)(177)));
             playerSideLabel.BackColor = ColorTranslator.FromWin32(0xbcbaba);
             playerSideLabel.Height = 34;
             playerSideLabel.Width = 45;

@@ -206,9 +206,9 @@ namespace MonopolXP.GUI
         private void BuildRows()
         {
             m_RowsPanel.SuspendLayout();
-            foreach (Control control in m_RowsPanel.Controls)
+            for (int i = m_RowsPanel.Controls.Count - 1; i >= 0; i--)
             {
-                control.Dispose();
+                m_RowsPanel.Controls[i].Dispose();
             }
             m_RowsPanel.Controls.Clear();
             m_Rows.Clear();

@@ -66,7 +66,7 @@ namespace MonopolXP.GUI.CardDetails
             this.OneHouseRent.AlignToRight = true;
             this.OneHouseRent.BackColor = System.Drawing.Color.FromArgb(239, 238, 240);
             this.OneHouseRent.Cursor = System.Windows.Forms.Cursors.Default;
-            this.OneHouseRent.Font = new System.Drawing.Font("Arial", 9.25F / (this.CreateGraphics().DpiX / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.OneHouseRent.Font = new System.Drawing.Font("Arial", 9.25F / (GUIUtilities.GetDpiX(this) / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.OneHouseRent.Location = new System.Drawing.Point(13, 33);
             this.OneHouseRent.Name = "OneHouseRent";
             this.OneHouseRent.Size = new System.Drawing.Size(39, 23);
@@ -78,7 +78,7 @@ namespace MonopolXP.GUI.CardDetails
             this.HotelCost.AlignToRight = true;
             this.HotelCost.BackColor = System.Drawing.Color.FromArgb(239, 238, 240);
             this.HotelCost.Cursor = System.Windows.Forms.Cursors.Default;
-            this.HotelCost.Font = new System.Drawing.Font("Arial", 9.25F / (this.CreateGraphics().DpiX / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.HotelCost.Font = new System.Drawing.Font("Arial", 9.25F / (GUIUtilities.GetDpiX(this) / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.HotelCost.Location = new System.Drawing.Point(13, 175);
             this.HotelCost.Name = "HotelCost";
             this.HotelCost.Size = new System.Drawing.Size(39, 23);
@@ -90,7 +90,7 @@ namespace MonopolXP.GUI.CardDetails
             this.HouseCost.AlignToRight = true;
             this.HouseCost.BackColor = System.Drawing.Color.FromArgb(239, 238, 240);
             this.HouseCost.Cursor = System.Windows.Forms.Cursors.Default;
-            this.HouseCost.Font = new System.Drawing.Font("Arial", 9.25F / (this.CreateGraphics().DpiX / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.HouseCost.Font = new System.Drawing.Font("Arial", 9.25F / (GUIUtilities.GetDpiX(this) / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.HouseCost.Location = new System.Drawing.Point(13, 154);
             this.HouseCost.Name = "HouseCost";
             this.HouseCost.Size = new System.Drawing.Size(39, 23);
@@ -103,7 +103,7 @@ namespace MonopolXP.GUI.CardDetails
             this.HotelRent.AlignToRight = true;
             this.HotelRent.BackColor = System.Drawing.Color.FromArgb(239, 238, 240);
             this.HotelRent.Cursor = System.Windows.Forms.Cursors.Default;
-            this.HotelRent.Font = new System.Drawing.Font("Arial", 9.25F / (this.CreateGraphics().DpiX / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.HotelRent.Font = new System.Drawing.Font("Arial", 9.25F / (GUIUtilities.GetDpiX(this) / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.HotelRent.Location = new System.Drawing.Point(13, 129);
             this.HotelRent.Name = "HotelRent";
             this.HotelRent.Size = new System.Drawing.Size(39, 23);
@@ -115,7 +115,7 @@ namespace MonopolXP.GUI.CardDetails
             this.FourHousesRent.AlignToRight = true;
             this.FourHousesRent.BackColor = System.Drawing.Color.FromArgb(239, 238, 240);
             this.FourHousesRent.Cursor = System.Windows.Forms.Cursors.Default;
-            this.FourHousesRent.Font = new System.Drawing.Font("Arial", 9.25F / (this.CreateGraphics().DpiX / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.FourHousesRent.Font = new System.Drawing.Font("Arial", 9.25F / (GUIUtilities.GetDpiX(this) / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.FourHousesRent.Location = new System.Drawing.Point(13, 107);
             this.FourHousesRent.Name = "FourHousesRent";
             this.FourHousesRent.Size = new System.Drawing.Size(39, 23);
@@ -127,7 +127,7 @@ namespace MonopolXP.GUI.CardDetails
             this.ThreeHousesRent.AlignToRight = true;
             this.ThreeHousesRent.BackColor = System.Drawing.Color.FromArgb(239, 238, 240);
             this.ThreeHousesRent.Cursor = System.Windows.Forms.Cursors.Default;
-            this.ThreeHousesRent.Font = new System.Drawing.Font("Arial", 9.25F / (this.CreateGraphics().DpiX / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.ThreeHousesRent.Font = new System.Drawing.Font("Arial", 9.25F / (GUIUtilities.GetDpiX(this) / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.ThreeHousesRent.Location = new System.Drawing.Point(13, 81);
             this.ThreeHousesRent.Name = "ThreeHousesRent";
             this.ThreeHousesRent.Size = new System.Drawing.Size(39, 23);
@@ -139,7 +139,7 @@ namespace MonopolXP.GUI.CardDetails
             this.TwoHousesRent.AlignToRight = true;
             this.TwoHousesRent.BackColor = System.Drawing.Color.FromArgb(239, 238, 240);
             this.TwoHousesRent.Cursor = System.Windows.Forms.Cursors.Default;
-            this.TwoHousesRent.Font = new System.Drawing.Font("Arial", 9.25F / (this.CreateGraphics().DpiX / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.TwoHousesRent.Font = new System.Drawing.Font("Arial", 9.25F / (GUIUtilities.GetDpiX(this) / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.TwoHousesRent.Location = new System.Drawing.Point(13, 55);
             this.TwoHousesRent.Name = "TwoHousesRent";
             this.TwoHousesRent.Size = new System.Drawing.Size(39, 23);
@@ -149,7 +149,7 @@ namespace MonopolXP.GUI.CardDetails
             // StreetNameLabel
             // 
             this.StreetNameLabel.AlignToRight = false;
-            this.StreetNameLabel.Font = new System.Drawing.Font("Arial", 9.75F / (this.CreateGraphics().DpiX / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.StreetNameLabel.Font = new System.Drawing.Font("Arial", 9.75F / (GUIUtilities.GetDpiX(this) / 96F), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.StreetNameLabel.Location = new System.Drawing.Point(1, 25);
             this.StreetNameLabel.Name = "StreetNameLabel";
             this.StreetNameLabel.Size = new System.Drawing.Size(148, 16);

@@ -182,7 +182,7 @@ namespace MonopolXP.GUI.CardDetails
             this.Price.AlignToRight = true;
             this.Price.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(239)))), ((int)(((byte)(238)))), ((int)(((byte)(240)))));
             this.Price.Cursor = System.Windows.Forms.Cursors.Default;
-            this.Price.Font = new System.Drawing.Font("Arial", (float)(9.25 / (this.CreateGraphics().DpiX / 96)), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.Price.Font = new System.Drawing.Font("Arial", (float)(9.25 / (GUIUtilities.GetDpiX(this) / 96)), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.Price.Location = new System.Drawing.Point(3, 218);
             this.Price.Name = "Price";
             this.Price.RightToLeft = System.Windows.Forms.RightToLeft.Yes;
@@ -196,7 +196,7 @@ namespace MonopolXP.GUI.CardDetails
             this.Owner.AlignToRight = true;
             this.Owner.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(239)))), ((int)(((byte)(238)))), ((int)(((byte)(240)))));
             this.Owner.Cursor = System.Windows.Forms.Cursors.Default;
-            this.Owner.Font = new System.Drawing.Font("Arial", (float)(9.25 / (this.CreateGraphics().DpiX / 96)), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.Owner.Font = new System.Drawing.Font("Arial", (float)(9.25 / (GUIUtilities.GetDpiX(this) / 96)), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.Owner.Location = new System.Drawing.Point(4, 238);
             this.Owner.Name = "Owner";
             this.Owner.RightToLeft = System.Windows.Forms.RightToLeft.Yes;
@@ -209,7 +209,7 @@ namespace MonopolXP.GUI.CardDetails
             this.Rent.AlignToRight = true;
             this.Rent.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(239)))), ((int)(((byte)(238)))), ((int)(((byte)(240)))));
             this.Rent.Cursor = System.Windows.Forms.Cursors.Default;
-            this.Rent.Font = new System.Drawing.Font("Arial", (float)(9.25 / (this.CreateGraphics().DpiX / 96)), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.Rent.Font = new System.Drawing.Font("Arial", (float)(9.25 / (GUIUtilities.GetDpiX(this) / 96)), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.Rent.Location = new System.Drawing.Point(3, 32);
             this.Rent.Name = "Rent";
             this.Rent.Size = new System.Drawing.Size(39, 23);
@@ -218,7 +218,7 @@ namespace MonopolXP.GUI.CardDetails
             // 
             // PropertyNameLabel
             // 
-            this.PropertyNameLabel.Font = new System.Drawing.Font("Arial", (float)(12 / (this.CreateGraphics().DpiX / 96)), System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.PropertyNameLabel.Font = new System.Drawing.Font("Arial", (float)(12 / (GUIUtilities.GetDpiX(this) / 96)), System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.PropertyNameLabel.Location = new System.Drawing.Point(1, 1);
             this.PropertyNameLabel.Name = "PropertyNameLabel";
             this.PropertyNameLabel.RightToLeft = System.Windows.Forms.RightToLeft.Yes;

@@ -92,6 +92,7 @@ namespace MonopolXP.GUI.GamesList
                     GameTableControl gameTableControl = m_GameTableControls[pID];
                     gameTableControl.OnJoinToGame -= new EventHandler<JoinGameEventArgs>(ctrl_OnJoinToGame);
                     gameTableControl.Parent = null;
+                    gameTableControl.Dispose();
                     tablesToRemove.Add(pID);
                 }
             }
@@ -267,12 +268,12 @@ namespace MonopolXP.GUI.GamesList
             }
 
             if (Environment.CommandLine.Contains("GameID=?"))
-                PersonalDetails.SelectedGameIdFromWeb = int.Parse(Environment.CommandLine.Split('?')[1]);
+                PersonalDetails.SelectedGameIdFromWeb = int.Parse(Environment.CommandLine.Split(new string[] { "GameID=?" }, StringSplitOptions.None)[1].Split(' ')[0]);
             else
                 PersonalDetails.SelectedGameIdFromWeb = -1;
 
             if (Environment.CommandLine.Contains("WatchID=?"))
-                PersonalDetails.SelectedWatchGameIdFromWeb = int.Parse(Environment.CommandLine.Split('?')[1]);
+                PersonalDetails.SelectedWatchGameIdFromWeb = int.Parse(Environment.CommandLine.Split(new string[] { "WatchID=?" }, StringSplitOptions.None)[1].Split(' ')[0]);
             else
                 PersonalDetails.SelectedWatchGameIdFromWeb = -1;
 

@@ -49,7 +49,11 @@ namespace MonopolXP.GUI.General
             gp.AddPolygon(new Point[] { new Point(a_ctrl.Width - a_Rad / 2, 0), new Point(a_ctrl.Width, 0), new Point(a_ctrl.Width, a_Rad / 2) });
 
 
+            Region oldRegion = a_ctrl.Region;
             a_ctrl.Region = new Region(gp);
+            gp.Dispose();
+            if (oldRegion != null)
+                oldRegion.Dispose();
         }
 
         private static void a_Control_MouseMove(object sender, MouseEventArgs e)

@@ -14,6 +14,18 @@ namespace MonopolXP.GUI.General
         private const string CONTROL_ELEMENT = "Control";
 
         /// <summary>
+        /// The horizontal resolution of the control's screen (the fonts are scaled by DpiX / 96), read through a graphics
+        /// object that is released at once.
+        /// </summary>
+        internal static float GetDpiX(Control a_Control)
+        {
+            using (Graphics graphics = a_Control.CreateGraphics())
+            {
+                return graphics.DpiX;
+            }
+        }
+
+        /// <summary>
         /// Applies the layout that MetaData holds for the control's name, if any.
         /// </summary>
         internal static void ArrangeControl(Control a_Control)
