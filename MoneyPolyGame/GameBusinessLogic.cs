@@ -9,7 +9,7 @@ namespace MonopolXP
 {
     /// <summary>
     /// The in-game controller: connects to the game server, hands every message the server sends to the
-    /// GUIModule on the UI thread and sends what the player does (shared/PROTOCOL.md, "Game").
+    /// GUIModule on the UI thread and sends what the player does.
     /// </summary>
     internal class GameBusinessLogic
     {

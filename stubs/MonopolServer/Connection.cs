@@ -1,4 +1,4 @@
-// Stand-in for the MoneyPoly lobby and game servers, which are not part of this project (shared/PROTOCOL.md).
+// Stand-in for the MoneyPoly lobby and game servers, which are not part of this project.
 using System;
 using System.Net;
 using System.Net.Sockets;

@@ -1,4 +1,4 @@
-// Stand-in for the MoneyPoly game server, which is not part of this project (shared/PROTOCOL.md, G1-G26).
+// Stand-in for the MoneyPoly game server, which is not part of this project.
 using System.Collections.Generic;
 using System.Net;
 using MonopolXP;

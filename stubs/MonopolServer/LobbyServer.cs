@@ -1,4 +1,4 @@
-// Stand-in for the MoneyPoly lobby server, which is not part of this project (shared/PROTOCOL.md, L1-L7).
+// Stand-in for the MoneyPoly lobby server, which is not part of this project.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -74,7 +74,7 @@ namespace MonopolServer
         }
 
         /// <summary>
-        /// A game changed (created, a player joined, picked a picture or left, started): L6 to every lobby client.
+        /// A game changed (created, a player joined, picked a picture or left, started): its table goes to every lobby client.
         /// </summary>
         public void TableChanged(int a_GameId, GameModule a_Module, IPEndPoint a_EndPoint)
         {
@@ -105,7 +105,7 @@ namespace MonopolServer
         }
 
         /// <summary>
-        /// A game ended or emptied: its table goes (L6).
+        /// A game ended or emptied: its table goes.
         /// </summary>
         public void TableDeleted(int a_GameId, GameModule a_Module)
         {

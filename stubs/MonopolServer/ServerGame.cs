@@ -1,4 +1,4 @@
-// Stand-in for the MoneyPoly game server, which is not part of this project (shared/PROTOCOL.md, G1-G26).
+// Stand-in for the MoneyPoly game server, which is not part of this project.
 using System.Collections.Generic;
 using MonopolXP;
 
@@ -6,7 +6,7 @@ namespace MonopolServer
 {
     /// <summary>
     /// The server's copy of a game (built with a_IsServer = true): a landing on a lucky card is kept until the
-    /// answer to the move has gone out, then the card is drawn (G10).
+    /// answer to the move has gone out, then the card is drawn.
     /// </summary>
     public class ServerGameModule : GameModule
     {
@@ -34,7 +34,7 @@ namespace MonopolServer
         }
 
         /// <summary>
-        /// Three pairs of dice for a player trying to leave the jail (G15).
+        /// Three pairs of dice for a player trying to leave the jail.
         /// </summary>
         public List<int> DropJailDice()
         {
@@ -94,7 +94,7 @@ namespace MonopolServer
         }
 
         /// <summary>
-        /// G1: a player (or an observer) joins; answers G2 and G3, tells the others G4. False when refused.
+        /// A player (or an observer) joins; answers with the game's port and the game, tells the others. False when refused.
         /// </summary>
         public bool Join(Connection a_Connection, HelloMessage a_Hello)
         {
@@ -137,7 +137,7 @@ namespace MonopolServer
         }
 
         /// <summary>
-        /// G22: a player or an observer quits or its connection drops.
+        /// A player or an observer quits or its connection drops.
         /// </summary>
         public void Leave(Connection a_Connection)
         {
@@ -433,7 +433,7 @@ namespace MonopolServer
         }
 
         /// <summary>
-        /// G10: draws the lucky card of each landing on one (a card that moves the player may land on another).
+        /// Draws the lucky card of each landing on one (a card that moves the player may land on another).
         /// </summary>
         private void SendLuckyCards()
         {
@@ -492,7 +492,7 @@ namespace MonopolServer
         }
 
         /// <summary>
-        /// G13: the turn passes, or the player in minus who can still pay gets the total-sell screen.
+        /// The turn passes, or the player in minus who can still pay gets the total-sell screen.
         /// </summary>
         private bool EndTurn()
         {

@@ -11,7 +11,7 @@ using static GameWindow;
 
 /// <summary>
 /// The board, the players list, the log, the kick marks and the players details / ban forms, as the game window
-/// joins them against a loopback game server: jobs 7, 8, 9, 18 and 19.
+/// joins them against a loopback game server.
 /// </summary>
 public class BoardTests
 {

@@ -9,7 +9,7 @@ using static GameWindow;
 using Message = MonopolXP.Message;
 
 /// <summary>
-/// The game window's controller (GameBusinessLogic) against a loopback game server: jobs 5-8 and 20.
+/// The game window's controller (GameBusinessLogic) against a loopback game server.
 /// </summary>
 public class GameBusinessLogicTests
 {
@@ -24,12 +24,12 @@ public class GameBusinessLogicTests
             Assert.NotNull(gui.UserList.GetListItemForPlayerId(OWN_ID));
             Assert.NotNull(gui.UserList.GetListItemForPlayerId(OTHER_ID));
 
-            // the tokens that G3's decoding created belong to the UI thread
+            // the tokens that the game's decoding created belong to the UI thread
             List<PlayerLayout> tokens = AllControls(form).OfType<PlayerLayout>().ToList();
             Assert.Equal(2, tokens.Count);
             Assert.All(tokens, token => Assert.False(token.InvokeRequired));
 
-            // another player leaves (G22 as the others see it)
+            // another player leaves (as the others see it)
             peer.Send(new UserDisconnectMessage { UserID = OTHER_ID });
             PumpUntil(() => gui.Players.Count == 1, "the other player to leave");
         });

@@ -105,7 +105,7 @@ internal static class GameWindow
     }
 
     /// <summary>
-    /// Opens the game window (game 7) against the peer and plays G1-G3: this player joins a_Server (NewServerGame()
+    /// Opens the game window (game 7) against the peer and joins: this player joins a_Server (NewServerGame()
     /// when null), then "Other" (id 2, token 2) and, when asked, "Third" (id 3, token 3).
     /// </summary>
     public static MainForm Join(LoopbackPeer a_Peer, GameModule a_Server = null, bool a_WithThird = false)

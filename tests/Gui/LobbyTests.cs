@@ -261,7 +261,7 @@ namespace MoneyPolyTests.Gui
         }
 
         /// <summary>
-        /// Types the name, presses Connect and answers the login (L1) with the details (L2) and the tables (L3).
+        /// Types the name, presses Connect and answers the login with the details and the tables.
         /// </summary>
         private HelloMessage Connect(string a_Name, params GameTable.GameTable[] a_Tables)
         {

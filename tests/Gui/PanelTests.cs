@@ -7,7 +7,7 @@ using Xunit;
 using static GameWindow;
 
 /// <summary>
-/// The turn panels as GUIModule joins them (shared/JOBS.md 9, 12, 13): the game window is built as the program
+/// The turn panels as GUIModule joins them: the game window is built as the program
 /// builds it, connected to a LoopbackPeer that plays the game server, and its buttons are pressed.
 /// </summary>
 public class PanelTests
@@ -28,7 +28,7 @@ public class PanelTests
             Assert.Equal(3, buy.PropertyID);
             Assert.Null(VisibleButton(playPanel, "OkButton"));
 
-            peer.Send(buy);  // the server passes it on to all (G11)
+            peer.Send(buy);  // the server passes it on to all
             PropertyCard street = (PropertyCard)GuiOf(form).GetCards()[3];
             PumpUntil(() => street.OwnerID == OWN_ID, "the purchase");
             Assert.Equal(1500 - street.Price, GuiOf(form).Players.GetOwnPlayer().Money);
@@ -55,7 +55,7 @@ public class PanelTests
             VisibleButton(playPanel, "OkButton").PerformClick();
             JumpToNextTransportStationMessage jump = peer.Receive<JumpToNextTransportStationMessage>();
 
-            peer.Send(jump);  // G12
+            peer.Send(jump);
             PumpUntil(() => GuiOf(form).Players.GetOwnPlayer().PlayerLocation == 15, "the jump");
         });
     }
@@ -95,7 +95,7 @@ public class PanelTests
             Click(jailPanel, "PayButton");
             PayOutOfJailMessage pay = peer.Receive<PayOutOfJailMessage>();
 
-            peer.Send(pay);  // G16
+            peer.Send(pay);
             Player own = GuiOf(form).Players.GetOwnPlayer();
             PumpUntil(() => !own.IsInJail, "the release");
             Assert.Equal(1500 - MetaData.Instance.GetOutOfJailPayment(), own.Money);
@@ -113,7 +113,7 @@ public class PanelTests
             Click(jailPanel, "OutOfJailCardButton");
             UseOutOfJailCardMessage useCard = peer.Receive<UseOutOfJailCardMessage>();
 
-            peer.Send(useCard);  // G16
+            peer.Send(useCard);
             Player own = GuiOf(form).Players.GetOwnPlayer();
             PumpUntil(() => !own.IsInJail, "the release");
             Assert.False(GuiOf(form).PlayerHasOutOfJailCard(own));
@@ -137,7 +137,7 @@ public class PanelTests
     }
 
     /// <summary>
-    /// The game window as the program opens it, joined (G1-G3) to a_ServerGame, and started with the own turn (G7).
+    /// The game window as the program opens it, joined to a_ServerGame, and started with the own turn.
     /// </summary>
     private static MainForm OpenGame(LoopbackPeer a_Peer, GameModule a_ServerGame)
     {

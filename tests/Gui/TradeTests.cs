@@ -7,15 +7,15 @@ using Xunit;
 using static GameWindow;
 
 /// <summary>
-/// Trade and debt (jobs 14 and 15): ProposalControl and TotalSellScreen in the game window, against a loopback
-/// game server that passes the messages on as PROTOCOL.md G13/G14 and G17-G20 say.
+/// Trade and debt: ProposalControl and TotalSellScreen in the game window, against a loopback
+/// game server that passes the messages on.
 /// </summary>
 public class TradeTests
 {
     private const int NILE = 1, HEATHROW = 5, ORLY = 15, REGENT = 31, OXFORD = 32, BOND = 34, PARK_AVENUE = 37, FIFTH_AVENUE = 39;
 
     /// <summary>
-    /// Joins the game as player 1 (G1-G4) with "Other" (2) and, when asked, "Third" (3), starts it on player 1's
+    /// Joins the game as player 1 with "Other" (2) and, when asked, "Third" (3), starts it on player 1's
     /// turn and lets the server pass on the purchases: each card in a_Cards goes to the player given beside it.
     /// </summary>
     private static MainForm StartGame(LoopbackPeer a_Peer, bool a_WithThird, params int[] a_Cards)
@@ -49,7 +49,7 @@ public class TradeTests
             int myMoney = me.Money;
             int otherMoney = other.Money;
 
-            // Other offers Heathrow and 100 for Nile (G17, passed on by the server)
+            // Other offers Heathrow and 100 for Nile (passed on by the server)
             peer.Send(new ProposalRequestMessage(new List<int> { HEATHROW }, new List<int> { NILE }, OWN_ID, 100, false) { UserID = OTHER_ID });
             ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
             PumpUntil(() => proposal.Visible, "the received offer");
@@ -66,7 +66,7 @@ public class TradeTests
             Assert.False(proposal.Visible);
             Assert.False(Find<CardLayout>(form, "CardLayout" + NILE).Selected);
 
-            // the server passes the accept on to all (G18)
+            // the server passes the accept on to all
             peer.Send(new ProposalAcceptMessage(accept.SendProperties, accept.GetProperties, OTHER_ID, 100) { UserID = OWN_ID });
             PumpUntil(() => CardOf(gui, NILE).OwnerID == OTHER_ID, "the deal");
             Assert.Equal(OWN_ID, CardOf(gui, HEATHROW).OwnerID);
@@ -103,7 +103,7 @@ public class TradeTests
             Assert.False(proposal.Visible);
             Assert.True(Find<Control>(form, "CancelProposeButton").Visible);
 
-            // Other rejects (G19); a message that comes while the box is open is handled after OK
+            // Other rejects; a message that comes while the box is open is handled after OK
             List<string> told = new List<string>();
             RichTextBox chatBox = Find<RichTextBox>(form, "ChatBox");
             bool chatWhileShown = true;
@@ -195,7 +195,7 @@ public class TradeTests
             PumpUntil(() => !Find<CardLayout>(form, "CardLayout" + ORLY).Selected, "the board to drop the busy offer");
             Assert.False(proposal.Visible);
 
-            // the own deal is still on: the cancel button cancels it with Other (G20)
+            // the own deal is still on: the cancel button cancels it with Other
             Click(form, "CancelProposeButton");
             Assert.Equal(OTHER_ID, peer.Receive<ProposalCancelMessage>().PlayerToCancel);
         });
@@ -210,7 +210,7 @@ public class TradeTests
             Player me = gui.Players.GetOwnPlayer();
             Assert.Equal(-170, me.Money);
 
-            // the server refused the end of the turn (G13)
+            // the server refused the end of the turn
             peer.Send(new TotalSellScreenMessage(OWN_ID));
             TotalSellScreen screen = Find<TotalSellScreen>(form, "TotalSellScreen");
             PumpUntil(() => screen.Visible, "the total sell screen");
@@ -236,7 +236,7 @@ public class TradeTests
             Assert.Equal(new List<int> { 1, 1 }, answer.SellingList);
             Assert.False(screen.Visible);
 
-            // the server passes the sale on to all (G14)
+            // the server passes the sale on to all
             peer.Send(new TotalSellAnswerMessage(answer.Properties, answer.SellingList) { UserID = OWN_ID });
             PumpUntil(() => CardOf(gui, OXFORD).OwnerID == PropertyCard.BANK, "the sale");
             Assert.Equal(PropertyCard.BANK, CardOf(gui, REGENT).OwnerID);

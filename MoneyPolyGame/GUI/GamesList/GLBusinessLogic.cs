@@ -6,7 +6,7 @@ using GameTable;
 namespace MonopolXP.GUI.GamesList
 {
     /// <summary>
-    /// The games list's controller: the connection to the lobby server (shared/PROTOCOL.md, L1-L7).
+    /// The games list's controller: the connection to the lobby server.
     /// Messages arrive on the connection's thread and are handled on the games list's thread.
     /// </summary>
     internal class GLBusinessLogic
@@ -25,7 +25,7 @@ namespace MonopolXP.GUI.GamesList
         #region Connection
 
         /// <summary>
-        /// Connects to the lobby server; the first message logs the player in (L1).
+        /// Connects to the lobby server; the first message logs the player in.
         /// </summary>
         internal void Connect(string a_IP, int a_Port)
         {
@@ -156,8 +156,8 @@ namespace MonopolXP.GUI.GamesList
         }
 
         /// <summary>
-        /// A table changed (L6). The message carries neither the game server nor the ranked flag, so a table that is
-        /// not in the list yet is asked for with the whole list (L1 again, answered by L2 and L3).
+        /// A table changed. The message carries neither the game server nor the ranked flag, so a table that is
+        /// not in the list yet is asked for with the whole list (the first message again, answered by the details and the tables).
         /// </summary>
         private void GameTableChanged(GameTableChangedMessage a_Message)
         {
@@ -185,7 +185,7 @@ namespace MonopolXP.GUI.GamesList
         #region Games
 
         /// <summary>
-        /// Asks the lobby server for a new game (L4); before the player is logged in, the request waits for it.
+        /// Asks the lobby server for a new game; before the player is logged in, the request waits for it.
         /// </summary>
         internal void SendCreateGameMessage(bool a_RankedGame)
         {

@@ -10,9 +10,9 @@ using Message = MonopolXP.Message;
 
 /// <summary>
 /// Lucky cards, card details with houses, bank rub, observers, the sound picture and the turn timer as the game
-/// window joins them against a loopback game server (shared/JOBS.md 10, 11, 16, 17, 18).
+/// window joins them against a loopback game server.
 /// </summary>
-public class GameJobsTests
+public class GameFeaturesTests
 {
     [Fact]
     public void ALuckyCardShowsInItsFrameAndPays()
@@ -27,7 +27,7 @@ public class GameJobsTests
             int type = ((LuckyCard)gui.GetCards()[2]).CardType;
             GiveOrTakeLuckCard card = (GiveOrTakeLuckCard)gui.LuckyCards.GetCard(type, 4);  // every player gives you
             Assert.Equal(GiveOrTakeLuckCard.eWhoToWho.All, card.FromWho);
-            peer.Send(new LuckyCardAnswerMessage(type, 4, OWN_ID));  // G10
+            peer.Send(new LuckyCardAnswerMessage(type, 4, OWN_ID));
 
             LuckyCardFrame frame = null;
             PumpUntil(() => (frame = Application.OpenForms.OfType<LuckyCardFrame>().FirstOrDefault(f => f.Visible)) != null, "the card");
@@ -63,7 +63,7 @@ public class GameJobsTests
             Click(details, "BuyButton");
             BuyHouseMessage buy = peer.Receive<BuyHouseMessage>();
             Assert.Equal(3, buy.PropertyID);
-            peer.Send(new BuyHouseMessage(3) { UserID = OWN_ID });  // G11
+            peer.Send(new BuyHouseMessage(3) { UserID = OWN_ID });
             PumpUntil(() => street.NumberOfHouses == 1, "the house");
             int money = gui.Players.GetOwnPlayer().Money;
             Assert.Equal(1500 - ((PropertyCard)gui.GetCards()[1]).Price - street.Price - street.HouseCost, money);
@@ -94,7 +94,7 @@ public class GameJobsTests
             ((IButtonControl)box.Controls["YesButton"]).PerformClick();
             BankRubMessage bankRub = peer.Receive<BankRubMessage>();
 
-            peer.Send(bankRub);  // G21, with the player's id
+            peer.Send(bankRub);  // with the player's id
             PumpUntil(() => gui.Players.GetPlayerByID(OWN_ID) == null, "the player to leave");
             Assert.NotNull(gui.Players.GetPlayerByID(OTHER_ID));
             Assert.False(Find<Control>(form, "BankRubButton").Visible);
@@ -148,7 +148,7 @@ public class GameJobsTests
         return a_Form.Controls.OfType<Label>().Any(l => OWN_ID.Equals(l.Tag) && l.Text == "(" + a_Seconds + ")");
     }
 
-    /// <summary>The game window joined (G1-G3) and started with the own turn (G7).</summary>
+    /// <summary>The game window joined and started with the own turn.</summary>
     private static MainForm OpenOwnTurn(LoopbackPeer a_Peer)
     {
         MainForm form = Join(a_Peer);
@@ -158,7 +158,7 @@ public class GameJobsTests
         return form;
     }
 
-    /// <summary>The game window opened to watch (G1 with watch) the game of "Me" and "Other".</summary>
+    /// <summary>The game window opened to watch the game of "Me" and "Other".</summary>
     private static MainForm OpenAsObserver(LoopbackPeer a_Peer)
     {
         GameModule server = NewServerGame();
