@@ -47,7 +47,7 @@ namespace GameTable
             }
             else
             {
-                m_PlayersNames = a_ByteStream.ReadSmallStringList("windows - 1255");
+                m_PlayersNames = a_ByteStream.ReadSmallStringList("windows-1255");
             }
 
             if (a_IncludePlayerPKs)
@@ -91,7 +91,7 @@ namespace GameTable
             }
             else
             {
-                a_ByteStream.WriteSmallStringList(m_PlayersNames, "windows - 1255");
+                a_ByteStream.WriteSmallStringList(m_PlayersNames, "windows-1255");
             }
 
             if (a_IncludePlayerPKs)

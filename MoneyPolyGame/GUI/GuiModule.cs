@@ -702,7 +702,7 @@ namespace MonopolXP.GUI
             if (a_Player.PlayerID == m_PlayerID)
             {
                 PropertyCard newCard = (PropertyCard)m_Cards[a_PropertyCard.CardIndex];
-                if (newCard.OwnerID == 255)
+                if (newCard.OwnerID == PropertyCard.BANK)
                 {
                     AskPlayerToBuy(newCard); 
                 }
@@ -1816,7 +1816,7 @@ namespace MonopolXP.GUI
                 if (card is PropertyCard)
                 {
                     PropertyCard propertyCard = (PropertyCard)card;
-                    if (propertyCard.OwnerID == 255)
+                    if (propertyCard.OwnerID == PropertyCard.BANK)
                     {
                         ans = true;
                     }                   

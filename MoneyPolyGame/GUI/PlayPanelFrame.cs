@@ -151,7 +151,7 @@ namespace MonopolXP.GUI
                 PropertyCard propertyCard = card as PropertyCard;
                 if (propertyCard != null)
                 {
-                    if (propertyCard.OwnerID == 255) //Bankens fastighet
+                    if (propertyCard.OwnerID == PropertyCard.BANK) //Bankens fastighet
                     {
                         List<Card> playerCards = m_GUIModule.GetPlayerCards(player);
                         playerCards.Remove(m_GUIModule.GetOutOfJailCard());

@@ -52,7 +52,6 @@ namespace MonopolServer
     /// </summary>
     public class ServerGame
     {
-        private const int BANK = 255;
         private const int MAX_PLAYER_ID = 254;
 
         private class Seat
@@ -465,7 +464,7 @@ namespace MonopolServer
             switch (a_Message.MessageType)
             {
                 case Message.eMessageType.mtBuyProperty:
-                    l_Done = l_Property != null && !(l_Property is OutOfJailCard) && l_Property.OwnerID == BANK;
+                    l_Done = l_Property != null && !(l_Property is OutOfJailCard) && l_Property.OwnerID == PropertyCard.BANK;
                     if (l_Done)
                     {
                         m_Module.BuyProperty(a_PlayerId, l_Index);

@@ -332,7 +332,7 @@ namespace MonopolXP.GUI.CardDetails
             FourHousesRent.Font = new Font(FourHousesRent.Font.FontFamily, FourHousesRent.Font.Size, FontStyle.Regular);
             HotelRent.Font = new Font(HotelRent.Font.FontFamily, HotelRent.Font.Size, FontStyle.Regular);
 
-            if (propertyCard.OwnerID != 255)
+            if (propertyCard.OwnerID != PropertyCard.BANK)
             {
                 if (propertyCard.NumberOfHouses == 0)
                 {

@@ -52,7 +52,7 @@ namespace MonopolXP.GUI.CardDetails
 
         protected void SetOwnerText(PropertyCard a_PropertyCard)
         {
-            if (a_PropertyCard.OwnerID == 255)
+            if (a_PropertyCard.OwnerID == PropertyCard.BANK)
             {
                 Owner.Text = m_BankText;
             }

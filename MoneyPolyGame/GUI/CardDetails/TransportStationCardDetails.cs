@@ -114,7 +114,7 @@ namespace MonopolXP.GUI.CardDetails
                 label.Font = new System.Drawing.Font(Rent.Font.FontFamily, Rent.Font.Size, FontStyle.Regular);
             }
 
-            if (card.OwnerID != 255)
+            if (card.OwnerID != PropertyCard.BANK)
             {
                 int TransportStationCount = this.GUIModule.GetTransportStationCount(card.OwnerID);
                 m_Rents[TransportStationCount - 1].Font = new System.Drawing.Font(Rent.Font.FontFamily, Rent.Font.Size, FontStyle.Bold);
