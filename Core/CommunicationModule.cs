@@ -133,8 +133,8 @@ namespace MonopolXP
 
 			Thread.Sleep(25);
 			
-			long oldStreamPos = 0;
-			bool oldMessage = true;
+			long messageStart = 0;
+			bool lastMessageComplete = true;
 
 			ByteStream dataStream = new ByteStream();
 
@@ -148,31 +148,31 @@ namespace MonopolXP
 
 					if(bytesRead > 0)
 					{
-						if(oldMessage)
+						if(lastMessageComplete)
 						{
 							dataStream =  new ByteStream();
 							dataStream.ResetPosition();
 						}
 						else
 							dataStream.Position = dataStream.Length;
-						dataStream.Write(data, 0, (int) bytesRead);
+						dataStream.Write(data, 0, bytesRead);
 						dataStream.ResetPosition();		
 						
 						while(dataStream.Position < dataStream.Length)
 						{
-							if(!oldMessage)
-								dataStream.Position = oldStreamPos;
+							if(!lastMessageComplete)
+								dataStream.Position = messageStart;
 
-							oldMessage = true;
-							oldStreamPos = dataStream.Position;
+							lastMessageComplete = true;
+							messageStart = dataStream.Position;
 
-							int messSize = (int) dataStream.ReadUshort();
+							int messSize = dataStream.ReadUshort();
 
 							byte[] msg = new byte[messSize];
 
 							if(messSize + dataStream.Position > dataStream.Length)
 							{
-								oldMessage = false;
+								lastMessageComplete = false;
 								break;
 							}
 							
@@ -235,8 +235,7 @@ namespace MonopolXP
 				byte[] byteArrayToSend = new byte[byteStreamToSend.Length];
 				byteStreamToSend.ResetPosition();
 
-				int readData = 0;
-				readData = byteStreamToSend.Read(byteArrayToSend, 0, byteArrayToSend.Length);
+				int readData = byteStreamToSend.Read(byteArrayToSend, 0, byteArrayToSend.Length);
 
 				lock(m_SendLock)
 				{
@@ -258,10 +257,10 @@ namespace MonopolXP
 			}
 		}
 
-		public virtual void ConnectToServer(string a_IPAdrress, int a_Port, bool a_HandShaking, bool a_Watch)
+		public virtual void ConnectToServer(string a_IPAddress, int a_Port, bool a_HandShaking, bool a_Watch)
 		{
 			m_GameRunning = true;
-			m_ServerIP = a_IPAdrress;
+			m_ServerIP = a_IPAddress;
 			m_Watch = a_Watch;
             Port = a_Port;
 			m_HandShaking = a_HandShaking;

@@ -16,9 +16,9 @@ namespace MonopolXP
         /// </summary>
         protected OutOfJailCard m_OutOfJailCard;
         /// <summary>
-        /// The rand number genarator
+        /// The rand number generator
         /// </summary>
-        protected Random m_RandNumberGenarator;
+        protected Random m_RandNumberGenerator;
         protected bool m_GotOutOfJailByMaxTurns;
         /// <summary>
         /// The cards
@@ -49,7 +49,7 @@ namespace MonopolXP
         /// The money given per round.
         /// </summary>
         protected int m_MoneyGivenPerRound;
-        private int m_DiceCount;
+        private int m_DiceSum;
         /// <summary>
         /// Is teh game am owner
         /// </summary>
@@ -152,14 +152,13 @@ namespace MonopolXP
             CurrentTurn = -1;
             //Is game owner
             m_GameOwner = false;
-            //Create number genarator
-            m_RandNumberGenarator = new Random();
+            //Create number generator
+            m_RandNumberGenerator = new Random();
         }
         public int SelectRandomPlayer()
         {
-            int selected = m_RandNumberGenarator.Next(0, this.Players.Count);
-            Player p = this.Players[selected];
-            return p.PlayerID;
+            int selected = m_RandNumberGenerator.Next(0, this.Players.Count);
+            return this.Players[selected].PlayerID;
         }
         /// <summary>
         /// Is Game Started
@@ -264,7 +263,7 @@ namespace MonopolXP
             return false;
         }
 
-        public bool playerOwnAllTransportStations(int playerId)
+        public bool PlayerOwnAllTransportStations(int playerId)
         {
             return GetTransportStationCount(playerId) == GetTransportStations().Count;
         }
@@ -290,7 +289,7 @@ namespace MonopolXP
         /// </summary>
         /// <param name="a_Classification">The classification.</param>
         /// <returns></returns>
-        public bool HostPlaceCllasificationContainsHouses(int a_Classification)
+        public bool HostPlaceClassificationContainsHouses(int a_Classification)
         {
             foreach (HostPlace hostPlace in m_HostPlaces)
             {
@@ -331,7 +330,7 @@ namespace MonopolXP
                     HostPlace card = (HostPlace)propertyCard;
                     if (UserOwnAllCity(card.Classification, a_PlayerId))
                     {
-                        if (HostPlaceCllasificationContainsHouses(card.Classification))
+                        if (HostPlaceClassificationContainsHouses(card.Classification))
                         {
                             List<HostPlace> hostPlaces = GetHostPlaces();
                             foreach (HostPlace hostPlace in hostPlaces)
@@ -450,19 +449,19 @@ namespace MonopolXP
         {
             for (int i = 0; i < a_Properties.Count; i++)
             {
-                Int32 card = a_Properties[i];
+                Int32 cardIndex = a_Properties[i];
                 Int32 count = a_SellingList[i];
-                if (m_Cards[card] is HostPlace)
+                if (m_Cards[cardIndex] is HostPlace)
                 {
-                    HostPlace hostPlace = (HostPlace)m_Cards[card];
+                    HostPlace hostPlace = (HostPlace)m_Cards[cardIndex];
                     while (hostPlace.NumberOfHouses > 0 && count > 0)
                     {
-                        SellHouse(card);
+                        SellHouse(cardIndex);
                         count--;
                     }
                 }
                 if (count > 0)
-                    SellProperty(card);
+                    SellProperty(cardIndex);
             }
         }
         /// <summary>
@@ -514,9 +513,9 @@ namespace MonopolXP
             player.IsInJail = false;
             m_KubesDropped = true;
         }
-        public virtual void GetOutOfJailByMaxTurns(Player Player)
+        public virtual void GetOutOfJailByMaxTurns(Player a_Player)
         {
-            Player.IsInJail = false;
+            a_Player.IsInJail = false;
         }
         /// <summary>
         /// Clears the game.
@@ -586,9 +585,7 @@ namespace MonopolXP
         /// <returns></returns>
         public int GetIncomeTax(int a_Percent)
         {
-            int total = 0;
-            total += this.GetCurrentPlayer().Money;
-            return total * a_Percent / 100;
+            return this.GetCurrentPlayer().Money * a_Percent / 100;
         }
 
         /// <summary>
@@ -639,15 +636,15 @@ namespace MonopolXP
         /// Determines whether [player has houses on classification] [the specified a_ classification].
         /// </summary>
         /// <param name="a_Classification">The a_ classification.</param>
-        /// <param name="a_Player">The a_ player.</param>
+        /// <param name="a_PlayerID">The a_ player.</param>
         /// <returns></returns>
-        public bool PlayerHasHousesOnClassification(int a_Classification, int a_Player)
+        public bool PlayerHasHousesOnClassification(int a_Classification, int a_PlayerID)
         {
             foreach (HostPlace hostPlace in m_HostPlaces)
             {
-                if (hostPlace.OwnerID == a_Player)
+                if (hostPlace.OwnerID == a_PlayerID)
                 {
-                    if (hostPlace.NumberOfHouses > 0 && hostPlace.OwnerID == a_Player && hostPlace.Classification == a_Classification)
+                    if (hostPlace.NumberOfHouses > 0 && hostPlace.OwnerID == a_PlayerID && hostPlace.Classification == a_Classification)
                         return true;
                 }
             }
@@ -678,7 +675,7 @@ namespace MonopolXP
         /// <returns>int - the dice sum.</returns>
         public int GetDiceSum()
         {
-            return m_DiceCount;
+            return m_DiceSum;
         }
 
         /// <summary>
@@ -791,7 +788,7 @@ namespace MonopolXP
         public void ReadPlayerList(ByteStream a_ByteStream)
         {
             //Get the count of users
-            int count = (int)a_ByteStream.ReadByte();
+            int count = a_ByteStream.ReadByte();
             for (int i = 0; i < count; i++)
             {
                 Player player = new Player(a_ByteStream, m_PlayerID);
@@ -855,7 +852,7 @@ namespace MonopolXP
         public virtual bool DropDice(bool a_GivenDice, ref int a_FirstDice, ref int a_SecondDice)
         {
             Player player = this.GetCurrentPlayer();
-            bool MaxTurnsBackRequired = false;
+            bool playerOutOfGame = false;
             if (player.Money < 0)
             {
                 //if the player is bankrupt and he is in the game, then the user cannot drop dices
@@ -864,10 +861,10 @@ namespace MonopolXP
                     return false;
                 }
 
-                MaxTurnsBackRequired = true;
+                playerOutOfGame = true;
             }
 
-            if (MaxTurnsBackRequired)
+            if (playerOutOfGame)
             {
                 IsDouble = false;
                 a_FirstDice = -1;
@@ -877,10 +874,10 @@ namespace MonopolXP
             {
                 if (!a_GivenDice)
                 {
-                    a_FirstDice = m_RandNumberGenarator.Next(1, 7);
-                    a_SecondDice = m_RandNumberGenarator.Next(1, 7);
+                    a_FirstDice = m_RandNumberGenerator.Next(1, 7);
+                    a_SecondDice = m_RandNumberGenerator.Next(1, 7);
                 }
-                m_DiceCount = a_FirstDice + a_SecondDice;
+                m_DiceSum = a_FirstDice + a_SecondDice;
                 IsDouble = a_FirstDice == a_SecondDice;
                 bool showDiceLog = true;
                 if (IsDouble)//if doubles count reaches the maximum goto jail
@@ -915,18 +912,18 @@ namespace MonopolXP
         /// <summary>
         /// Opens the lucky card.
         /// </summary>
-        /// <param name="a_Player">The user ID.</param>
+        /// <param name="a_PlayerID">The user ID.</param>
         /// <param name="a_LuckyCardType">Type of the lucky card.</param>
         /// <param name="a_GivenLuckyCardIndex">If set to <c>true</c> [given lucky card index].</param>
         /// <param name="a_LuckyCardIndex">Index of the lucky card.</param>
-        public virtual void OpenLuckyCard(int a_Player, int a_LuckyCardType, bool a_GivenLuckyCardIndex, ref int a_LuckyCardIndex)
+        public virtual void OpenLuckyCard(int a_PlayerID, int a_LuckyCardType, bool a_GivenLuckyCardIndex, ref int a_LuckyCardIndex)
         {
             LuckCard luckCard = null;
             if (!a_GivenLuckyCardIndex)
             {
                 while (luckCard == null || (luckCard is GetOutOfJailLuckCard && this.HasGetOutOfJailCardGiven()))
                 {
-                    a_LuckyCardIndex = m_RandNumberGenarator.Next(0, m_LuckyCards.GetCardsCountForType(a_LuckyCardType));
+                    a_LuckyCardIndex = m_RandNumberGenerator.Next(0, m_LuckyCards.GetCardsCountForType(a_LuckyCardType));
                     luckCard = m_LuckyCards.GetCard(a_LuckyCardType, a_LuckyCardIndex);
                     if (luckCard is PerHouseAndHotelPaymentLuckCard)
                     {
@@ -950,14 +947,12 @@ namespace MonopolXP
                 PreOpenLuckCard(this, new LuckCardEventArgs(luckCard));
             if (luckCard is GiveOrTakeLuckCard)
             {
-                GiveOrTakeLuckCard giveOrTakeLuckCard = (GiveOrTakeLuckCard)luckCard;
-                HandleGiveOrTakeLuckCard(giveOrTakeLuckCard);
+                HandleGiveOrTakeLuckCard((GiveOrTakeLuckCard)luckCard);
             }
             else if (luckCard is ChangeLocationLuckCard)
             {
-                ChangeLocationLuckCard changeLocationLuckCard = (ChangeLocationLuckCard)luckCard;
                 Player player = GetCurrentPlayer();
-                HandleChangeLocationLuckCard(changeLocationLuckCard);
+                HandleChangeLocationLuckCard((ChangeLocationLuckCard)luckCard);
                 DoAction(player);
             }
             else if (luckCard is GetOutOfJailLuckCard)
@@ -1084,7 +1079,7 @@ namespace MonopolXP
         /// <returns></returns>
         private int GetNewPlayerPictureID()
         {
-            for (int i = 0; i < MetaData.Instance.GetPlayersCount(); i++)
+            for (int i = 0; i < MetaData.Instance.GetPlayerPicturesCount(); i++)
             {
                 Player player = m_Players.GetPlayerByPictureID(i);
                 if (player == null)
@@ -1140,26 +1135,26 @@ namespace MonopolXP
         /// <summary>
         /// <returns>true when the player passed good speed</returns>
         /// </summary>
-        private static bool MovePlayerToNewLocation(bool ignoreGoodSpeed, int NewLocation, Player Player)
+        private static bool MovePlayerToNewLocation(bool a_IgnoreGoodSpeed, int a_NewLocation, Player a_Player)
         {
             bool goodSpeed = false;
-            if (NewLocation < Player.PlayerLocation && NewLocation != 0 && !ignoreGoodSpeed)
+            if (a_NewLocation < a_Player.PlayerLocation && a_NewLocation != 0 && !a_IgnoreGoodSpeed)
             {
-                Player.Money += MetaData.Instance.GetMoneyGivenPerRound();
+                a_Player.Money += MetaData.Instance.GetMoneyGivenPerRound();
                 goodSpeed = true;
             }
-            Player.PlayerLocation = NewLocation;
+            a_Player.PlayerLocation = a_NewLocation;
             return goodSpeed;
         }
 
-        public Card FindNextCardType(int from, Type type)
+        public Card FindNextCardType(int a_From, Type a_Type)
         {
-            int i = from + 1;
-            while (i != from)
+            int i = a_From + 1;
+            while (i != a_From)
             {
                 if (i >= m_Cards.Count)
                     i = 0;
-                if (m_Cards[i].GetType() == type)
+                if (m_Cards[i].GetType() == a_Type)
                     return m_Cards[i];
                 i++;
             }
@@ -1295,7 +1290,7 @@ namespace MonopolXP
                         money += hp.Price / 2;
                         selling[hp]++;
                     }
-                    else if (hp.OwnerID == a_Player.PlayerID && hp.NumberOfHouses == 0 && UserOwnAllCity(hp.Classification, a_Player.PlayerID) && !this.HostPlaceCllasificationContainsHouses(hp.Classification))
+                    else if (hp.OwnerID == a_Player.PlayerID && hp.NumberOfHouses == 0 && UserOwnAllCity(hp.Classification, a_Player.PlayerID) && !this.HostPlaceClassificationContainsHouses(hp.Classification))
                     {
                         money += hp.Price / 2;
                         selling.Add(hp, 1);
@@ -1313,17 +1308,17 @@ namespace MonopolXP
                     {
                         if (lastClass != -1 && lastClass != m_HostPlaces[i].Classification)//a different host place class (different street)
                             break;
-                        int newHouses = m_HostPlaces[i].NumberOfHouses;
+                        int housesLeft = m_HostPlaces[i].NumberOfHouses;
                         selling.Add(m_HostPlaces[i], 0);
-                        while (money < 0 && newHouses > 0)
+                        while (money < 0 && housesLeft > 0)
                         {
-                            if (newHouses == 5)
+                            if (housesLeft == 5)
                                 money += m_HostPlaces[i].HotelCost / 2;
                             else
                                 money += m_HostPlaces[i].HouseCost / 2;
                             selectedFromHostPlace = true;
                             selling[m_HostPlaces[i]]++;
-                            newHouses--;
+                            housesLeft--;
                         }
                         lastClass = m_HostPlaces[i].Classification;
                     }
@@ -1338,15 +1333,15 @@ namespace MonopolXP
                 if (hp.OwnerID == a_Player.PlayerID && !selling.ContainsKey(hp))
                 {
                     selling.Add(hp, 0);
-                    int newHouses = m_HostPlaces[i].NumberOfHouses;
-                    while (newHouses > 0 && money < 0)
+                    int housesLeft = m_HostPlaces[i].NumberOfHouses;
+                    while (housesLeft > 0 && money < 0)
                     {
-                        if (newHouses == 5)
+                        if (housesLeft == 5)
                             money += hp.HotelCost / 2;
                         else
                             money += hp.HouseCost / 2;
                         selling[hp]++;
-                        newHouses--;
+                        housesLeft--;
                     }
                     if (money < 0)//wasnt handled in the loop above
                     {
@@ -1373,9 +1368,9 @@ namespace MonopolXP
         /// Player lost.
         /// </summary>
         /// <param name="Player">The player.</param>
-        public virtual void PlayerLost(Player Player)
+        public virtual void PlayerLost(Player a_Player)
         {
-            RemovePlayer(Player);
+            RemovePlayer(a_Player);
         }
 
         /// <summary>
@@ -1400,7 +1395,7 @@ namespace MonopolXP
             }
             else if (card is LuckyCard)
             {
-                HandleLcukyCard(a_Player, (LuckyCard)card);
+                HandleLuckyCard(a_Player, (LuckyCard)card);
             }
             else if (card is ParkingLotCard)
             {
@@ -1420,7 +1415,7 @@ namespace MonopolXP
             if (a_PropertyCard.OwnerID != a_Player.PlayerID && BANK != a_PropertyCard.OwnerID)
             {
                 if (!m_Players.GetPlayerByID(a_PropertyCard.OwnerID).IsInJail)//if the owner is not in jail
-                    TransperMoneyBetweenPlayers(a_Player, a_PropertyCard);
+                    TransferMoneyBetweenPlayers(a_Player, a_PropertyCard);
             }
         }
         /// <summary>
@@ -1433,11 +1428,11 @@ namespace MonopolXP
             a_Player.Money += a_TakeOrGetCard.CalculatePayment();
         }
         /// <summary>
-        /// Handles the lcuky card.
+        /// Handles the lucky card.
         /// </summary>
         /// <param name="a_Player">The player.</param>
-        /// <param name="a_TakeOrGetCard">The take or get card.</param>
-        protected virtual void HandleLcukyCard(Player a_Player, LuckyCard a_TakeOrGetCard)
+        /// <param name="a_LuckyCard">The lucky card.</param>
+        protected virtual void HandleLuckyCard(Player a_Player, LuckyCard a_LuckyCard)
         {
         }
 
@@ -1457,7 +1452,7 @@ namespace MonopolXP
         /// </summary>
         /// <param name="a_Player">The player.</param>
         /// <param name="a_PropertyCard">The property card.</param>
-        protected virtual void TransperMoneyBetweenPlayers(Player a_Player, PropertyCard a_PropertyCard)
+        protected virtual void TransferMoneyBetweenPlayers(Player a_Player, PropertyCard a_PropertyCard)
         {
             Player ownerPlayer = m_Players.GetPlayerByID(a_PropertyCard.OwnerID);
 
@@ -1469,7 +1464,7 @@ namespace MonopolXP
             Player player = m_Players.GetPlayerByID(a_PlayerID);
             for (int i = player.PlayerPictureID + 1; i != player.PlayerPictureID; i++)
             {
-                if (i >= MetaData.Instance.GetPlayersCount())
+                if (i >= MetaData.Instance.GetPlayerPicturesCount())
                 {
                     //every picture from 1 on was tried: picture 0 (none) and 1 never come round again
                     if (player.PlayerPictureID <= 1)

@@ -29,24 +29,24 @@ namespace MonopolXP
 
         public override void GetNewLocation(out int a_CardLocation, out bool a_IgnoreGoodSpeed)
         {
-            int x;
+            int newLocation;
             Player player = m_GameModule.GetCurrentPlayer();
             int playersLocation = player.PlayerLocation;
             if (m_MoveTo == eMoveTo.TransportStation)
             {
-                x = FindClosestCardType(playersLocation, typeof(TransportStation));
+                newLocation = FindClosestCardType(playersLocation, typeof(TransportStation));
             }
             else
                 if (MoveTo == eMoveTo.PublicCompany)
                 {
-                    x = FindClosestCardType(playersLocation, typeof(PublicCompany));
+                    newLocation = FindClosestCardType(playersLocation, typeof(PublicCompany));
                 }
                 else
                 {
-                    x =  FindClosestPlayer(player.PlayerLocation);
+                    newLocation =  FindClosestPlayer(player.PlayerLocation);
                 }
 
-            a_CardLocation = x;
+            a_CardLocation = newLocation;
             a_IgnoreGoodSpeed = false;
         }
 
@@ -62,10 +62,10 @@ namespace MonopolXP
 
         private int FindClosestPlayer(int a_CardIndex)
         {
-            int resDist = 10000;
-            int retValue = 0 ;
+            int shortestDistance = 10000;
+            int closestLocation = 0 ;
             PlayersList playersList = m_GameModule.GetPlayersList();
-            List<Card> allCtards = m_GameModule.GetCards();
+            List<Card> allCards = m_GameModule.GetCards();
             int currentPlayerID = m_GameModule.GetCurrentPlayer().PlayerID;
             foreach (Player player in playersList)
             {
@@ -73,18 +73,18 @@ namespace MonopolXP
                 {
                     continue;
                 }
-                int distCurrPlayer = player.PlayerLocation - a_CardIndex;
-                if (distCurrPlayer < 0)
+                int distance = player.PlayerLocation - a_CardIndex;
+                if (distance < 0)
                 {
-                    distCurrPlayer += allCtards.Count;
+                    distance += allCards.Count;
                 }
-                if (distCurrPlayer < resDist)
+                if (distance < shortestDistance)
                 {
-                    resDist = distCurrPlayer;
-                    retValue = player.PlayerLocation;
+                    shortestDistance = distance;
+                    closestLocation = player.PlayerLocation;
                 }
             }
-            return retValue;
+            return closestLocation;
         }
 
         public enum eMoveTo
@@ -249,14 +249,14 @@ namespace MonopolXP
         private Dictionary<string, List<LuckCard>> m_LuckCards;
         private Dictionary<int, string> m_CardTypeIdToCardType;
         private Dictionary<string, int> m_CardTypeToCardTypeId;
-        private int Id;
+        private int m_NextCardTypeId;
 
         public LuckCardList()
         {
             m_LuckCards = new Dictionary<string, List<LuckCard>>();
             m_CardTypeIdToCardType = new Dictionary<int, string>();
             m_CardTypeToCardTypeId = new Dictionary<string, int>();
-            Id = 0;
+            m_NextCardTypeId = 0;
         }
 
         public void AddCard(LuckCard a_Card, string a_CardType)
@@ -264,9 +264,9 @@ namespace MonopolXP
             if (!m_LuckCards.ContainsKey(a_CardType))
             {
                 m_LuckCards.Add(a_CardType, new List<LuckCard>());
-                m_CardTypeIdToCardType.Add(Id, a_CardType);
-                m_CardTypeToCardTypeId.Add(a_CardType, Id);
-                ++Id;
+                m_CardTypeIdToCardType.Add(m_NextCardTypeId, a_CardType);
+                m_CardTypeToCardTypeId.Add(a_CardType, m_NextCardTypeId);
+                ++m_NextCardTypeId;
             }
             m_LuckCards[a_CardType].Add(a_Card);
         }
@@ -306,7 +306,7 @@ namespace MonopolXP
             }
             else
             {
-                return Id;
+                return m_NextCardTypeId;
             }
         }
     }

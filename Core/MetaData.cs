@@ -216,7 +216,7 @@ namespace MonopolXP
         /// <summary>
         /// The count of player pictures, the first ("no picture chosen yet") included.
         /// </summary>
-        public int GetPlayersCount()
+        public int GetPlayerPicturesCount()
         {
             return Count("Players/Player");
         }
@@ -521,7 +521,7 @@ namespace MonopolXP
         /// <summary>
         /// The layout of the card details of one card index; null for a card without one.
         /// </summary>
-        public XPathNavigator GetSpesificCardDetails(int a_CardIndex)
+        public XPathNavigator GetSpecificCardDetails(int a_CardIndex)
         {
             return Node(string.Format("CardDetails/Card[@Index={0}]", a_CardIndex));
         }

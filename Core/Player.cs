@@ -12,7 +12,7 @@ namespace MonopolXP
         }
 
         public Player(int a_PlayerID, int a_PlayerPK, string a_PlayerName,
-            bool a_OwnPlayer, int a_PlayerPicture, int a_RealMoney, int a_PlayerPoints,
+            bool a_OwnPlayer, int a_PlayerPictureID, int a_RealMoney, int a_PlayerPoints,
             int a_PlayerRanking, int a_PlayerSecondaryPoints, int a_PlayerSecondaryRanking)
         {
             m_PlayerID = a_PlayerID;
@@ -21,7 +21,7 @@ namespace MonopolXP
             m_OwnPlayer = a_OwnPlayer;
             m_Money = MetaData.Instance.GetStartingMoney();
             m_PlayerLocation = 0;
-            m_PlayerPictureID = a_PlayerPicture;
+            m_PlayerPictureID = a_PlayerPictureID;
             m_IsInJail = false;
             m_IsParking = false;
             m_RealMoney = a_RealMoney;
@@ -32,7 +32,7 @@ namespace MonopolXP
             m_PlayerSecondaryRanking = a_PlayerSecondaryRanking;
         }
 
-        public Player(ByteStream a_ByteStream, int a_PlayerID)
+        public Player(ByteStream a_ByteStream, int a_OwnPlayerID)
         {
             m_PlayerID = a_ByteStream.ReadInteger();
 			m_PlayerPK = a_ByteStream.ReadInteger() ;
@@ -43,7 +43,7 @@ namespace MonopolXP
             m_IsInJail = a_ByteStream.ReadBoolean();
             m_IsParking = a_ByteStream.ReadBoolean();
             m_DoublesCount = a_ByteStream.ReadByte();
-            m_OwnPlayer = m_PlayerID == a_PlayerID;
+            m_OwnPlayer = m_PlayerID == a_OwnPlayerID;
             m_PlayerPoints = a_ByteStream.ReadInteger();
             m_PlayerRanking = a_ByteStream.ReadInteger();
             m_PlayerSecondaryPoints = a_ByteStream.ReadInteger();
@@ -219,8 +219,7 @@ namespace MonopolXP
 
         public bool AllPlayersReady()
         {
-            Player[] exitingPlayersList = CopyPlayers();
-            foreach (Player player in exitingPlayersList)
+            foreach (Player player in CopyPlayers())
             {
                 if (0 == player.PlayerPictureID)
                 {

@@ -176,7 +176,7 @@ namespace MonopolXP
 
         public override bool PlayerHasMonopol(GameModule a_GameModule)
         {
-            return a_GameModule.playerOwnAllTransportStations(m_OwnerID);
+            return a_GameModule.PlayerOwnAllTransportStations(m_OwnerID);
         }
 
         public override string GetMonopolText()

@@ -9,7 +9,7 @@ namespace GameTable
     {
         public void ToBuffer(ByteStream a_ByteStream, bool a_IncludePlayerPKs, int a_SendGamesCount)
         {
-            List<GameTable> l_Games = new List<GameTable>();
+            List<GameTable> l_StartedGames = new List<GameTable>();
             List<GameTable> l_GamesWaitingForPlayers = new List<GameTable>();
 
             GameTable[] l_GameArray = new GameTable[this.Values.Count];
@@ -29,7 +29,7 @@ namespace GameTable
                 {
                     if (l_TempGame.IsStarted)
                     {
-                        l_Games.Add(l_TempGame);
+                        l_StartedGames.Add(l_TempGame);
                     }
                     else
                     {
@@ -38,19 +38,19 @@ namespace GameTable
                 }
             }
 
-            List<GameTable> l_SendedGams = new List<GameTable>();
+            List<GameTable> l_SentGames = new List<GameTable>();
             
-            for (int i = 0; i < a_SendGamesCount && i < l_Games.Count; i++)       
+            for (int i = 0; i < a_SendGamesCount && i < l_StartedGames.Count; i++)       
             {
-                l_SendedGams.Add(l_Games[i]);
+                l_SentGames.Add(l_StartedGames[i]);
             }
 
-            l_SendedGams.AddRange(l_GamesWaitingForPlayers);
+            l_SentGames.AddRange(l_GamesWaitingForPlayers);
 
-            List<IPEndPoint> l_EndPoints = GetEndPointList(l_SendedGams);
+            List<IPEndPoint> l_EndPoints = GetEndPointList(l_SentGames);
             a_ByteStream.WriteIPEndPointArray(l_EndPoints);
-            a_ByteStream.WriteUshort((ushort)l_SendedGams.Count);
-            foreach (GameTable l_TempGame in l_SendedGams)
+            a_ByteStream.WriteUshort((ushort)l_SentGames.Count);
+            foreach (GameTable l_TempGame in l_SentGames)
             {
                 l_TempGame.ToBuffer(a_ByteStream, a_IncludePlayerPKs, l_EndPoints);
             }

@@ -438,7 +438,7 @@ namespace General
 
             for (int i = 0; i < l_BytesRead; i++)
             {
-                l_CheckSum += (ushort)l_Buffer[i];
+                l_CheckSum += l_Buffer[i];
             }
 
             return l_CheckSum;

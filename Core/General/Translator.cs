@@ -54,64 +54,64 @@ namespace General
 
 #region Translate
         //Translate a control and all its controls...
-        public static void Translate(Control ctrl)
+        public static void Translate(Control a_Control)
         {
             //If the current control has no text we still need to allow all the
             //controls in this control to get translated.
-            if (ctrl.Text != "" && ctrl.Text != null)
+            if (a_Control.Text != "" && a_Control.Text != null)
             {
-                ctrl.Text = Translate(ctrl.Text);
+                a_Control.Text = Translate(a_Control.Text);
             }
 
-            if (ctrl is Label)
+            if (a_Control is Label)
             {
-                ctrl.RightToLeft = m_RightToLeft;
+                a_Control.RightToLeft = m_RightToLeft;
             }
-            else if (ctrl is UserControl && !(ctrl is TrackBar))
+            else if (a_Control is UserControl && !(a_Control is TrackBar))
             {
-                ctrl.RightToLeft = m_RightToLeft;
+                a_Control.RightToLeft = m_RightToLeft;
             }
-            else if (ctrl is ButtonBase)
+            else if (a_Control is ButtonBase)
             {
-                ctrl.RightToLeft = m_RightToLeft;
+                a_Control.RightToLeft = m_RightToLeft;
             }
-            else if (ctrl is IButtonControl && ctrl != null)
+            else if (a_Control is IButtonControl && a_Control != null)
             {
-                ctrl.RightToLeft = m_RightToLeft;
+                a_Control.RightToLeft = m_RightToLeft;
             }
-            else if (ctrl is PictureBox)
+            else if (a_Control is PictureBox)
             {
-                ctrl.BackgroundImageLayout = ImageLayout.Stretch;
-                ((PictureBox)ctrl).SizeMode = PictureBoxSizeMode.StretchImage;
+                a_Control.BackgroundImageLayout = ImageLayout.Stretch;
+                ((PictureBox)a_Control).SizeMode = PictureBoxSizeMode.StretchImage;
             }
 
-            foreach (Control ctrl1 in ctrl.Controls)
+            foreach (Control l_ChildControl in a_Control.Controls)
             {
-                Translate(ctrl1);
+                Translate(l_ChildControl);
             }
         }
 #endregion
 
 #region Translate
         //Translate a string.
-        public static string Translate(string ToTranslate)
+        public static string Translate(string a_ToTranslate)
         {
-            if(ToTranslate.Length > 1 && ToTranslate[0] == '@')
+            if(a_ToTranslate.Length > 1 && a_ToTranslate[0] == '@')
             {
-                if (m_Strings != null && m_Strings.ContainsKey(ToTranslate))
+                if (m_Strings != null && m_Strings.ContainsKey(a_ToTranslate))
                 {
-                    return m_Strings[ToTranslate];
+                    return m_Strings[a_ToTranslate];
                 }
                 else
                 {
-                    if (m_MissingStrings != null && m_MissingStrings.IndexOf(ToTranslate) == -1)
+                    if (m_MissingStrings != null && m_MissingStrings.IndexOf(a_ToTranslate) == -1)
                     {
-                        m_MissingStrings.Add(ToTranslate);
+                        m_MissingStrings.Add(a_ToTranslate);
                     }
                 }
             }
 
-            return ToTranslate;
+            return a_ToTranslate;
         }
 #endregion
 

@@ -586,9 +586,9 @@ namespace MonopolXP.GUI
 
         #region GameModul
 
-        protected override void TransperMoneyBetweenPlayers(Player a_Player, PropertyCard a_PropertyCard)
+        protected override void TransferMoneyBetweenPlayers(Player a_Player, PropertyCard a_PropertyCard)
         {
-            base.TransperMoneyBetweenPlayers(a_Player, a_PropertyCard);
+            base.TransferMoneyBetweenPlayers(a_Player, a_PropertyCard);
             Player otherPlayer = m_Players.GetPlayerByID(a_PropertyCard.OwnerID);
 
             if (m_PlayerID == m_CurrentTurn)
@@ -1441,13 +1441,13 @@ namespace MonopolXP.GUI
             base.PlayerLost(bankRubPlayer);
         }
 
-        public override void PlayerLost(Player Player)
+        public override void PlayerLost(Player a_Player)
         {
-            bool ownPlayer = Player == m_Players.GetOwnPlayer();
-            bool hasCards = GetPlayerCards(Player).Count > 0;            
+            bool ownPlayer = a_Player == m_Players.GetOwnPlayer();
+            bool hasCards = GetPlayerCards(a_Player).Count > 0;            
             
-            base.PlayerLost(Player);
-            m_LogControl.AddLog(Player, string.Format(m_PlayerLostText, Player.PlayerName), "PlayerLost");
+            base.PlayerLost(a_Player);
+            m_LogControl.AddLog(a_Player, string.Format(m_PlayerLostText, a_Player.PlayerName), "PlayerLost");
 
             if (ownPlayer)
             {
@@ -1509,16 +1509,16 @@ namespace MonopolXP.GUI
             PlaySound(MetaData.eSounds.GetOutOfJailByKubes);
         }
 
-        public override void GetOutOfJailByMaxTurns(Player Player)
+        public override void GetOutOfJailByMaxTurns(Player a_Player)
         {
-            base.GetOutOfJailByMaxTurns(Player);
-            if (Player.OwnPlayer)
+            base.GetOutOfJailByMaxTurns(a_Player);
+            if (a_Player.OwnPlayer)
             {
                 m_PlayPanelFrame.ShowText(Translator.Translate("@You got out of jail because the max turns in jail passed"));
             }
-            m_Timing.SetTime(Player.PlayerID, MetaData.Instance.GetEndTurnAfterJailTime() + 1);
+            m_Timing.SetTime(a_Player.PlayerID, MetaData.Instance.GetEndTurnAfterJailTime() + 1);
             RefreshCurrentPlayerLocation();
-            m_LogControl.AddLog(Player, string.Format(m_PlayerGotOutOfJailMaximumTurns, Player.PlayerName), "OutOfJailIcon");
+            m_LogControl.AddLog(a_Player, string.Format(m_PlayerGotOutOfJailMaximumTurns, a_Player.PlayerName), "OutOfJailIcon");
             PlaySound(MetaData.eSounds.GetOutOfJailByKubes);
         }
 

@@ -109,7 +109,7 @@ namespace MonopolXP.GUI
         {
             Image picture = null;
             int pictureId = m_Player.PlayerPictureID;
-            if (pictureId > 0 && pictureId < MetaData.Instance.GetPlayersCount())
+            if (pictureId > 0 && pictureId < MetaData.Instance.GetPlayerPicturesCount())
             {
                 picture = ImageUtils.Instance.GetBitmap(MetaData.Instance.GetPlayerPictures()[pictureId].BoardPicture);
             }

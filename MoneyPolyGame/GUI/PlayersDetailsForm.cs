@@ -124,7 +124,7 @@ namespace MonopolXP.GUI
                 picture.Name = "Picture";
                 picture.Bounds = new Rectangle(4, 4, PICTURE_SIZE, PICTURE_SIZE);
                 picture.SizeMode = PictureBoxSizeMode.Zoom;
-                if (player.PlayerPictureID > 0 && player.PlayerPictureID < MetaData.Instance.GetPlayersCount())
+                if (player.PlayerPictureID > 0 && player.PlayerPictureID < MetaData.Instance.GetPlayerPicturesCount())
                 {
                     picture.Image = ImageUtils.Instance.GetBitmap(MetaData.Instance.GetPlayerPictures()[player.PlayerPictureID].ListPicture);
                 }

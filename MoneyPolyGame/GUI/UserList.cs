@@ -192,7 +192,7 @@ namespace MonopolXP.GUI
             PictureBox picture = (PictureBox)a_Item.Controls["Picture"];
             Image image = null;
             int pictureId = a_Player.PlayerPictureID;
-            if (pictureId > 0 && pictureId < MetaData.Instance.GetPlayersCount())
+            if (pictureId > 0 && pictureId < MetaData.Instance.GetPlayerPicturesCount())
             {
                 image = ImageUtils.Instance.GetBitmap(MetaData.Instance.GetPlayerPictures()[pictureId].ListPicture);
             }

@@ -18,7 +18,7 @@ namespace MonopolServer
         {
         }
 
-        protected override void HandleLcukyCard(Player a_Player, LuckyCard a_LuckyCard)
+        protected override void HandleLuckyCard(Player a_Player, LuckyCard a_LuckyCard)
         {
             m_PendingLuckyCard = a_LuckyCard;
             m_PendingLuckyPlayer = a_Player.PlayerID;
@@ -41,7 +41,7 @@ namespace MonopolServer
             List<int> l_Dice = new List<int>();
             for (int i = 0; i < 6; i++)
             {
-                l_Dice.Add(m_RandNumberGenarator.Next(1, 7));
+                l_Dice.Add(m_RandNumberGenerator.Next(1, 7));
             }
             return l_Dice;
         }
@@ -357,7 +357,7 @@ namespace MonopolServer
 
         private bool ChangePicture(Player a_Player, int a_PictureId)
         {
-            if (a_Player == null || m_Module.IsGameStarted || a_PictureId < 1 || a_PictureId >= MetaData.Instance.GetPlayersCount())
+            if (a_Player == null || m_Module.IsGameStarted || a_PictureId < 1 || a_PictureId >= MetaData.Instance.GetPlayerPicturesCount())
             {
                 return false;
             }

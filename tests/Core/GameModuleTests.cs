@@ -209,7 +209,7 @@ public class GameModuleTests : GameTestBase
         m_Game.AddPlayer(4, 104, "Dan", 0, 0, 0, 0, 0, 0);
         Assert.True(m_Game.SetAvailablePictureID(4, ref picture));
         Assert.Equal(4, picture);
-        for (int id = 5; id < MetaData.Instance.GetPlayersCount(); id++)
+        for (int id = 5; id < MetaData.Instance.GetPlayerPicturesCount(); id++)
         {
             m_Game.AddPlayer(id, 100 + id, "P" + id, id, 0, 0, 0, 0, 0);
         }

@@ -37,8 +37,8 @@ public class MetaDataTests
     [Fact]
     public void EveryKeyTheGuiUsesResolves()
     {
-        Assert.True(m_Data.GetPlayersCount() > m_Data.MaxPlayers());
-        Assert.Equal(m_Data.GetPlayersCount(), m_Data.GetPlayerPictures().Count);
+        Assert.True(m_Data.GetPlayerPicturesCount() > m_Data.MaxPlayers());
+        Assert.Equal(m_Data.GetPlayerPicturesCount(), m_Data.GetPlayerPictures().Count);
         foreach (MetaData.eSounds sound in Enum.GetValues(typeof(MetaData.eSounds)))
         {
             Assert.True(Path.IsPathRooted(m_Data.GetSoundPath(sound)) && m_Data.GetSoundPath(sound).EndsWith(".wav"));
@@ -68,6 +68,6 @@ public class MetaDataTests
         Assert.NotNull(stations.SelectSingleNode(string.Format("Control[@Name='Rent{0}']", m_Data.GetTransportStationCount())));
         Assert.NotNull(m_Data.GetHostPlaceDetailsNode().SelectSingleNode("Control[@Name='HotelRent']"));
         Assert.NotNull(m_Data.GetPublicCompanyDetailsNode().SelectSingleNode("Control[@Name='ExplanationLabel']"));
-        Assert.Null(m_Data.GetSpesificCardDetails(1));
+        Assert.Null(m_Data.GetSpecificCardDetails(1));
     }
 }

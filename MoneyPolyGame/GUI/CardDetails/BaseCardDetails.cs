@@ -117,7 +117,7 @@ namespace MonopolXP.GUI.CardDetails
         internal virtual void SetCard(Card a_Card)
         {
             m_Card = a_Card;
-            m_CardDetails = MetaData.Instance.GetSpesificCardDetails(a_Card.CardIndex);
+            m_CardDetails = MetaData.Instance.GetSpecificCardDetails(a_Card.CardIndex);
         }
 
         /// <summary>

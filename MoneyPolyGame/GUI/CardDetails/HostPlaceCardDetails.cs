@@ -419,7 +419,7 @@ namespace MonopolXP.GUI.CardDetails
         private void HouseCost_Click(object sender, EventArgs e)
         {
             MetaData.Instance.LoadData();
-            m_CardDetails = MetaData.Instance.GetSpesificCardDetails(31);
+            m_CardDetails = MetaData.Instance.GetSpecificCardDetails(31);
             GUIUtilities.ArrangeComponents(m_CardDetails, this);
             GUIUtilities.ArrangeComponents(MetaData.Instance.GetHostPlaceDetailsNode(), this);
         }
