@@ -5,8 +5,8 @@ namespace MonopolXP
 {
     public class CaptchaAnswerMessage : CaptchaMessage
     {
-        public CaptchaAnswerMessage(int a_CaptchaId, MemoryStream a_Stream)
-            : base(a_CaptchaId, a_Stream, Message.eMessageType.mtCaptchaAnswer)
+        public CaptchaAnswerMessage(int a_CaptchaId, MemoryStream a_Captcha)
+            : base(a_CaptchaId, a_Captcha, Message.eMessageType.mtCaptchaAnswer)
         {
         }
 

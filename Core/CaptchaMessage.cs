@@ -8,11 +8,11 @@ namespace MonopolXP
         private int m_CaptchaId;
         private MemoryStream m_Captcha;
 
-        public CaptchaMessage(int a_CaptchaId, MemoryStream a_Stream, eMessageType a_Type)
+        public CaptchaMessage(int a_CaptchaId, MemoryStream a_Captcha, eMessageType a_Type)
             : base(a_Type)
         {
             m_CaptchaId = a_CaptchaId;
-            m_Captcha = a_Stream;
+            m_Captcha = a_Captcha;
         }
 
         public CaptchaMessage(ByteStream a_Stream, eMessageType a_Type) : base(a_Type, a_Stream)
@@ -34,7 +34,7 @@ namespace MonopolXP
             set { m_CaptchaId = value; }
         }
 
-        public MemoryStream Captch
+        public MemoryStream Captcha
         {
             get { return m_Captcha; }
             set { m_Captcha = value; }

@@ -6,10 +6,10 @@ namespace MonopolXP {
         private int m_PlayerID;
         private List<int> m_PlayersMoney;
 
-        public NextTurnMessage( int a_PlayerID, List<int> PlayersMoney )
+        public NextTurnMessage( int a_PlayerID, List<int> a_PlayersMoney )
             : base(eMessageType.mtNextTurn) {
             m_PlayerID = a_PlayerID;
-            m_PlayersMoney = PlayersMoney;
+            m_PlayersMoney = a_PlayersMoney;
         }
 
         public NextTurnMessage( ByteStream a_Stream )

@@ -6,8 +6,8 @@ namespace MonopolXP {
     public class UserCreatedAnswerMessage : CaptchaMessage {
         private bool m_AlreadyExist;
 
-        public UserCreatedAnswerMessage( bool a_AlreadyExist, int a_CaptchaId, MemoryStream a_Stream )
-            : base(a_CaptchaId, a_Stream, eMessageType.mtUserCreatedResult) {
+        public UserCreatedAnswerMessage( bool a_AlreadyExist, int a_CaptchaId, MemoryStream a_Captcha )
+            : base(a_CaptchaId, a_Captcha, eMessageType.mtUserCreatedResult) {
             AlreadyExist = a_AlreadyExist;
         }
 

@@ -267,7 +267,7 @@ namespace MonopolXP
                 case Message.eMessageType.mtLuckyCardAnswer:
                     LuckyCardAnswerMessage luckyCardMessage = (LuckyCardAnswerMessage)a_Message;
                     int luckyCardIndex = luckyCardMessage.CardIndex;
-                    m_GUIModule.OpenLuckyCard(luckyCardMessage.Player, luckyCardMessage.LuckyCardType, true, ref luckyCardIndex);
+                    m_GUIModule.OpenLuckyCard(luckyCardMessage.PlayerID, luckyCardMessage.LuckyCardType, true, ref luckyCardIndex);
                     break;
 
                 case Message.eMessageType.mtBuyProperty:

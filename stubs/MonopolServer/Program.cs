@@ -51,11 +51,11 @@ namespace MonopolServer
             }
 
             LobbyServer l_Lobby = new LobbyServer(l_LobbyPort, l_Inspectors);
-            GameServer l_Games = new GameServer(l_GamePort, l_Lobby);
-            l_Lobby.GameServer = l_Games;
+            GameServer l_GameServer = new GameServer(l_GamePort, l_Lobby);
+            l_Lobby.GameServer = l_GameServer;
 
             l_Lobby.Start();
-            l_Games.Start();
+            l_GameServer.Start();
             Log(string.Format("MonopolServer (stand-in for the MoneyPoly servers): lobby on 127.0.0.1:{0}, games on 127.0.0.1:{1}, inspectors: {2}",
                 l_LobbyPort, l_GamePort, l_Inspectors.Count == 0 ? "none" : string.Join(",", l_Inspectors.ToArray())));
 

@@ -11,7 +11,7 @@ namespace MonopolServer
     public class ServerGameModule : GameModule
     {
         private LuckyCard m_PendingLuckyCard;
-        private int m_PendingLuckyPlayer;
+        private int m_PendingLuckyPlayerId;
 
         public ServerGameModule(bool a_Ranked)
             : base(true, a_Ranked)
@@ -21,12 +21,12 @@ namespace MonopolServer
         protected override void HandleLuckyCard(Player a_Player, LuckyCard a_LuckyCard)
         {
             m_PendingLuckyCard = a_LuckyCard;
-            m_PendingLuckyPlayer = a_Player.PlayerID;
+            m_PendingLuckyPlayerId = a_Player.PlayerID;
         }
 
         public bool TakePendingLuckyCard(out int a_PlayerId, out int a_CardType)
         {
-            a_PlayerId = m_PendingLuckyPlayer;
+            a_PlayerId = m_PendingLuckyPlayerId;
             a_CardType = m_PendingLuckyCard == null ? -1 : m_PendingLuckyCard.CardType;
             bool l_Pending = m_PendingLuckyCard != null;
             m_PendingLuckyCard = null;
