@@ -56,8 +56,7 @@ namespace MonopolXP
 
 		internal void OnChatMessageReceive(object sender, ChatMessageEventArgs e)
 		{
-			ReceiveChatMessageDelegate ReceivePlayerChatDelegate = new ReceiveChatMessageDelegate(OnChatMessageReceiveGUIThread);
-			this.BeginInvoke(ReceivePlayerChatDelegate, new Object[2]{sender, e});
+			this.BeginInvoke(new ReceiveChatMessageDelegate(OnChatMessageReceiveGUIThread), new Object[2]{sender, e});
 		}
 		
 		internal void OnChatMessageReceiveGUIThread(object sender, ChatMessageEventArgs e)
@@ -157,7 +156,7 @@ namespace MonopolXP
 			this.SelectUserCheckBox.Anchor = System.Windows.Forms.AnchorStyles.None;
 			this.SelectUserCheckBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			this.SelectUserCheckBox.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-			this.SelectUserCheckBox.Font = new System.Drawing.Font("Arial", (float)6.75, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(177)));
+			this.SelectUserCheckBox.Font = new System.Drawing.Font("Arial", 6.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(177)));
 			this.SelectUserCheckBox.Location = new System.Drawing.Point(225, 92);
 			this.SelectUserCheckBox.Name = "SelectUserCheckBox";
 			this.SelectUserCheckBox.Size = new System.Drawing.Size(72, 20);
@@ -265,18 +264,18 @@ namespace MonopolXP
 			}
 		}
 
-		internal void SetMainChatBoxLAS(int a_Left, int a_Top, int a_Width, int a_Height)
+		internal void SetMainChatBoxBounds(int a_Left, int a_Top, int a_Width, int a_Height)
 		{
-			SetComponentLAS(this.ChatBox, a_Left, a_Top, a_Width, a_Height);
+			SetComponentBounds(this.ChatBox, a_Left, a_Top, a_Width, a_Height);
 		}
 
-		internal void SetSendChatBoxLAS(int a_Left, int a_Top, int a_Width, int a_Height)
+		internal void SetSendChatBoxBounds(int a_Left, int a_Top, int a_Width, int a_Height)
 		{
-			SetComponentLAS(this.SendTextBox, a_Left, a_Top, a_Width, a_Height);
+			SetComponentBounds(this.SendTextBox, a_Left, a_Top, a_Width, a_Height);
 
 		}
 
-		private void SetComponentLAS(Control a_Control, int a_Left, int a_Top, int a_Width, int a_Height)
+		private void SetComponentBounds(Control a_Control, int a_Left, int a_Top, int a_Width, int a_Height)
 		{
 			a_Control.Left =a_Left;
 			a_Control.Top = a_Top;

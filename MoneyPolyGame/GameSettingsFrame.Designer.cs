@@ -17,10 +17,10 @@ namespace MonopolXP
 
 		private System.ComponentModel.Container components = null;
 
-		internal GameSettingsFrame(GameBusinessLogic a_BsuinessLogic, PlayersList a_Players)
+		internal GameSettingsFrame(GameBusinessLogic a_GameBusinessLogic, PlayersList a_Players)
 		{
             m_Players = a_Players;
-			m_GameBusinessLogic = a_BsuinessLogic;
+			m_GameBusinessLogic = a_GameBusinessLogic;
 
             m_CantStartWithOnlyOnePlayerText = Translator.Translate("@Can't start game with only one player");
             m_NotAllPlayersReadyText = Translator.Translate("@Not all the players are ready");

@@ -15,10 +15,10 @@ namespace MonopolXP
         private int m_GameId;
         private int m_FrameWidth;
         private GameBusinessLogic m_GameBusinessLogic;
-        private Button button3;
+        private Button ConnectButton;
         private TextBox PlayerNameTextBox;
         private TextBox ServerIPTextBox;
-        private Button button1;
+        private Button WatchButton;
         private TransparentPictureBox FirstKube;
         private TransparentPictureBox SecondKube;
         private StateButton MinimizeButton;
@@ -62,8 +62,8 @@ namespace MonopolXP
             }
             else
             {
-                button1.Show();
-                button3.Show();
+                WatchButton.Show();
+                ConnectButton.Show();
                 PlayerNameTextBox.Show();
                 ServerIPTextBox.Show();
             }
@@ -104,10 +104,10 @@ namespace MonopolXP
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
-            this.button3 = new System.Windows.Forms.Button();
+            this.ConnectButton = new System.Windows.Forms.Button();
             this.PlayerNameTextBox = new System.Windows.Forms.TextBox();
             this.ServerIPTextBox = new System.Windows.Forms.TextBox();
-            this.button1 = new System.Windows.Forms.Button();
+            this.WatchButton = new System.Windows.Forms.Button();
             this.m_TimeLabel = new System.Windows.Forms.Label();
             this.MoneyPolyHelpButton = new MonopolXP.GUI.StateButton();
             this.ExitButton = new MonopolXP.GUI.StateButton();
@@ -116,18 +116,18 @@ namespace MonopolXP
             this.FirstKube = new MonopolXP.GUI.General.TransparentPictureBox();
             this.SuspendLayout();
             // 
-            // button3
+            // ConnectButton
             // 
-            this.button3.AutoSize = true;
-            this.button3.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.button3.Location = new System.Drawing.Point(130, 258);
-            this.button3.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
-            this.button3.Name = "button3";
-            this.button3.Size = new System.Drawing.Size(100, 25);
-            this.button3.TabIndex = 11;
-            this.button3.Text = "@Connect";
-            this.button3.Visible = false;
-            this.button3.Click += new System.EventHandler(this.button3_Click);
+            this.ConnectButton.AutoSize = true;
+            this.ConnectButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.ConnectButton.Location = new System.Drawing.Point(130, 258);
+            this.ConnectButton.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
+            this.ConnectButton.Name = "ConnectButton";
+            this.ConnectButton.Size = new System.Drawing.Size(100, 25);
+            this.ConnectButton.TabIndex = 11;
+            this.ConnectButton.Text = "@Connect";
+            this.ConnectButton.Visible = false;
+            this.ConnectButton.Click += new System.EventHandler(this.ConnectButton_Click);
             // 
             // PlayerNameTextBox
             // 
@@ -150,18 +150,18 @@ namespace MonopolXP
             this.ServerIPTextBox.Text = "127.0.0.1";
             this.ServerIPTextBox.Visible = false;
             // 
-            // button1
+            // WatchButton
             // 
-            this.button1.AutoSize = true;
-            this.button1.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.button1.Location = new System.Drawing.Point(130, 228);
-            this.button1.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(100, 25);
-            this.button1.TabIndex = 16;
-            this.button1.Text = "@Watch";
-            this.button1.Visible = false;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.WatchButton.AutoSize = true;
+            this.WatchButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.WatchButton.Location = new System.Drawing.Point(130, 228);
+            this.WatchButton.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
+            this.WatchButton.Name = "WatchButton";
+            this.WatchButton.Size = new System.Drawing.Size(100, 25);
+            this.WatchButton.TabIndex = 16;
+            this.WatchButton.Text = "@Watch";
+            this.WatchButton.Visible = false;
+            this.WatchButton.Click += new System.EventHandler(this.WatchButton_Click);
             // 
             // m_TimeLabel
             // 
@@ -244,10 +244,10 @@ namespace MonopolXP
             this.Controls.Add(this.MinimizeButton);
             this.Controls.Add(this.SecondKube);
             this.Controls.Add(this.FirstKube);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.WatchButton);
             this.Controls.Add(this.ServerIPTextBox);
             this.Controls.Add(this.PlayerNameTextBox);
-            this.Controls.Add(this.button3);
+            this.Controls.Add(this.ConnectButton);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
@@ -255,38 +255,38 @@ namespace MonopolXP
             this.Name = "MainForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "MoneyPolyGame";
-            this.Load += new System.EventHandler(this.CMainForm_Load);
+            this.Load += new System.EventHandler(this.MainForm_Load);
             this.Closed += new System.EventHandler(this.MainForm_Closed);
             this.ResumeLayout(false);
             this.PerformLayout();
 
         }
 
-        private void CMainForm_Load(object sender, EventArgs e)
+        private void MainForm_Load(object sender, EventArgs e)
         {
         }
 
-        private void button3_Click(object sender, EventArgs e)
+        private void ConnectButton_Click(object sender, EventArgs e)
         {
             if (PlayerNameTextBox.Text.Length > 0)
             {
                 PersonalDetails.PlayerName = PlayerNameTextBox.Text;
                 m_GameBusinessLogic.Connect(ServerIPTextBox.Text, 8001, false);
-                button3.Visible = false;
-                button1.Visible = false;
+                ConnectButton.Visible = false;
+                WatchButton.Visible = false;
                 PlayerNameTextBox.Visible = false;
                 ServerIPTextBox.Visible = false;
             }
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void WatchButton_Click(object sender, EventArgs e)
         {
             if (PlayerNameTextBox.Text.Length > 0)
             {
                 PersonalDetails.PlayerName = PlayerNameTextBox.Text;
                 m_GameBusinessLogic.Connect(ServerIPTextBox.Text, 8001, true);
-                button3.Visible = false;
-                button1.Visible = false;
+                ConnectButton.Visible = false;
+                WatchButton.Visible = false;
                 PlayerNameTextBox.Visible = false;
                 ServerIPTextBox.Visible = false;
             }

@@ -51,14 +51,14 @@ namespace MonopolXP.GUI
             a_Form.ResumeLayout(false);
         }
 
-        private static void ChangeSizeOfAllControls(Control a_ctrl, double a_WidthExchange, double a_HeightExchange)
+        private static void ChangeSizeOfAllControls(Control a_Control, double a_WidthRatio, double a_HeightRatio)
         {
-            foreach (Control control in a_ctrl.Controls)
+            foreach (Control control in a_Control.Controls)
             {
-                control.Height = (int)Math.Round(control.Height * a_HeightExchange);
-                control.Width = (int)Math.Round(control.Width * a_WidthExchange);
-                control.Top = (int)Math.Round(control.Top * a_HeightExchange);
-                control.Left = (int)Math.Round(control.Left * a_WidthExchange);
+                control.Height = (int)Math.Round(control.Height * a_HeightRatio);
+                control.Width = (int)Math.Round(control.Width * a_WidthRatio);
+                control.Top = (int)Math.Round(control.Top * a_HeightRatio);
+                control.Left = (int)Math.Round(control.Left * a_WidthRatio);
                 control.BackgroundImageLayout = ImageLayout.Stretch;
 
                 PictureBox pictureBox = control as PictureBox;
@@ -67,9 +67,9 @@ namespace MonopolXP.GUI
                     pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
                 }
 
-                ChangeSizeOfAllControls(control, a_WidthExchange, a_HeightExchange);
+                ChangeSizeOfAllControls(control, a_WidthRatio, a_HeightRatio);
                 //after the children, so that those that inherit this font are not scaled twice
-                control.Font = new Font(control.Font.FontFamily.Name, (float)(int)Math.Round(control.Font.Size * a_HeightExchange), control.Font.Style);
+                control.Font = new Font(control.Font.FontFamily.Name, (float)(int)Math.Round(control.Font.Size * a_HeightRatio), control.Font.Style);
 
             }
         }

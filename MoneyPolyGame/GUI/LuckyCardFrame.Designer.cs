@@ -102,7 +102,7 @@ namespace MonopolXP.GUI
             transparentPictureBox1.Image = MonopolXP.GUI.General.ImageUtils.Instance.GetBitmap(a_LuckCard.LuckCardPicture);
             CardInfoLabel.Text = a_LuckCard.Text;
             BringToFront();
-            MonopolXP.GUI.General.GUIUtilities.forceCenterScreen(this);
+            MonopolXP.GUI.General.GUIUtilities.ForceCenterScreen(this);
             Visible = true;
         }
 

@@ -49,7 +49,7 @@ namespace MoneyPolyTests.Gui
             RunFromStart(() =>
             {
                 Find<TextBox>(m_GamesForm, "PlayerNameTextBox").Text = " ";
-                Find<Button>(m_GamesForm, "button3").PerformClick();
+                Find<Button>(m_GamesForm, "ConnectButton").PerformClick();
                 m_Lobby.Receive<HelloMessage>();
                 List<string> told = new List<string>();
                 using (AnswerBoxes(told))
@@ -58,7 +58,7 @@ namespace MoneyPolyTests.Gui
                     PumpUntil(() => told.Count == 1, "the refusal");
                 }
                 Assert.Equal(General.Translator.Translate("@Password incorrect"), told[0]);
-                Assert.True(m_GamesForm.panel1.Enabled);
+                Assert.True(m_GamesForm.LoginPanel.Enabled);
 
                 HelloMessage hello = Connect("Dana", Table(3, false, false, "Avi", "Bob"));
                 Assert.Equal("Dana", hello.PlayerName);
@@ -179,7 +179,7 @@ namespace MoneyPolyTests.Gui
             EventHandler waitInTheLoop = null;
             runTest = (sender, e) =>
             {
-                if (GamesForm.sGamesForm == null || GamesForm.sGamesForm.panel1.Parent != GamesForm.sGamesForm)
+                if (GamesForm.sGamesForm == null || GamesForm.sGamesForm.LoginPanel.Parent != GamesForm.sGamesForm)
                 {
                     return;
                 }
@@ -266,7 +266,7 @@ namespace MoneyPolyTests.Gui
         private HelloMessage Connect(string a_Name, params GameTable.GameTable[] a_Tables)
         {
             Find<TextBox>(m_GamesForm, "PlayerNameTextBox").Text = a_Name;
-            Find<Button>(m_GamesForm, "button3").PerformClick();
+            Find<Button>(m_GamesForm, "ConnectButton").PerformClick();
             HelloMessage hello = m_Lobby.Receive<HelloMessage>();
 
             GameTables tables = new GameTables();

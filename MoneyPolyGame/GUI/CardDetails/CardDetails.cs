@@ -38,14 +38,14 @@ namespace MonopolXP.GUI.CardDetails
 
             if (!a_WatchOnly)
             {
-                m_GUIModule.OnTurnEnd +=new EventHandler(a_PlayerTurnInformation_OnTurnEnd);
-                m_GUIModule.OnTurnStart +=new EventHandler(a_PlayerTurnInformation_OnTurnStart);
+                m_GUIModule.OnTurnEnd +=new EventHandler(GUIModule_OnTurnEnd);
+                m_GUIModule.OnTurnStart +=new EventHandler(GUIModule_OnTurnStart);
 
-                m_GUIModule.OnPropertyBought += new EventHandler<PropertyEventArgs>(a_ActionsInformation_OnPropertyBought);
-                m_GUIModule.OnPropertySold += new EventHandler<PropertyEventArgs>(a_ActionsInformation_OnPropertySold);
+                m_GUIModule.OnPropertyBought += new EventHandler<PropertyEventArgs>(GUIModule_OnPropertyBought);
+                m_GUIModule.OnPropertySold += new EventHandler<PropertyEventArgs>(GUIModule_OnPropertySold);
 
-                m_GUIModule.OnHouseBought += new EventHandler<PropertyEventArgs>(a_ActionsInformation_OnHouseBought);
-                m_GUIModule.OnHouseSold += new EventHandler<PropertyEventArgs>(a_ActionsInformation_OnHouseSold);
+                m_GUIModule.OnHouseBought += new EventHandler<PropertyEventArgs>(GUIModule_OnHouseBought);
+                m_GUIModule.OnHouseSold += new EventHandler<PropertyEventArgs>(GUIModule_OnHouseSold);
             }
 
             m_CurrentCardDetails = hostPlaceCardDetails;
@@ -54,22 +54,22 @@ namespace MonopolXP.GUI.CardDetails
 
         }
 
-        private void a_ActionsInformation_OnHouseSold(object sender, PropertyEventArgs e)
+        private void GUIModule_OnHouseSold(object sender, PropertyEventArgs e)
         {
             m_CurrentCardDetails.HouseSold(e.PropertyId);
         }
 
-        private void a_ActionsInformation_OnHouseBought(object sender, PropertyEventArgs e)
+        private void GUIModule_OnHouseBought(object sender, PropertyEventArgs e)
         {
             m_CurrentCardDetails.HouseBought(e.PropertyId);
         }
 
-        private void a_ActionsInformation_OnPropertySold(object sender, PropertyEventArgs e)
+        private void GUIModule_OnPropertySold(object sender, PropertyEventArgs e)
         {
             m_CurrentCardDetails.PropertySold(e.PropertyId);
         }
 
-        private void a_ActionsInformation_OnPropertyBought(object sender, PropertyEventArgs e)
+        private void GUIModule_OnPropertyBought(object sender, PropertyEventArgs e)
         {
             m_CurrentCardDetails.PropertyBought(e.PropertyId);
         }
@@ -103,12 +103,12 @@ namespace MonopolXP.GUI.CardDetails
             return null;
         }
 
-        private void a_PlayerTurnInformation_OnTurnStart(object sender, EventArgs e)
+        private void GUIModule_OnTurnStart(object sender, EventArgs e)
         {
             m_CurrentCardDetails.TurnStart();
         }
 
-        private void a_PlayerTurnInformation_OnTurnEnd(object sender, EventArgs e)
+        private void GUIModule_OnTurnEnd(object sender, EventArgs e)
         {
             m_CurrentCardDetails.TurnEnd();
         }

@@ -20,14 +20,14 @@ namespace MonopolXP.GUI.CardDetails
                 ShowEndMonopolForm = value;
             }
         }
-        internal EndMonopolWarningForm(IButtonControl ConfirmButton, EmptyDelegate a_Action, string a_CityName, string a_CountryName)
+        internal EndMonopolWarningForm(IButtonControl a_ConfirmButton, EmptyDelegate a_Action, string a_StreetName, string a_CityName)
             :
-            base(ConfirmButton, a_Action)
+            base(a_ConfirmButton, a_Action)
         {
             InitializeComponent();
 
-            Label1.Text = string.Format(Translator.Translate("@Selling of {0} will cause"), a_CityName);
-            transparentLabel3.Text = string.Format(Translator.Translate("@To the end of the monopol {0}. are you sure?"), a_CountryName);
+            m_WarningLabel.Text = string.Format(Translator.Translate("@Selling of {0} will cause"), a_StreetName);
+            m_QuestionLabel.Text = string.Format(Translator.Translate("@To the end of the monopol {0}. are you sure?"), a_CityName);
             Translator.Translate(this);
         }
 

@@ -4,7 +4,7 @@ using General;
 namespace MonopolXP.GUI.CardDetails
 {
     /// <summary>
-    /// The warning that a sale gives back only half of the price; its flag is WarningForm.ShowForm.
+    /// The warning that a sale gives back only half of the price; its flag is WarningForm.ShowHalfPriceForm.
     /// </summary>
     internal class HalfPriceWarningForm : WarningForm
     {
@@ -12,8 +12,8 @@ namespace MonopolXP.GUI.CardDetails
             : base(a_ConfirmButton, a_Action)
         {
             Name = "HalfPriceWarningForm";
-            Label1.Text = "@You get back only half of the price";
-            transparentLabel3.Text = "@Are you sure you want to sell?";
+            m_WarningLabel.Text = "@You get back only half of the price";
+            m_QuestionLabel.Text = "@Are you sure you want to sell?";
             Translator.Translate(this);
         }
 
@@ -21,11 +21,11 @@ namespace MonopolXP.GUI.CardDetails
         {
             get
             {
-                return ShowForm;
+                return ShowHalfPriceForm;
             }
             set
             {
-                ShowForm = value;
+                ShowHalfPriceForm = value;
             }
         }
     }

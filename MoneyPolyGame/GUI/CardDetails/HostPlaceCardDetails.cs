@@ -27,7 +27,7 @@ namespace MonopolXP.GUI.CardDetails
         private StateButton BuyHouseButton;
         private StateButton BuyHotelButton;
         private string m_PriceText;
-        private string m_NotEnoughtMoneyText;
+        private string m_NotEnoughMoneyText;
         private string m_SellHotelText;
         private string m_SellHouseText;
         private string m_BuyHotelText;
@@ -43,7 +43,7 @@ namespace MonopolXP.GUI.CardDetails
             InitializeComponent();
 
             m_PriceText = Translator.Translate("@Price");
-            m_NotEnoughtMoneyText = Translator.Translate("@NotEnoughtMoney");
+            m_NotEnoughMoneyText = Translator.Translate("@NotEnoughtMoney");
             m_SellHotelText = Translator.Translate("@SellHotel");
             m_SellHouseText = Translator.Translate("@SellHouse");
             m_BuyHotelText = Translator.Translate("@BuyHotel");
@@ -85,15 +85,14 @@ namespace MonopolXP.GUI.CardDetails
             PropertyNameLabel.BackColor = hostPlace.Color;
             StreetNameLabel.BackColor = hostPlace.Color;
 
-            HostPlace propertyCard = (HostPlace)a_Card;
             Player player = m_Players.GetOwnPlayer();
-            if (player != null && propertyCard.OwnerID == player.PlayerID)
+            if (player != null && hostPlace.OwnerID == player.PlayerID)
             {
                 ChangeSellBuyButtonsTexts();
-                bool userOwnAllCity = GUIModule.UserOwnAllCity(propertyCard.Classification, Players.GetOwnPlayerID());
+                bool userOwnAllCity = GUIModule.UserOwnAllCity(hostPlace.Classification, Players.GetOwnPlayerID());
                 
-                BuyButton.Visible= !m_WatchOnly && userOwnAllCity && propertyCard.NumberOfHouses != 5;
-                SellButton.Visible = !m_WatchOnly && propertyCard.NumberOfHouses != 0;
+                BuyButton.Visible= !m_WatchOnly && userOwnAllCity && hostPlace.NumberOfHouses != 5;
+                SellButton.Visible = !m_WatchOnly && hostPlace.NumberOfHouses != 0;
                 SellPropertyButton.Visible = !m_WatchOnly && !SellButton.Visible;
 
                 SetBuySellButtonsEnableState(GUIModule.IsYourTurn());
@@ -172,7 +171,7 @@ namespace MonopolXP.GUI.CardDetails
                 {
                     PropertyCardToolTip.SetToolTip
                         (BuyButton,
-                        string.Format("{0} ){1} {2}(",m_NotEnoughtMoneyText, hostPlace.GetNextHouseCost(), m_MoneyTypeText));
+                        string.Format("{0} ){1} {2}(",m_NotEnoughMoneyText, hostPlace.GetNextHouseCost(), m_MoneyTypeText));
                 }
                 else
                 {
@@ -181,7 +180,7 @@ namespace MonopolXP.GUI.CardDetails
             }
         }
 
-        protected override void ChagneSellPropertyButtonEnableState(bool a_IsYourTurn)
+        protected override void ChangeSellPropertyButtonEnableState(bool a_IsYourTurn)
         {
             HostPlace hostPlace = (HostPlace)Card;
             bool playerHasHouses = GUIModule.PlayerHasHousesOnClassification(hostPlace.Classification, hostPlace.OwnerID);
@@ -195,26 +194,26 @@ namespace MonopolXP.GUI.CardDetails
             }
             else
             {
-                base.ChagneSellPropertyButtonEnableState(a_IsYourTurn);
+                base.ChangeSellPropertyButtonEnableState(a_IsYourTurn);
             }
         }
 
         internal override void PropertySold(int a_PropertyId)
         {
             base.PropertySold(a_PropertyId);
-            HostPlace _aCard = GUIModule.GetCards()[a_PropertyId] as HostPlace;
+            HostPlace soldCard = GUIModule.GetCards()[a_PropertyId] as HostPlace;
                         
             if (a_PropertyId == Card.CardIndex)
             {                
                 SellButton.Visible = false;
                 BuyButton.Visible = false;
                 BoldCurrentPayment();
-                SetOwnerText(_aCard);
+                SetOwnerText(soldCard);
             }
 
-            if (_aCard != null)
+            if (soldCard != null)
             {
-                if (_aCard.Classification == ((HostPlace)Card).Classification)
+                if (soldCard.Classification == ((HostPlace)Card).Classification)
                 {
                     BuyButton.Visible = false;
                     SellButton.Visible = false;
@@ -244,13 +243,13 @@ namespace MonopolXP.GUI.CardDetails
                 BoldCurrentPayment();
             }
 
-            HostPlace _aCard = GUIModule.GetCards()[a_PropertyId] as HostPlace;
+            HostPlace boughtCard = GUIModule.GetCards()[a_PropertyId] as HostPlace;
 
-            if (_aCard != null)
+            if (boughtCard != null)
             {
                 ChangeSellBuyButtonsTexts();
-                if (_aCard.Classification == ((HostPlace)Card).Classification &&
-                    GUIModule.UserOwnAllCity(_aCard.Classification, ownPlayerID) &&
+                if (boughtCard.Classification == ((HostPlace)Card).Classification &&
+                    GUIModule.UserOwnAllCity(boughtCard.Classification, ownPlayerID) &&
                     ((PropertyCard)Card).OwnerID == ownPlayerID)
                 {
                     BuyButton.Visible = ((HostPlace)Card).NumberOfHouses != 5;
@@ -376,12 +375,12 @@ namespace MonopolXP.GUI.CardDetails
         private void HostPlaceCardDetails_OnMoneyChanged(object sender, EventArgs e)
         {
             SetBuySellButtonsEnableState(GUIModule.IsYourTurn());
-            ChagneSellPropertyButtonEnableState(GUIModule.IsYourTurn());
+            ChangeSellPropertyButtonEnableState(GUIModule.IsYourTurn());
         }
 
         private void SellButton_Click(object sender, EventArgs e)
         {
-            if (WarningForm.ShowForm)
+            if (WarningForm.ShowHalfPriceForm)
             {
                 HalfPriceWarningForm warningForm = new HalfPriceWarningForm(SellButton, SellHouse);
                 warningForm.Show();

@@ -40,13 +40,13 @@ namespace MonopolXP.GUI.CardDetails
         internal override void SetCard(Card a_Card)
         {
             base.SetCard(a_Card);
-            PropertyCard Card = (PropertyCard)a_Card;
+            PropertyCard propertyCard = (PropertyCard)a_Card;
             
-            SetOwnerText(Card);
+            SetOwnerText(propertyCard);
             Player player = m_Players.GetOwnPlayer();
             
-            SellPropertyButton.Visible = (!this.m_WatchOnly && player != null && Card.OwnerID == player.PlayerID);
-            ChagneSellPropertyButtonEnableState(GUIModule.IsYourTurn());
+            SellPropertyButton.Visible = (!this.m_WatchOnly && player != null && propertyCard.OwnerID == player.PlayerID);
+            ChangeSellPropertyButtonEnableState(GUIModule.IsYourTurn());
         }
 
 
@@ -73,16 +73,16 @@ namespace MonopolXP.GUI.CardDetails
         internal  override void TurnStart()
         {
             base.TurnStart();
-            ChagneSellPropertyButtonEnableState(true);
+            ChangeSellPropertyButtonEnableState(true);
         }
         
         internal  override void TurnEnd()
         {
             base.TurnEnd();
-            ChagneSellPropertyButtonEnableState(false);
+            ChangeSellPropertyButtonEnableState(false);
         }
        
-        protected virtual void ChagneSellPropertyButtonEnableState(bool a_IsYourTurn)
+        protected virtual void ChangeSellPropertyButtonEnableState(bool a_IsYourTurn)
         {
             SellPropertyButton.Enabled = a_IsYourTurn;
             if(a_IsYourTurn)
@@ -109,11 +109,11 @@ namespace MonopolXP.GUI.CardDetails
             base.PropertyBought(a_PropertyId);
             if (a_PropertyId == Card.CardIndex)
             {
-                PropertyCard Card = (PropertyCard)this.Card;
-                if (Card.OwnerID == Players.GetOwnPlayerID())
+                PropertyCard propertyCard = (PropertyCard)this.Card;
+                if (propertyCard.OwnerID == Players.GetOwnPlayerID())
                 {
                     SellPropertyButton.Visible = true;
-                    SetOwnerText(Card);
+                    SetOwnerText(propertyCard);
                 }
             }
         }
@@ -126,7 +126,7 @@ namespace MonopolXP.GUI.CardDetails
         protected virtual void SellPropertyButton_Click(object sender, EventArgs e)
         {
             
-            if (WarningForm.ShowForm)
+            if (WarningForm.ShowHalfPriceForm)
             {
                 HalfPriceWarningForm DialogForm = new HalfPriceWarningForm(SellPropertyButton, new EmptyDelegate(SellProperty));
                 DialogForm.Show();
@@ -139,7 +139,7 @@ namespace MonopolXP.GUI.CardDetails
 
         internal void SellProperty()
         {
-            m_GameBusinessLogic.SendSellPropertyMessage(((PropertyCard)Card).CardIndex);
+            m_GameBusinessLogic.SendSellPropertyMessage(Card.CardIndex);
         }
         #endregion button events
         #region event functions

@@ -24,18 +24,18 @@ namespace MonopolXP.GUI.CardDetails
             ((System.ComponentModel.ISupportInitialize)(this.BackGroundPicture)).BeginInit();
             this.SuspendLayout();
             // 
-            // m_PriceLabel
+            // Price
             // 
             this.Price.Font = new System.Drawing.Font("Arial", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
             this.Price.ForeColor = System.Drawing.Color.White;
             this.Price.Location = new System.Drawing.Point(37, 211);
             this.Price.Size = new System.Drawing.Size(60, 18);
             // 
-            // m_OwnerLabel
+            // Owner
             // 
             this.Owner.Location = new System.Drawing.Point(14, 235);
             // 
-            // m_SellPropertyButton
+            // SellPropertyButton
             // 
             this.SellPropertyButton.Location = new System.Drawing.Point(46, 274);
             // 
@@ -88,24 +88,24 @@ namespace MonopolXP.GUI.CardDetails
 
             PropertyNameLabel.Text = MetaData.Instance.GetTransportStation(m_TransportStation.TransportStationIndex);
 
-            BoldCurrentPlayment();
+            BoldCurrentPayment();
         }
 
         internal override void PropertySold(int a_PropertyId)
         {
             base.PropertySold(a_PropertyId);
 
-            BoldCurrentPlayment();
+            BoldCurrentPayment();
         }
 
         internal override void PropertyBought(int a_PropertyId)
         {
             base.PropertyBought(a_PropertyId);
 
-            BoldCurrentPlayment();
+            BoldCurrentPayment();
         }
 
-        private void BoldCurrentPlayment()
+        private void BoldCurrentPayment()
         {
             TransportStation card = (TransportStation)this.Card;
 
@@ -116,8 +116,8 @@ namespace MonopolXP.GUI.CardDetails
 
             if (card.OwnerID != PropertyCard.BANK)
             {
-                int TransportStationCount = this.GUIModule.GetTransportStationCount(card.OwnerID);
-                m_Rents[TransportStationCount - 1].Font = new System.Drawing.Font(Rent.Font.FontFamily, Rent.Font.Size, FontStyle.Bold);
+                int ownedStations = this.GUIModule.GetTransportStationCount(card.OwnerID);
+                m_Rents[ownedStations - 1].Font = new System.Drawing.Font(Rent.Font.FontFamily, Rent.Font.Size, FontStyle.Bold);
             }
         }
     }

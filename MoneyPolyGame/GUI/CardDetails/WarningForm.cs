@@ -14,12 +14,12 @@ namespace MonopolXP.GUI.CardDetails
     {
         private const int FRAME_WIDTH = 2;
 
-        private static bool m_ShowForm = true;
+        private static bool m_ShowHalfPriceForm = true;
 
         private EmptyDelegate m_Action;
 
-        protected Label Label1;
-        protected TransparentLabel transparentLabel3;
+        protected Label m_WarningLabel;
+        protected TransparentLabel m_QuestionLabel;
         private CheckBox m_DontShowAgainCheckBox;
         private MoneypolyButton m_ConfirmButton;
         private MoneypolyButton m_CancelButton;
@@ -35,15 +35,15 @@ namespace MonopolXP.GUI.CardDetails
         /// <summary>
         /// Whether the half-price warning is to be shown before a sale.
         /// </summary>
-        internal static bool ShowForm
+        internal static bool ShowHalfPriceForm
         {
             get
             {
-                return m_ShowForm;
+                return m_ShowHalfPriceForm;
             }
             set
             {
-                m_ShowForm = value;
+                m_ShowHalfPriceForm = value;
             }
         }
 
@@ -55,7 +55,7 @@ namespace MonopolXP.GUI.CardDetails
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            GUIUtilities.forceCenterScreen(this);
+            GUIUtilities.ForceCenterScreen(this);
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -86,33 +86,33 @@ namespace MonopolXP.GUI.CardDetails
 
         private void InitializeComponent()
         {
-            this.Label1 = new Label();
-            this.transparentLabel3 = new TransparentLabel();
+            this.m_WarningLabel = new Label();
+            this.m_QuestionLabel = new TransparentLabel();
             this.m_DontShowAgainCheckBox = new CheckBox();
             this.m_ConfirmButton = new MoneypolyButton();
             this.m_CancelButton = new MoneypolyButton();
             this.SuspendLayout();
             // 
-            // Label1
+            // m_WarningLabel
             // 
-            this.Label1.BackColor = Color.Transparent;
-            this.Label1.Font = new Font("Arial", 9.75F, FontStyle.Bold);
-            this.Label1.ForeColor = Color.FromArgb(5, 11, 99);
-            this.Label1.Location = new Point(12, 10);
-            this.Label1.Name = "Label1";
-            this.Label1.Size = new Size(306, 36);
-            this.Label1.TabIndex = 0;
-            this.Label1.TextAlign = ContentAlignment.MiddleCenter;
+            this.m_WarningLabel.BackColor = Color.Transparent;
+            this.m_WarningLabel.Font = new Font("Arial", 9.75F, FontStyle.Bold);
+            this.m_WarningLabel.ForeColor = Color.FromArgb(5, 11, 99);
+            this.m_WarningLabel.Location = new Point(12, 10);
+            this.m_WarningLabel.Name = "WarningLabel";
+            this.m_WarningLabel.Size = new Size(306, 36);
+            this.m_WarningLabel.TabIndex = 0;
+            this.m_WarningLabel.TextAlign = ContentAlignment.MiddleCenter;
             // 
-            // transparentLabel3
+            // m_QuestionLabel
             // 
-            this.transparentLabel3.Font = new Font("Arial", 9.75F, FontStyle.Bold);
-            this.transparentLabel3.ForeColor = Color.FromArgb(5, 11, 99);
-            this.transparentLabel3.Location = new Point(12, 46);
-            this.transparentLabel3.Name = "transparentLabel3";
-            this.transparentLabel3.Size = new Size(306, 36);
-            this.transparentLabel3.TabIndex = 1;
-            this.transparentLabel3.TextAlign = ContentAlignment.MiddleCenter;
+            this.m_QuestionLabel.Font = new Font("Arial", 9.75F, FontStyle.Bold);
+            this.m_QuestionLabel.ForeColor = Color.FromArgb(5, 11, 99);
+            this.m_QuestionLabel.Location = new Point(12, 46);
+            this.m_QuestionLabel.Name = "QuestionLabel";
+            this.m_QuestionLabel.Size = new Size(306, 36);
+            this.m_QuestionLabel.TabIndex = 1;
+            this.m_QuestionLabel.TextAlign = ContentAlignment.MiddleCenter;
             // 
             // m_DontShowAgainCheckBox
             // 
@@ -161,8 +161,8 @@ namespace MonopolXP.GUI.CardDetails
             this.Controls.Add(this.m_CancelButton);
             this.Controls.Add(this.m_ConfirmButton);
             this.Controls.Add(this.m_DontShowAgainCheckBox);
-            this.Controls.Add(this.transparentLabel3);
-            this.Controls.Add(this.Label1);
+            this.Controls.Add(this.m_QuestionLabel);
+            this.Controls.Add(this.m_WarningLabel);
             this.FormBorderStyle = FormBorderStyle.None;
             this.Name = "WarningForm";
             this.ShowInTaskbar = false;

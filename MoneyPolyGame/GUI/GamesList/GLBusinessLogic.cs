@@ -93,7 +93,7 @@ namespace MonopolXP.GUI.GamesList
         private void LoginFailed(string a_Text)
         {
             Disconnect();
-            GamesForm.sGamesForm.panel1.Enabled = true;
+            GamesForm.sGamesForm.LoginPanel.Enabled = true;
             MoneypolyBox.Show(a_Text);
         }
 

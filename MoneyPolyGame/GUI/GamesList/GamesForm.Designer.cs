@@ -28,9 +28,9 @@ namespace MonopolXP.GUI.GamesList
             this.RankedGamesCheckBox = new System.Windows.Forms.CheckBox();
             this.Logo = new System.Windows.Forms.PictureBox();
             this.CreateGameButton = new GUI.StateButton();
-            this.panel1 = new System.Windows.Forms.Panel();
+            this.LoginPanel = new System.Windows.Forms.Panel();
             this.PlayerNameTextBox = new System.Windows.Forms.TextBox();
-            this.button3 = new System.Windows.Forms.Button();
+            this.ConnectButton = new System.Windows.Forms.Button();
             this.UnstartedGamesCheckBox = new System.Windows.Forms.CheckBox();
             this.Header = new System.Windows.Forms.PictureBox();
             this.ListPanel = new System.Windows.Forms.Panel();
@@ -42,7 +42,7 @@ namespace MonopolXP.GUI.GamesList
             this.splitContainer1.SuspendLayout();
             this.panel2.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.Logo)).BeginInit();
-            this.panel1.SuspendLayout();
+            this.LoginPanel.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.Header)).BeginInit();
             this.ListPanel.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.TitlePictureBox)).BeginInit();
@@ -87,7 +87,7 @@ namespace MonopolXP.GUI.GamesList
             this.panel2.Controls.Add(this.personalDetailsCtrl1);
             this.panel2.Controls.Add(this.Logo);
             this.panel2.Controls.Add(this.CreateGameButton);
-            this.panel2.Controls.Add(this.panel1);
+            this.panel2.Controls.Add(this.LoginPanel);
             this.panel2.Controls.Add(this.UnstartedGamesCheckBox);
             this.panel2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panel2.Location = new System.Drawing.Point(0, 0);
@@ -131,15 +131,15 @@ namespace MonopolXP.GUI.GamesList
             this.CreateGameButton.TabIndex = 25;
             this.CreateGameButton.Click += new System.EventHandler(this.CreateGameButton_Click);
             // 
-            // panel1
+            // LoginPanel
             // 
-            this.panel1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.panel1.Controls.Add(this.PlayerNameTextBox);
-            this.panel1.Controls.Add(this.button3);
-            this.panel1.Location = new System.Drawing.Point(4, 283);
-            this.panel1.Name = "panel1";
-            this.panel1.Size = new System.Drawing.Size(166, 79);
-            this.panel1.TabIndex = 23;
+            this.LoginPanel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.LoginPanel.Controls.Add(this.PlayerNameTextBox);
+            this.LoginPanel.Controls.Add(this.ConnectButton);
+            this.LoginPanel.Location = new System.Drawing.Point(4, 283);
+            this.LoginPanel.Name = "LoginPanel";
+            this.LoginPanel.Size = new System.Drawing.Size(166, 79);
+            this.LoginPanel.TabIndex = 23;
             // 
             // PlayerNameTextBox
             // 
@@ -151,17 +151,17 @@ namespace MonopolXP.GUI.GamesList
             this.PlayerNameTextBox.Size = new System.Drawing.Size(136, 22);
             this.PlayerNameTextBox.TabIndex = 18;
             // 
-            // button3
+            // ConnectButton
             // 
-            this.button3.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            this.ConnectButton.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
-            this.button3.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.button3.Location = new System.Drawing.Point(14, 13);
-            this.button3.Name = "button3";
-            this.button3.Size = new System.Drawing.Size(136, 24);
-            this.button3.TabIndex = 17;
-            this.button3.Text = "@Connect";
-            this.button3.Click += new System.EventHandler(this.button3_Click);
+            this.ConnectButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.ConnectButton.Location = new System.Drawing.Point(14, 13);
+            this.ConnectButton.Name = "ConnectButton";
+            this.ConnectButton.Size = new System.Drawing.Size(136, 24);
+            this.ConnectButton.TabIndex = 17;
+            this.ConnectButton.Text = "@Connect";
+            this.ConnectButton.Click += new System.EventHandler(this.ConnectButton_Click);
             // 
             // UnstartedGamesCheckBox
             // 
@@ -228,8 +228,8 @@ namespace MonopolXP.GUI.GamesList
             this.splitContainer1.ResumeLayout(false);
             this.panel2.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.Logo)).EndInit();
-            this.panel1.ResumeLayout(false);
-            this.panel1.PerformLayout();
+            this.LoginPanel.ResumeLayout(false);
+            this.LoginPanel.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.Header)).EndInit();
             this.ListPanel.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.TitlePictureBox)).EndInit();
@@ -240,9 +240,9 @@ namespace MonopolXP.GUI.GamesList
         #endregion
 
         private System.Windows.Forms.SplitContainer splitContainer1;
-        internal System.Windows.Forms.Panel panel1;
+        internal System.Windows.Forms.Panel LoginPanel;
         private System.Windows.Forms.TextBox PlayerNameTextBox;
-        private System.Windows.Forms.Button button3;
+        private System.Windows.Forms.Button ConnectButton;
         private System.Windows.Forms.Panel panel2;
         private System.Windows.Forms.CheckBox UnstartedGamesCheckBox;
         private System.Windows.Forms.Panel ListPanel;

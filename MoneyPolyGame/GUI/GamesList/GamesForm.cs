@@ -15,12 +15,12 @@ namespace MonopolXP.GUI.GamesList
         private Dictionary<int, GameTableControl> m_GameTableControls;
         private string m_IP;
         private int m_Port;
-        private DateTime dateTime;
+        private DateTime m_ShownSince;
         private GLBusinessLogic m_GLBusinessLogic;
 
         internal GamesForm(string a_IP, int a_Port, GLBusinessLogic a_GLBusinessLogic)
         {
-            dateTime = DateTime.Now;
+            m_ShownSince = DateTime.Now;
 
             m_IP = a_IP;
             m_Port = a_Port;
@@ -40,7 +40,7 @@ namespace MonopolXP.GUI.GamesList
         {
             if (!this.splitContainer1.Enabled)
             {
-                this.panel1.Visible = false;
+                this.LoginPanel.Visible = false;
                 this.splitContainer1.Enabled = true;
             }
             bool stuffChanged = false;
@@ -49,32 +49,31 @@ namespace MonopolXP.GUI.GamesList
 
             foreach (int id in a_GameTables.Keys)
             {
-                int pID = id;
-                if (m_GameTableControls.ContainsKey(pID))
+                if (m_GameTableControls.ContainsKey(id))
                 {
-                    GameTableControl gameTableControl = m_GameTableControls[pID];
-                    gameTableControl.UpdateLayout(a_GameTables[pID]);
+                    GameTableControl gameTableControl = m_GameTableControls[id];
+                    gameTableControl.UpdateLayout(a_GameTables[id]);
                     gameTableControl.Visible = PassFilter(gameTableControl);
                 }
                 else
                 {
                     stuffChanged = true;
                     GameTableControl gameTableControl = new GameTableControl();
-                    gameTableControl.OnJoinToGame += new EventHandler<JoinGameEventArgs>(ctrl_OnJoinToGame);
-                    gameTableControl.LoadGameTable(a_GameTables[pID]);
+                    gameTableControl.OnJoinToGame += new EventHandler<JoinGameEventArgs>(GameTableControl_OnJoinToGame);
+                    gameTableControl.LoadGameTable(a_GameTables[id]);
 
                     gameTableControl.Visible = PassFilter(gameTableControl);
 
                     this.ListPanel.Width = gameTableControl.Width + 18;
                     gameTableControl.Dock = DockStyle.Top;
                     gameTableControl.Parent = this.ListPanel;
-                    m_GameTableControls.Add(pID, gameTableControl);
-                    if (pID == PersonalDetails.SelectedGameIdFromWeb)
+                    m_GameTableControls.Add(id, gameTableControl);
+                    if (id == PersonalDetails.SelectedGameIdFromWeb)
                     {
                         gameTableControlToJoin = gameTableControl;
                         PersonalDetails.SelectedGameIdFromWeb = -1;
                     }
-                    else if (pID == PersonalDetails.SelectedWatchGameIdFromWeb)
+                    else if (id == PersonalDetails.SelectedWatchGameIdFromWeb)
                     {
                         gameTableControlToWatch = gameTableControl;
                         PersonalDetails.SelectedWatchGameIdFromWeb = -1;
@@ -85,22 +84,20 @@ namespace MonopolXP.GUI.GamesList
             List<int> tablesToRemove = new List<int>();
             foreach (int id in m_GameTableControls.Keys)
             {
-                int pID = id;
-                if (!a_GameTables.ContainsKey(pID))
+                if (!a_GameTables.ContainsKey(id))
                 {
                     stuffChanged = true;
-                    GameTableControl gameTableControl = m_GameTableControls[pID];
-                    gameTableControl.OnJoinToGame -= new EventHandler<JoinGameEventArgs>(ctrl_OnJoinToGame);
+                    GameTableControl gameTableControl = m_GameTableControls[id];
+                    gameTableControl.OnJoinToGame -= new EventHandler<JoinGameEventArgs>(GameTableControl_OnJoinToGame);
                     gameTableControl.Parent = null;
                     gameTableControl.Dispose();
-                    tablesToRemove.Add(pID);
+                    tablesToRemove.Add(id);
                 }
             }
 
             foreach (int id in tablesToRemove)
             {
-                int pID = id;
-                m_GameTableControls.Remove(pID);
+                m_GameTableControls.Remove(id);
             }
 
             if (stuffChanged)
@@ -132,7 +129,7 @@ namespace MonopolXP.GUI.GamesList
             m_GLBusinessLogic.Connect(m_IP, m_Port);
         }
 
-        private void ctrl_OnJoinToGame(Object sender, JoinGameEventArgs e)
+        private void GameTableControl_OnJoinToGame(Object sender, JoinGameEventArgs e)
         {
             m_GLBusinessLogic.JoinGame(e.GameTable.GameId, e.GameTable.IPEndPoint, e.IsWatch, e.GameTable.RankedGame);
         }
@@ -143,11 +140,11 @@ namespace MonopolXP.GUI.GamesList
             Application.Exit();
         }
 
-        private void button3_Click(object sender, EventArgs e)
+        private void ConnectButton_Click(object sender, EventArgs e)
         {
             if (PlayerNameTextBox.Text.Length > 0)
             {
-                panel1.Enabled = false;
+                LoginPanel.Enabled = false;
                 PersonalDetails.PlayerName = PlayerNameTextBox.Text;
                 Connect();
             }
@@ -188,10 +185,10 @@ namespace MonopolXP.GUI.GamesList
                 CreateGame();
             }
 
-            this.panel1.Parent = this;
-            this.panel1.BringToFront();
-            this.panel1.Top = (this.Height / 2) - (this.panel1.Height / 2);
-            this.panel1.Left = (this.Width / 2) - (this.panel1.Width / 2);
+            this.LoginPanel.Parent = this;
+            this.LoginPanel.BringToFront();
+            this.LoginPanel.Top = (this.Height / 2) - (this.LoginPanel.Height / 2);
+            this.LoginPanel.Left = (this.Width / 2) - (this.LoginPanel.Width / 2);
         }
 
         private void UnstartedGamesCheckBox_CheckedChanged(object sender, EventArgs e)
@@ -234,7 +231,7 @@ namespace MonopolXP.GUI.GamesList
             }
             if (this.Visible)
             {
-                double minutes = DateTime.Now.Subtract(dateTime).TotalMinutes;
+                double minutes = DateTime.Now.Subtract(m_ShownSince).TotalMinutes;
                 if (minutes > 5)
                 {
                     Close();
@@ -242,7 +239,7 @@ namespace MonopolXP.GUI.GamesList
             }
             else
             {
-                dateTime = DateTime.Now;
+                m_ShownSince = DateTime.Now;
             }
         }
 
@@ -296,8 +293,6 @@ namespace MonopolXP.GUI.GamesList
 
         private static bool IsAlreadyRunning()
         {
-            string strLoc = System.Reflection.Assembly.GetExecutingAssembly().Location;
-            System.IO.FileSystemInfo fileInfo = new System.IO.FileInfo(strLoc);
             string sExeName = "MoneyPolyGame.exe";
 
             bool createdNew;

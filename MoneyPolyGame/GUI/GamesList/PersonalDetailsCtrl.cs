@@ -7,7 +7,7 @@ namespace MonopolXP.GUI.GamesList
 {
     class PersonalDetailsCtrl : UserControl
     {
-        private Label label1;
+        private Label TitleLabel;
         private Label RankingLabel;
         private Label RatingLabel;
         private Label SecondaryRatingLabel;
@@ -26,7 +26,7 @@ namespace MonopolXP.GUI.GamesList
 
         private void InitializeComponent()
         {
-            this.label1 = new System.Windows.Forms.Label();
+            this.TitleLabel = new System.Windows.Forms.Label();
             this.RankingLabel = new System.Windows.Forms.Label();
             this.RatingLabel = new System.Windows.Forms.Label();
             this.SecondaryRatingLabel = new System.Windows.Forms.Label();
@@ -35,15 +35,15 @@ namespace MonopolXP.GUI.GamesList
             this.GamePlayedLabel = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
-            // label1
+            // TitleLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
-            this.label1.Location = new System.Drawing.Point(42, 4);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(124, 16);
-            this.label1.TabIndex = 0;
-            this.label1.Text = "@Personal Details";
+            this.TitleLabel.AutoSize = true;
+            this.TitleLabel.Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.TitleLabel.Location = new System.Drawing.Point(42, 4);
+            this.TitleLabel.Name = "TitleLabel";
+            this.TitleLabel.Size = new System.Drawing.Size(124, 16);
+            this.TitleLabel.TabIndex = 0;
+            this.TitleLabel.Text = "@Personal Details";
             // 
             // RankingLabel
             // 
@@ -108,7 +108,7 @@ namespace MonopolXP.GUI.GamesList
             this.Controls.Add(this.SecondaryRankingLabel);
             this.Controls.Add(this.RatingLabel);
             this.Controls.Add(this.RankingLabel);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.TitleLabel);
             this.Controls.Add(this.NameLabel);
             this.Name = "PersonalDetailsCtrl";
             this.Size = new System.Drawing.Size(173, 128);

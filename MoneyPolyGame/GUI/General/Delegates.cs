@@ -16,5 +16,5 @@ namespace MonopolXP.GUI.General
         Regular = 3
     }
 
-    internal delegate void ChangeImageDelegate(TransparentPictureBox a_PictureBox, string a_PictureLocation, Color a_SourseColor, Color a_TargetColor);
+    internal delegate void ChangeImageDelegate(TransparentPictureBox a_PictureBox, string a_PictureLocation, Color a_SourceColor, Color a_TargetColor);
 }

@@ -26,7 +26,7 @@ namespace MonopolXP.GUI.General
         internal static void MakeControlDragable(Control a_Control, int a_Handle)
         {
             m_ControlToParentHandle.Add(a_Control,a_Handle);
-            a_Control.MouseMove += new MouseEventHandler(a_Control_MouseMove);
+            a_Control.MouseMove += new MouseEventHandler(DragableControl_MouseMove);
 
         }
 
@@ -56,7 +56,7 @@ namespace MonopolXP.GUI.General
                 oldRegion.Dispose();
         }
 
-        private static void a_Control_MouseMove(object sender, MouseEventArgs e)
+        private static void DragableControl_MouseMove(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
@@ -127,29 +127,29 @@ namespace MonopolXP.GUI.General
         }
 
 
-        internal static void ChangeImageBeginInvoke(TransparentPictureBox a_PictureBox, string a_PictureLocation, Color a_SourseColor, Color a_TargetColor)
+        internal static void ChangeImageBeginInvoke(TransparentPictureBox a_PictureBox, string a_PictureLocation, Color a_SourceColor, Color a_TargetColor)
         {
             if (!m_Control.IsDisposed)
             {
                 if (m_Control.InvokeRequired)
                 {
-                    m_Control.BeginInvoke(new ChangeImageDelegate(ChangeImage), new object[] { a_PictureBox, a_PictureLocation, a_SourseColor, a_TargetColor });
+                    m_Control.BeginInvoke(new ChangeImageDelegate(ChangeImage), new object[] { a_PictureBox, a_PictureLocation, a_SourceColor, a_TargetColor });
                 }
                 else
                 {
-                    ChangeImage(a_PictureBox, a_PictureLocation, a_SourseColor, a_TargetColor);
+                    ChangeImage(a_PictureBox, a_PictureLocation, a_SourceColor, a_TargetColor);
                 }
             }
         }
 
-        internal static void ChangeImage(TransparentPictureBox a_PictureBox, string a_PictureLocation, Color a_SourseColor, Color a_TargetColor)
+        internal static void ChangeImage(TransparentPictureBox a_PictureBox, string a_PictureLocation, Color a_SourceColor, Color a_TargetColor)
         {
                 a_PictureBox.Image = new Bitmap(a_PictureLocation);
                 a_PictureBox.Width = a_PictureBox.Image.Width;
                 a_PictureBox.Height = a_PictureBox.Image.Height;
 
-                if(a_SourseColor != Color.White || a_TargetColor != Color.White)
-                ChangeImageColor((Bitmap)a_PictureBox.Image, a_SourseColor, a_TargetColor);
+                if(a_SourceColor != Color.White || a_TargetColor != Color.White)
+                ChangeImageColor((Bitmap)a_PictureBox.Image, a_SourceColor, a_TargetColor);
 
         }
 

@@ -63,7 +63,7 @@ namespace MonopolXP.GUI.General
         /// <summary>
         /// Centres the form on the screen it is on.
         /// </summary>
-        internal static void forceCenterScreen(Form a_Form)
+        internal static void ForceCenterScreen(Form a_Form)
         {
             Rectangle area = Screen.FromControl(a_Form).WorkingArea;
             a_Form.StartPosition = FormStartPosition.Manual;

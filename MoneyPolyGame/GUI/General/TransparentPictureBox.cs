@@ -5,7 +5,7 @@ namespace MonopolXP.GUI.General
 {
     internal class TransparentPictureBox : UserControl
     {
-        Image _image = null;
+        Image m_Image = null;
         protected override CreateParams CreateParams
         {
             get
@@ -18,8 +18,8 @@ namespace MonopolXP.GUI.General
 
         protected override void OnPaint(PaintEventArgs e)
         {            
-            if (_image != null)
-                e.Graphics.DrawImage(_image, Width / 2 - _image.Width / 2, Height / 2 - _image.Height / 2); 
+            if (m_Image != null)
+                e.Graphics.DrawImage(m_Image, Width / 2 - m_Image.Width / 2, Height / 2 - m_Image.Height / 2); 
         } // OnPaint        
 
         protected override void OnPaintBackground(PaintEventArgs e)
@@ -28,10 +28,10 @@ namespace MonopolXP.GUI.General
 
         internal Image Image
         {
-            get { return _image; } 
+            get { return m_Image; } 
             set
             {
-                _image = value;
+                m_Image = value;
                 RecreateHandle();
             } // Image
         }
