@@ -14,7 +14,7 @@ namespace MonopolXP.GUI
     internal class GUIModule : GameModule
     {
         #region Variables
-        private PlayersDetailsForm PlayersDetailsForm;
+        private PlayersDetailsForm m_PlayersDetailsForm;
         private PlayersList m_OriginalPlayers;
 
         internal event AddRemoveUserEventHandler OnUserAdded;
@@ -74,7 +74,7 @@ namespace MonopolXP.GUI
         private string m_PlayerBoughtHotelText;
         private string m_PlayerBoughtHouseText;
         private string m_PlayerUsedOutOfJailCardText;
-        private string m_PlayerGotOutOfJailMaximumTurns;
+        private string m_PlayerGotOutOfJailMaximumTurnsText;
         private string m_PlayerPayedToGetOutOfJailText;
         private string m_PlayerDroppedToGetOutOfJailText;
         private string m_SoldHouseInText;
@@ -292,7 +292,7 @@ namespace MonopolXP.GUI
             UpdatePlayersListLayout();
         }
 
-        private void AddBlackCardsToCache()
+        private void AddGreyCardsToCache()
         {            
             for (int i = 0; i < m_CardsCount; i++)
             {
@@ -316,7 +316,7 @@ namespace MonopolXP.GUI
             m_MainForm = a_MainForm;
             m_GameBusinessLogic = a_GameBusinessLogic;
             Layout();
-            AddBlackCardsToCache();
+            AddGreyCardsToCache();
 
             m_LastCardDetailsShown = null;
 
@@ -345,7 +345,7 @@ namespace MonopolXP.GUI
             m_PlayerBoughtHotelText = Translator.Translate("@{0} Bought Hotel In {1}");
             m_PlayerBoughtHouseText = Translator.Translate("@{0} Bought House In {1}");
             m_PlayerUsedOutOfJailCardText = Translator.Translate("@{0} Used get out of jail card");
-            m_PlayerGotOutOfJailMaximumTurns = Translator.Translate("@{0} got out of jail because the maximum turn in jail passed");
+            m_PlayerGotOutOfJailMaximumTurnsText = Translator.Translate("@{0} got out of jail because the maximum turn in jail passed");
             m_PlayerPayedToGetOutOfJailText = Translator.Translate("@{0} payed and got out of jail");
             m_PlayerDroppedToGetOutOfJailText = Translator.Translate("@{0} dropped dice and got out of jail");
             m_SoldHouseInText = Translator.Translate("@{0} sold house in {1}");
@@ -374,7 +374,7 @@ namespace MonopolXP.GUI
                 timerObject.Seconds--;
                 if (timerObject.Seconds == 0)
                 {
-                    (timerObject.Button as Control).Click -= a_Button_Click;
+                    (timerObject.Button as Control).Click -= TimedButton_Click;
                     (timerObject.Button as Control).Text = timerObject.OriginalText;
                     timerObject.Button.PerformClick();
                     m_TimerList.Remove(timerObject);
@@ -405,7 +405,7 @@ namespace MonopolXP.GUI
                 TimerObject timerObject = new TimerObject(a_Button, a_OriginalText, a_Seconds);
                 m_TimerList.Add(timerObject);
                 (a_Button as Control).Text = a_OriginalText + " (" + a_Seconds + ")";
-                (a_Button as Control).Click += a_Button_Click;
+                (a_Button as Control).Click += TimedButton_Click;
             }
         }
 
@@ -415,11 +415,11 @@ namespace MonopolXP.GUI
             if (timerObject != null)
             {
                 m_TimerList.Remove(timerObject);
-                (a_Button as Control).Click -= a_Button_Click;
+                (a_Button as Control).Click -= TimedButton_Click;
             }
         }
 
-        void a_Button_Click(object sender, EventArgs e)
+        void TimedButton_Click(object sender, EventArgs e)
         {
             TimerObject timerObject = FindTimerObjectByButton(sender as IButtonControl);
             if (timerObject != null)
@@ -432,7 +432,7 @@ namespace MonopolXP.GUI
                 else
                 {
                     button.Text = timerObject.OriginalText;
-                    button.Click -= a_Button_Click;
+                    button.Click -= TimedButton_Click;
                     m_TimerList.Remove(timerObject);
                 }
             }
@@ -440,11 +440,11 @@ namespace MonopolXP.GUI
 
         internal TimerObject FindTimerObjectByButton(IButtonControl a_Button)
         {
-            foreach (TimerObject obj in m_TimerList)
+            foreach (TimerObject timerObject in m_TimerList)
             {
-                if (obj.Button == a_Button)
+                if (timerObject.Button == a_Button)
                 {
-                    return obj;
+                    return timerObject;
                 }
             }
             return null;
@@ -453,16 +453,16 @@ namespace MonopolXP.GUI
         /// <summary>
         /// Gets a proposal from another player
         /// </summary>
-        /// <param name="m_SendProperties"></param>
-        /// <param name="m_GetProperties"></param>
+        /// <param name="a_SendProperties"></param>
+        /// <param name="a_GetProperties"></param>
         /// <param name="a_PlayerID"></param>
         /// <param name="a_Money"></param>
-        internal void GetProposalRequest(List<int> m_SendProperties, List<int> m_GetProperties, int a_PlayerID, int a_Money, bool a_AllowNegotiation)
+        internal void GetProposalRequest(List<int> a_SendProperties, List<int> a_GetProperties, int a_PlayerID, int a_Money, bool a_AllowNegotiation)
         {
             m_DealWithPlayer = m_Players.GetPlayerByID(a_PlayerID);
             PlaySound(MetaData.eSounds.GotOfferRequest);
             m_ProposalControl.OpenInReceiverMode(m_Players.GetPlayerByID(a_PlayerID), a_AllowNegotiation, a_Money);
-            foreach (int position in m_SendProperties)
+            foreach (int position in a_SendProperties)
             {
                 if (m_CardsLayout.Count > position)
                 {
@@ -474,7 +474,7 @@ namespace MonopolXP.GUI
                 }
             }
             
-            foreach (int position in m_GetProperties)
+            foreach (int position in a_GetProperties)
             {
                 if (m_CardsLayout.Count > position)
                 {
@@ -487,13 +487,13 @@ namespace MonopolXP.GUI
             }
         }
 
-        internal void ProposalCanceled(int CanceledPlayer, int PlayerToCancel)
+        internal void ProposalCanceled(int a_CancelingPlayerID, int a_PlayerToCancel)
         {
             SetDealWith(null);
-            if (PlayerToCancel == m_Players.GetOwnPlayer().PlayerID)
+            if (a_PlayerToCancel == m_Players.GetOwnPlayer().PlayerID)
             {
                 m_ProposalControl.Close();
-                MoneypolyBox.Show(string.Format(m_CancelProposalText, m_Players.GetPlayerByID(CanceledPlayer).PlayerName), Translator.Translate("@Proposal Canceled"));
+                MoneypolyBox.Show(string.Format(m_CancelProposalText, m_Players.GetPlayerByID(a_CancelingPlayerID).PlayerName), Translator.Translate("@Proposal Canceled"));
             }
         }
 
@@ -575,7 +575,7 @@ namespace MonopolXP.GUI
 
             if (m_DealWithPlayer != null)
             {
-                SetProposalButtonText(true);
+                ShowProposeButton(true);
                 SetDealWith(null);
             }
 
@@ -892,7 +892,6 @@ namespace MonopolXP.GUI
 
             HostPlace currentCard = (HostPlace)m_Cards[a_PropertyID];
             Player buyingPlayer = m_Players.GetPlayerByID(currentCard.OwnerID);
-            string logMessage = m_Cards[a_PropertyID].ToString();
             if (currentCard.NumberOfHouses == 5)
             {
                 
@@ -928,16 +927,16 @@ namespace MonopolXP.GUI
             m_CardsLayout[a_PropertyID].UpdateLayout();
             m_UsersList.UpdateLayout();
 
-            HostPlace newCard = (HostPlace)m_Cards[a_PropertyID];
-            Player sellignPlayer = m_Players.GetPlayerByID(newCard.OwnerID);
+            HostPlace soldCard = (HostPlace)m_Cards[a_PropertyID];
+            Player sellingPlayer = m_Players.GetPlayerByID(soldCard.OwnerID);
 
-            if (newCard.NumberOfHouses == 4)
+            if (soldCard.NumberOfHouses == 4)
             {
-                m_LogControl.AddLog(sellignPlayer, string.Format(m_SoldHotelInText, sellignPlayer.PlayerName, MetaData.Instance.GetStreet(newCard.HostPlaceIndex)), "SellHotelIcon");
+                m_LogControl.AddLog(sellingPlayer, string.Format(m_SoldHotelInText, sellingPlayer.PlayerName, MetaData.Instance.GetStreet(soldCard.HostPlaceIndex)), "SellHotelIcon");
             }
             else
             {
-                m_LogControl.AddLog(sellignPlayer, string.Format(m_SoldHouseInText, sellignPlayer.PlayerName, MetaData.Instance.GetStreet(newCard.HostPlaceIndex)), "SellHouseIcon");
+                m_LogControl.AddLog(sellingPlayer, string.Format(m_SoldHouseInText, sellingPlayer.PlayerName, MetaData.Instance.GetStreet(soldCard.HostPlaceIndex)), "SellHouseIcon");
             }
 
             if (OnHouseSold != null)
@@ -961,8 +960,8 @@ namespace MonopolXP.GUI
             m_UsersList.UpdateLayout();
 
             Player currentPlayer = GetCurrentPlayer();
-            PropertyCard newCard = (PropertyCard)m_Cards[a_PropertyID];
-            string logMessage = newCard.GetSellString(currentPlayer.PlayerName);
+            PropertyCard soldCard = (PropertyCard)m_Cards[a_PropertyID];
+            string logMessage = soldCard.GetSellString(currentPlayer.PlayerName);
             m_LogControl.AddLog(currentPlayer, logMessage, "SellPropertyIcon");
 
             if (OnPropertySold != null)
@@ -1189,7 +1188,6 @@ namespace MonopolXP.GUI
         private void CardsLayout()
         {
             m_CardsLayout = new List<CardLayout>();
-            int w = 150;
             for (int i = 0; i < m_CardsCount; i++)
             {
                 var card = m_Cards[i];
@@ -1199,8 +1197,6 @@ namespace MonopolXP.GUI
                 CardLayout cardLayout = new CardLayout(card, m_GameBusinessLogic, Players, this, m_ProposalControl, cardLocation.OwnerIndicatorLocation, m_MainForm);
                 cardLayout.Top = cardLocation.Top;
                 cardLayout.Left = cardLocation.Left;
-
-                w += cardLayout.Width;
 
                 m_CardsLayout.Add(cardLayout);
                 cardLayout.BackgroundImageLayout = ImageLayout.Stretch;
@@ -1296,7 +1292,7 @@ namespace MonopolXP.GUI
                 Player lastPlayer = GetCurrentPlayer();
                 if (lastPlayer != null)
                 {
-                    PlayerLayout lastPlayerLayout = GetPlayerLayoutForPlayer(lastPlayer); ;
+                    PlayerLayout lastPlayerLayout = GetPlayerLayoutForPlayer(lastPlayer);
                     if (lastPlayerLayout != null)
                     {
                         lastPlayerLayout.Active = false;
@@ -1518,7 +1514,7 @@ namespace MonopolXP.GUI
             }
             m_Timing.SetTime(a_Player.PlayerID, MetaData.Instance.GetEndTurnAfterJailTime() + 1);
             RefreshCurrentPlayerLocation();
-            m_LogControl.AddLog(a_Player, string.Format(m_PlayerGotOutOfJailMaximumTurns, a_Player.PlayerName), "OutOfJailIcon");
+            m_LogControl.AddLog(a_Player, string.Format(m_PlayerGotOutOfJailMaximumTurnsText, a_Player.PlayerName), "OutOfJailIcon");
             PlaySound(MetaData.eSounds.GetOutOfJailByKubes);
         }
 
@@ -1562,8 +1558,7 @@ namespace MonopolXP.GUI
 
         void m_JailPlayPanelFrame_EndKubeAnimationEvent(object sender, EventArgs e)
         {
-            Player currentPlayer = m_Players.GetOwnPlayer();
-            PostGetOutJailByKubesMessage(currentPlayer);
+            PostGetOutJailByKubesMessage(m_Players.GetOwnPlayer());
         }
 
         private void PostGetOutJailByKubesMessage(Player a_Player)
@@ -1721,8 +1716,8 @@ namespace MonopolXP.GUI
         {
             if (!PlayersDetailsForm.IsOpen)
             {
-                this.PlayersDetailsForm = new PlayersDetailsForm(m_Players, this);
-                this.PlayersDetailsForm.Show();
+                this.m_PlayersDetailsForm = new PlayersDetailsForm(m_Players, this);
+                this.m_PlayersDetailsForm.Show();
             }            
         }
 
@@ -1758,7 +1753,7 @@ namespace MonopolXP.GUI
                     PropertyCard propertyCard = (PropertyCard)card;
                     if (propertyCard.OwnerID == a_PlayerID)
                     {
-                        layout.CanChangeSelectd = a_Emphasis;
+                        layout.CanChangeSelected = a_Emphasis;
                     }
                 }
             }
@@ -1785,25 +1780,25 @@ namespace MonopolXP.GUI
         {
             foreach (var layout in m_CardsLayout)
             {
-                bool ans = false;
+                bool booring = false;
                 Card card = layout.RelatedCard;
                 if (card is PropertyCard)
                 {
                     PropertyCard propertyCard = (PropertyCard)card;
                     if (propertyCard.OwnerID == a_FirstPlayerId || propertyCard.OwnerID == a_SecondPlayerId)
                     {
-                        ans = false;
+                        booring = false;
                     }
                     else
                     {
-                        ans = true;
+                        booring = true;
                     }
                 }
                 else
                 {
-                    ans = true;
+                    booring = true;
                 }
-                layout.Booring = ans; 
+                layout.Booring = booring; 
             }
         }
 
@@ -1811,21 +1806,21 @@ namespace MonopolXP.GUI
         {
             foreach (var layout in m_CardsLayout)
             {
-                bool ans = false;
+                bool booring = false;
                 Card card = layout.RelatedCard;
                 if (card is PropertyCard)
                 {
                     PropertyCard propertyCard = (PropertyCard)card;
                     if (propertyCard.OwnerID == PropertyCard.BANK)
                     {
-                        ans = true;
+                        booring = true;
                     }                   
                 }
                 else
                 {
-                    ans = true;
+                    booring = true;
                 }
-                layout.Booring = ans;
+                layout.Booring = booring;
             }
         }
 
@@ -1835,9 +1830,9 @@ namespace MonopolXP.GUI
             {
                 m_ProposalControl.ChangeOutOfJailStatus((OutOfJailCard)a_Card);
             }
-            else if (m_CardsLayout[a_Card.CardIndex].CanChangeSelectd)
+            else if (m_CardsLayout[a_Card.CardIndex].CanChangeSelected)
             {
-                m_CardsLayout[a_Card.CardIndex].PerdormClick();
+                m_CardsLayout[a_Card.CardIndex].PerformClick();
             }
         }
 
@@ -1849,9 +1844,9 @@ namespace MonopolXP.GUI
             foreach (var layout in m_CardsLayout)
             {
                 layout.Booring = false;
-                if (layout.CanChangeSelectd || layout.Selected)
+                if (layout.CanChangeSelected || layout.Selected)
                 {
-                    layout.CanChangeSelectd = false;
+                    layout.CanChangeSelected = false;
                 }                
             }
         }
@@ -1861,15 +1856,15 @@ namespace MonopolXP.GUI
             m_DealWithPlayer = a_Player;
             if (a_Player == null)
             {
-                SetProposalButtonText(true);
+                ShowProposeButton(true);
             }
             else
             {
-                SetProposalButtonText(false);
+                ShowProposeButton(false);
             }
         }
 
-        private void SetProposalButtonText(bool a_ShowOfferButton)
+        private void ShowProposeButton(bool a_ShowOfferButton)
         {
             m_ProposeButton.Visible = a_ShowOfferButton;
             m_CancelProposeButton.Visible = !a_ShowOfferButton;

@@ -26,7 +26,7 @@ namespace MonopolXP.GUI
         /// </summary>
         protected override void InitPlayerIdToLabelDic()
         {
-            Left = m_GUIModule.UserList.Left + m_GUIModule.UserList.Width - LABEL_WIDTH;
+            m_LabelLeft = m_GUIModule.UserList.Left + m_GUIModule.UserList.Width - LABEL_WIDTH;
             base.InitPlayerIdToLabelDic();
 
             int ownPlayerId = m_GUIModule.Players.GetOwnPlayerID();

@@ -73,8 +73,7 @@ namespace MonopolXP.GUI
             else
             {
                 EndTurnButton.Hide();
-                int time = GetDropDiceTime();
-                m_GUIModule.AddTimer(DropDiceButton, m_DropDiceText, time);
+                m_GUIModule.AddTimer(DropDiceButton, m_DropDiceText, GetDropDiceTime());
                 DropDiceButton.Show();
             }
         }

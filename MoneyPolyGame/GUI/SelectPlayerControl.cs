@@ -49,9 +49,7 @@ namespace MonopolXP.GUI
                 }
             }
 
-            int count = availablePictures.Count;
-
-            int pos = (this.Width / 2) - 15 * count;
+            int pos = (this.Width / 2) - 15 * availablePictures.Count;
 
             foreach (int i in availablePictures)
             {

@@ -8,7 +8,7 @@ namespace MonopolXP.GUI
     {
         protected Dictionary<int, Label> m_PlayerIdToLabel;
         protected GUIModule m_GUIModule;
-        protected int Left = 62;
+        protected int m_LabelLeft = 62;
 
         internal SideLabelClass(GUIModule a_GUIModule)
         {
@@ -16,16 +16,16 @@ namespace MonopolXP.GUI
 
             InitPlayerIdToLabelDic();
 
-            a_GUIModule.OnUserRemoved += new AddRemoveUserEventHandler(a_GUIModule_OnUserRemoved);
-            a_GUIModule.OnUserAdded += new AddRemoveUserEventHandler(a_GUIModule_OnUserAdded);
+            a_GUIModule.OnUserRemoved += new AddRemoveUserEventHandler(GUIModule_OnUserRemoved);
+            a_GUIModule.OnUserAdded += new AddRemoveUserEventHandler(GUIModule_OnUserAdded);
         }
 
-        void a_GUIModule_OnUserAdded(object sender, AddRemoveUserEventArgs e)
+        void GUIModule_OnUserAdded(object sender, AddRemoveUserEventArgs e)
         {
             AddPlayerToDic(m_GUIModule.Players.GetPlayerByID(e.PlayerID));
         }
 
-        void a_GUIModule_OnUserRemoved(object sender, AddRemoveUserEventArgs e)
+        void GUIModule_OnUserRemoved(object sender, AddRemoveUserEventArgs e)
         {
             if (m_PlayerIdToLabel.ContainsKey(e.PlayerID))
             {
@@ -41,9 +41,9 @@ namespace MonopolXP.GUI
 
         internal virtual Label CreateLabel()
         {
-            Label playerTime = new Label();
-            playerTime.Width = 34;
-            return playerTime;
+            Label label = new Label();
+            label.Width = 34;
+            return label;
         }
 
         protected virtual void InitPlayerIdToLabelDic()
@@ -55,14 +55,14 @@ namespace MonopolXP.GUI
             }
         }
 
-        protected void AddPlayerToDic(Player a_PLayer)
+        protected void AddPlayerToDic(Player a_Player)
         {
             Label playerSideLabel = CreateLabel();
 
-            playerSideLabel.Left = Left;
+            playerSideLabel.Left = m_LabelLeft;
             playerSideLabel.RightToLeft = RightToLeft.No;
             playerSideLabel.TextAlign = ContentAlignment.MiddleRight;
-            playerSideLabel.Top = m_GUIModule.UserList.GetListItemForPlayerId(a_PLayer.PlayerID).Top + m_GUIModule.UserList.Top;
+            playerSideLabel.Top = m_GUIModule.UserList.GetListItemForPlayerId(a_Player.PlayerID).Top + m_GUIModule.UserList.Top;
             playerSideLabel.Font = new Font("Arial", 10.3125f / (General.GUIUtilities.GetDpiX(MainForm.sMainForm) / 96), FontStyle.Bold, GraphicsUnit.Point, ((byte)(177)));
             playerSideLabel.BackColor = ColorTranslator.FromWin32(0xbcbaba);
             playerSideLabel.Height = 34;
@@ -70,8 +70,8 @@ namespace MonopolXP.GUI
             playerSideLabel.Visible = true;
             playerSideLabel.Parent = m_GUIModule.MainForm;
             playerSideLabel.BringToFront();
-            playerSideLabel.Tag = a_PLayer.PlayerID;
-            m_PlayerIdToLabel.Add(a_PLayer.PlayerID, playerSideLabel);
+            playerSideLabel.Tag = a_Player.PlayerID;
+            m_PlayerIdToLabel.Add(a_Player.PlayerID, playerSideLabel);
         }
     }
 }

@@ -86,10 +86,10 @@ public class TradeTests
             Assert.True(proposal.Visible);
 
             // a click on one of Other's cards picks Other; a click on Orly takes it out again
-            Find<CardLayout>(form, "CardLayout" + ORLY).PerdormClick();
-            Find<CardLayout>(form, "CardLayout" + HEATHROW).PerdormClick();
-            Find<CardLayout>(form, "CardLayout" + ORLY).PerdormClick();
-            Find<CardLayout>(form, "CardLayout" + NILE).PerdormClick();
+            Find<CardLayout>(form, "CardLayout" + ORLY).PerformClick();
+            Find<CardLayout>(form, "CardLayout" + HEATHROW).PerformClick();
+            Find<CardLayout>(form, "CardLayout" + ORLY).PerformClick();
+            Find<CardLayout>(form, "CardLayout" + NILE).PerformClick();
             Assert.False(Find<CardLayout>(form, "CardLayout" + ORLY).Selected);
             Find<NumericUpDown>(proposal, "MoneyUpDown").Value = 50;
             Find<RadioButton>(proposal, "GetMoneyRadio").Checked = true;
@@ -182,7 +182,7 @@ public class TradeTests
             GUIModule gui = GuiOf(form);
             gui.OpenProposalControl(gui.Players.GetPlayerByID(OTHER_ID));
             ProposalControl proposal = Find<ProposalControl>(form, "ProposalControl");
-            Find<CardLayout>(form, "CardLayout" + HEATHROW).PerdormClick();
+            Find<CardLayout>(form, "CardLayout" + HEATHROW).PerformClick();
             Click(proposal, "SendButton");
             peer.Receive<ProposalRequestMessage>();
 
