@@ -422,7 +422,7 @@ namespace General
             return false;
         }
 
-        private ushort CalculateCheckSum(bool a_CalculateLastInteger)
+        private ushort CalculateCheckSum(bool a_IncludeLastUshort)
         {
             ushort l_CheckSum = 0;
 
@@ -431,7 +431,7 @@ namespace General
             ResetPosition();
             int l_BytesRead = Read(l_Buffer, 0, (int)Length);
 
-            if (a_CalculateLastInteger == false)
+            if (a_IncludeLastUshort == false)
             {
                 l_BytesRead = l_BytesRead - 2;
             }
